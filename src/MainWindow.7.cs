@@ -1,0 +1,700 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Resources;
+using System.Windows.Forms;
+
+namespace PSTConverterWizard
+{
+    partial class MainWindow
+    {
+        /// <summary>
+        /// Runs one export pass in output mode 7. It rebuilds each selected source's folder path
+        /// under the output folder, hands each source to ReadFolderStructure, and then reports
+        /// whether the run was cancelled or finished. Modes 8 and 20 repeat these steps and differ
+        /// only in the mode number.
+        /// </summary>
+        private void ExportMailboxesMode7()
+        {
+            try
+            {
+                // If creating the converter or setting its serial throws, the exception is
+                // swallowed and the run carries on with whatever the converter field already
+                // holds.
+                try { c9c5efe90d48e9b7d461fd3d03a233564 = new SautinSoft.UseOffice(); c9c5efe90d48e9b7d461fd3d03a233564.Serial = (A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(42022)); }
+                catch { }
+                try
+                {
+                    int status = c9c5efe90d48e9b7d461fd3d03a233564.InitWord();
+                    // A status of 4 from InitWord stops the run before any mailbox is touched.
+                    // Word was not started in that case, so there is nothing to close and no
+                    // summary is shown.
+                    if (4 == status)
+                    {
+                        String text = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(42045);
+
+                        TopMostMessageBox.Show(text, c98122c5d140c8831fc812d1da32fac9a);
+                        return;
+                    }
+                }
+                catch { }
+
+                // srcMboxFiles, srcFoldersList and srchItemDB are read at the same index, so they
+                // must stay aligned one-to-one.
+                for (int i = 0; i < srcMboxFiles.Count; ++i)
+                {
+                    try
+                    {
+
+                        // The cancel flag is only checked at the start of each item. A mailbox
+                        // already inside ReadFolderStructure finishes before the loop stops.
+                        if (ceaa864cd53da322ff6056a3da1d38058) break;
+
+                        String strMailbox = String.Empty;
+                        // strMailbox is the last path segment of the source. If the path has no
+                        // backslash it stays empty.
+                        Int32 iFileNameIndex = srcMboxFiles[i].ToString().LastIndexOf('\\');
+
+                        if (-1 != iFileNameIndex)
+                        {
+                            strMailbox = srcMboxFiles[i].ToString().Substring(iFileNameIndex + 1);
+                        }
+
+                        String localFile1 = c354ad83019c815aa6478435b049858a1.Text;
+                        // The relative-path field is cleared for every item so a value from the
+                        // previous mailbox is never passed on.
+                        c1020c26cef969824877f6e85817574ff = String.Empty;
+
+                        // if this condition is true then we are creating PST for all the mailboxes on server
+                        if ((true == c89f6d1bceae4541aeb6ac374801dc189) || (0 == strMailbox.IndexOf(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21389), 0, StringComparison.OrdinalIgnoreCase)))
+                        {
+                            try
+                            {
+                                // Following may be case for all mailboxes
+                                Int32 strMboxDir1Length = strSourceDirectory.Length;
+                                String tempString1 = srcMboxFiles[i].ToString();
+                                // This is the source path relative to the source directory, with
+                                // the separator skipped. For example, source "C:\Data" (length 7)
+                                // and file "C:\Data\a\b.pst" give "a\b.pst". A path no longer than
+                                // the directory plus one makes Substring throw, and that item is
+                                // skipped.
+                                c1020c26cef969824877f6e85817574ff = tempString1.Substring(strMboxDir1Length + 1);
+
+                            }
+                            catch (Exception)
+                            {
+                                // if we have executed above block then we dont need Following
+
+                                continue;
+                            }
+                        }
+                        else
+                        {
+                            // When this box is checked, every mailbox goes straight into the
+                            // output folder and no subfolders are created.
+                            if (c35826aa398bacc355d3bc7b28088292b.Checked)
+                                localFile1 = c354ad83019c815aa6478435b049858a1.Text;
+                            else
+                            {
+                                Int32 strMboxDir1Length = strSourceDirectory.Length;
+                                string src = string.Empty;
+                                try
+                                {
+                                    src = srcMboxFiles[i].ToString().Substring(strMboxDir1Length + 1);
+                                    // The suffix test only runs for relative paths longer than 5
+                                    // characters. When the last 5 characters match, Replace
+                                    // removes every occurrence of that text in the path, not only
+                                    // the ending.
+                                    if (src.Length > 5)
+                                    {
+                                        string sb = src.Substring(src.Length - 5, 5);
+                                        if (sb == (A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(25340)))
+                                            src = src.Replace(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(25340), "");
+                                    }
+                                }
+                                catch
+                                {
+                                    // A source outside the source directory falls back to an empty
+                                    // relative path. It then gets its own folder named after the
+                                    // mailbox.
+                                    src = string.Empty;
+                                }
+
+                                if (src == string.Empty)
+                                {
+                                    // Output folder plus separator plus mailbox name.
+                                    // CreateDirectory also creates any missing parents and does
+                                    // nothing if the folder exists.
+                                    localFile1 = c354ad83019c815aa6478435b049858a1.Text + A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(3783) + strMailbox;
+                                    DirectoryInfo childTempDir = Directory.CreateDirectory(localFile1);
+                                }
+                                else
+                                {
+                                    // This index on strSourceDirectory only decides whether the
+                                    // loop is entered at all. Inside the loop it is overwritten by
+                                    // searches in src.
+                                    iFileNameIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                                    if (-1 != iFileNameIndex)
+                                    {
+                                        while (-1 != iFileNameIndex)
+                                        {
+                                            // Each pass peels one leading segment off src and
+                                            // appends it to localFile1. For example, "a\b\c" gives
+                                            // output\a, then output\a\b, then output\a\b\c.
+                                            iFileNameIndex = src.IndexOf('\\');
+                                            if (-1 != iFileNameIndex)
+                                            {
+
+                                                string sb = src.Substring(0, iFileNameIndex);
+                                                // Only intermediate segments are passed through this
+                                                // helper, which may change them in place. The final
+                                                // segment below is used as it stands.
+                                                c91c0a7e62002f03675442a2fbcd2c3ef(ref sb);
+                                                // Both branches append the segment, so localFile1
+                                                // always ends up as the full nested path whether or
+                                                // not the folder already existed.
+                                                if (false == System.IO.Directory.Exists(localFile1 + '\\' + sb))
+                                                {
+                                                    localFile1 = localFile1 + '\\' + sb;
+                                                    DirectoryInfo childTempDir = Directory.CreateDirectory(localFile1);
+                                                }
+                                                else
+                                                    localFile1 = localFile1 + '\\' + sb;
+                                                // Removing the segment and its backslash lets the
+                                                // next pass see the following segment.
+                                                src = src.Remove(0, iFileNameIndex + 1);
+                                            }
+                                            else
+                                            {
+                                                // The final segment leaves iFileNameIndex at -1,
+                                                // which ends the loop after this folder is created.
+                                                string sb = src;
+                                                if (false == System.IO.Directory.Exists(localFile1 + '\\' + sb))
+                                                {
+                                                    localFile1 = localFile1 + '\\' + sb;
+                                                    DirectoryInfo childTempDir = Directory.CreateDirectory(localFile1);
+                                                }
+                                                else
+                                                    localFile1 = localFile1 + '\\' + sb;
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+
+
+
+                        // Any exception for this item is swallowed by the catch below, so one
+                        // failing mailbox does not stop the others.
+                        ReadFolderStructure(7, null, localFile1, srcFoldersList[i].ToString(), "", null, null, null, null,
+                        c1020c26cef969824877f6e85817574ff, srchItemDB[i]);
+                    }
+                    catch { }
+                }
+
+                try
+                {
+                    // Word is closed whether the loop ran to the end or was broken by
+                    // cancellation.
+                    c9c5efe90d48e9b7d461fd3d03a233564.CloseWord();
+                }
+                catch { }
+
+                String msg11;
+                String msg13;
+
+                // The cancel flag picks the opening of the summary message. The output folder is
+                // appended to it after this.
+                if (ceaa864cd53da322ff6056a3da1d38058)
+                    msg11 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21593);
+                else
+                    msg11 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21632);
+
+                msg11 += A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21701) + c354ad83019c815aa6478435b049858a1.Text.Trim();
+
+                String productId13;
+                try
+                {
+
+                    productId13 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21768) + c354ad83019c815aa6478435b049858a1.Text.Trim();
+
+                    // Both this call and the one for the follow-up text run inside one try block,
+                    // so a failure here skips the follow-up call.
+                    c423d9e542f6d3e7f7ff33bcf0b1fa22e(productId13);
+
+                    if (ceaa864cd53da322ff6056a3da1d38058)
+                    {
+                        String url11 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21807);
+                        c423d9e542f6d3e7f7ff33bcf0b1fa22e(url11);
+                    }
+                    else
+                    {
+
+                        String url13 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21862);
+                        c423d9e542f6d3e7f7ff33bcf0b1fa22e(url13);
+                    }
+                }
+                catch { }
+
+                String path1 = c354ad83019c815aa6478435b049858a1.Text;
+                // This runs before the summary box is shown, so it finishes before the user sees
+                // the result.
+                cd6ceff0065b4b199393c96d311dd46b2();
+
+                DialogResult r112 = TopMostMessageBox.Show(msg11, c98122c5d140c8831fc812d1da32fac9a);
+
+                // When this flag is set, a second message is shown after the summary.
+                if (true == c0834c2fbeff0214fca5b0b74e05a6180)
+                {
+
+                    msg13 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21947);
+
+                    DialogResult r113 = TopMostMessageBox.Show(msg13, c98122c5d140c8831fc812d1da32fac9a);
+                }
+                // The file built from this field is opened only if it exists, and the same applies
+                // to the output folder below.
+                String f = c0b8aef10a014c106b45ff4f62512329f + A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(1887);
+                if (true == System.IO.File.Exists(f))
+                {
+
+                    Process.Start(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(22201), f);
+                }
+
+                if (true == System.IO.Directory.Exists(path1))
+                {
+                    Process.Start(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(22201), path1);
+
+                }
+            }
+            catch (System.Exception excep)
+            {
+                // Errors outside the per-item handling end the run here. Word is not closed on
+                // this path.
+                DialogResult r112 = MessageBox.Show(excep.Message);
+            }
+        }
+
+        /// <summary>
+        /// Same steps as mode 7, but ReadFolderStructure receives mode 8.
+        /// </summary>
+        private void ExportMailboxesMode8()
+        {
+            try
+            {
+                try { c9c5efe90d48e9b7d461fd3d03a233564 = new SautinSoft.UseOffice(); c9c5efe90d48e9b7d461fd3d03a233564.Serial = (A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(42022)); }
+                catch { }
+                try
+                {
+                    int status = c9c5efe90d48e9b7d461fd3d03a233564.InitWord();
+                    if (4 == status)
+                    {
+                        String text = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(42045);
+                        TopMostMessageBox.Show(text, c98122c5d140c8831fc812d1da32fac9a);
+                        return;
+                    }
+                }
+                catch { }
+
+                for (int i = 0; i < srcMboxFiles.Count; ++i)
+                {
+                    try
+                    {
+                        // Cancellation is checked per item, so the mailbox in progress completes
+                        // first.
+                        if (ceaa864cd53da322ff6056a3da1d38058) break;
+
+                        String strMailbox = String.Empty;
+                        Int32 iFileNameIndex = srcMboxFiles[i].ToString().LastIndexOf('\\');
+
+                        if (-1 != iFileNameIndex)
+                        {
+                            strMailbox = srcMboxFiles[i].ToString().Substring(iFileNameIndex + 1);
+                        }
+
+                        String localFile1 = c354ad83019c815aa6478435b049858a1.Text;
+                        c1020c26cef969824877f6e85817574ff = String.Empty;
+
+                        // if this condition is true then we are creating PST for all the mailboxes on server
+                        if ((true == c89f6d1bceae4541aeb6ac374801dc189) || (0 == strMailbox.IndexOf(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21389), 0, StringComparison.OrdinalIgnoreCase)))
+                        {
+                            try
+                            {
+                                // Following may be case for all mailboxes
+                                Int32 strMboxDir1Length = strSourceDirectory.Length;
+                                String tempString1 = srcMboxFiles[i].ToString();
+                                // The relative path skips the source directory and its separator.
+                                // If Substring throws, this mailbox is skipped.
+                                c1020c26cef969824877f6e85817574ff = tempString1.Substring(strMboxDir1Length + 1);
+                            }
+                            catch (Exception)
+                            {
+                                // if we have executed above block then we dont need Following
+
+                                continue;
+                            }
+                        }
+                        else
+                        {
+                            if (c35826aa398bacc355d3bc7b28088292b.Checked)
+                                localFile1 = c354ad83019c815aa6478435b049858a1.Text;
+                            else
+                            {
+                                Int32 strMboxDir1Length = strSourceDirectory.Length;
+                                string src = string.Empty;
+                                try
+                                {
+                                    src = srcMboxFiles[i].ToString().Substring(strMboxDir1Length + 1);
+                                    if (src.Length > 5)
+                                    {
+                                        string sb = src.Substring(src.Length - 5, 5);
+                                        // This only applies to paths longer than 5 characters, and
+                                        // Replace strips every occurrence of the text.
+                                        if (sb == (A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(25340)))
+                                            src = src.Replace(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(25340), "");
+                                    }
+                                }
+                                catch
+                                {
+                                    src = string.Empty;
+                                }
+
+                                if (src == string.Empty)
+                                {
+                                    localFile1 = c354ad83019c815aa6478435b049858a1.Text + A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(3783) + strMailbox;
+                                    DirectoryInfo childTempDir = Directory.CreateDirectory(localFile1);
+                                }
+                                else
+                                {
+                                    iFileNameIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                                    if (-1 != iFileNameIndex)
+                                    {
+                                        while (-1 != iFileNameIndex)
+                                        {
+                                            // Each pass appends one leading segment. The last
+                                            // segment sets the index to -1 and ends the loop.
+                                            iFileNameIndex = src.IndexOf('\\');
+                                            if (-1 != iFileNameIndex)
+                                            {
+
+                                                string sb = src.Substring(0, iFileNameIndex);
+                                                c91c0a7e62002f03675442a2fbcd2c3ef(ref sb);
+                                                if (false == System.IO.Directory.Exists(localFile1 + '\\' + sb))
+                                                {
+                                                    localFile1 = localFile1 + '\\' + sb;
+                                                    DirectoryInfo childTempDir = Directory.CreateDirectory(localFile1);
+                                                }
+                                                else
+                                                    localFile1 = localFile1 + '\\' + sb;
+                                                src = src.Remove(0, iFileNameIndex + 1);
+                                            }
+                                            else
+                                            {
+                                                string sb = src;
+                                                if (false == System.IO.Directory.Exists(localFile1 + '\\' + sb))
+                                                {
+                                                    localFile1 = localFile1 + '\\' + sb;
+                                                    DirectoryInfo childTempDir = Directory.CreateDirectory(localFile1);
+                                                }
+                                                else
+                                                    localFile1 = localFile1 + '\\' + sb;
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+
+                        // The three lists must stay aligned by index. A failure here only skips
+                        // this mailbox.
+                        ReadFolderStructure(8, null, localFile1, srcFoldersList[i].ToString(), "", null, null,
+                        null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i]);
+                    }
+                    catch { }
+                }
+
+                try
+                {
+                    // Word is closed after a normal end and after cancellation alike.
+                    c9c5efe90d48e9b7d461fd3d03a233564.CloseWord();
+                }
+                catch { }
+
+                String msg12;
+                String msg13;
+
+                if (ceaa864cd53da322ff6056a3da1d38058)
+                    msg12 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21593);
+                else
+                    msg12 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21632);
+                msg12 += A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21701) + c354ad83019c815aa6478435b049858a1.Text.Trim();
+
+                String productId12;
+                try
+                {
+
+                    productId12 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21768) + c354ad83019c815aa6478435b049858a1.Text.Trim();
+
+                    c423d9e542f6d3e7f7ff33bcf0b1fa22e(productId12);
+
+                    if (ceaa864cd53da322ff6056a3da1d38058)
+                    {
+                        String url12 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21807);
+                        c423d9e542f6d3e7f7ff33bcf0b1fa22e(url12);
+                    }
+                    else
+                    {
+
+                        String url13 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21862);
+                        c423d9e542f6d3e7f7ff33bcf0b1fa22e(url13);
+                    }
+                }
+                catch { }
+
+                String path1 = c354ad83019c815aa6478435b049858a1.Text;
+                cd6ceff0065b4b199393c96d311dd46b2();
+
+                DialogResult r121 = TopMostMessageBox.Show(msg12, c98122c5d140c8831fc812d1da32fac9a);
+
+                if (true == c0834c2fbeff0214fca5b0b74e05a6180)
+                {
+
+                    msg13 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21947);
+
+                    DialogResult r122 = TopMostMessageBox.Show(msg13, c98122c5d140c8831fc812d1da32fac9a);
+                }
+
+                String f = c0b8aef10a014c106b45ff4f62512329f + A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(1887);
+                if (true == System.IO.File.Exists(f))
+                {
+
+                    Process.Start(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(22201), f);
+                }
+
+                if (true == System.IO.Directory.Exists(path1))
+                {
+
+                    Process.Start(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(22201), path1);
+
+                }
+            }
+            catch (System.Exception excep)
+            {
+                MessageBox.Show(excep.Message);
+            }
+        }
+
+        /// <summary>
+        /// Same steps as mode 7, but ReadFolderStructure receives mode 20.
+        /// </summary>
+        private void ExportMailboxesMode20()
+        {
+            try
+            {
+                try { c9c5efe90d48e9b7d461fd3d03a233564 = new SautinSoft.UseOffice(); c9c5efe90d48e9b7d461fd3d03a233564.Serial = (A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(42022)); }
+                catch { }
+                try
+                {
+                    int status = c9c5efe90d48e9b7d461fd3d03a233564.InitWord();
+                    if (4 == status)
+                    {
+                        String text = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(42045);
+                        TopMostMessageBox.Show(text, c98122c5d140c8831fc812d1da32fac9a);
+                        return;
+                    }
+                }
+                catch { }
+
+                for (int i = 0; i < srcMboxFiles.Count; ++i)
+                {
+                    try
+                    {
+                        // Cancellation is only checked between mailboxes.
+                        if (ceaa864cd53da322ff6056a3da1d38058) break;
+
+                        String strMailbox = String.Empty;
+                        Int32 iFileNameIndex = srcMboxFiles[i].ToString().LastIndexOf('\\');
+
+                        if (-1 != iFileNameIndex)
+                        {
+                            strMailbox = srcMboxFiles[i].ToString().Substring(iFileNameIndex + 1);
+                        }
+
+                        String localFile1 = c354ad83019c815aa6478435b049858a1.Text;
+                        c1020c26cef969824877f6e85817574ff = String.Empty;
+                        // if this condition is true then we are creating PST for all the mailboxes on server
+                        if ((true == c89f6d1bceae4541aeb6ac374801dc189) || (0 == strMailbox.IndexOf(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21389), 0, StringComparison.OrdinalIgnoreCase)))
+                        {
+                            try
+                            {
+                                // Following may be case for all mailboxes
+                                Int32 strMboxDir1Length = strSourceDirectory.Length;
+                                String tempString1 = srcMboxFiles[i].ToString();
+                                // A path not longer than the source directory plus one throws
+                                // here, and the item is skipped.
+                                c1020c26cef969824877f6e85817574ff = tempString1.Substring(strMboxDir1Length + 1);
+
+                            }
+                            catch (Exception)
+                            {
+                                // if we have executed above block then we dont need Following
+
+                                continue;
+                            }
+                        }
+                        else
+                        {
+                            if (c35826aa398bacc355d3bc7b28088292b.Checked)
+                                localFile1 = c354ad83019c815aa6478435b049858a1.Text;
+                            else
+                            {
+                                Int32 strMboxDir1Length = strSourceDirectory.Length;
+                                string src = string.Empty;
+                                try
+                                {
+                                    src = srcMboxFiles[i].ToString().Substring(strMboxDir1Length + 1);
+                                    if (src.Length > 5)
+                                    {
+                                        string sb = src.Substring(src.Length - 5, 5);
+                                        // The suffix is only tested when the path is longer than 5
+                                        // characters. Replace then removes every occurrence.
+                                        if (sb == (A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(25340)))
+                                            src = src.Replace(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(25340), "");
+                                    }
+                                }
+                                catch
+                                {
+                                    src = string.Empty;
+                                }
+
+                                if (src == string.Empty)
+                                {
+                                    localFile1 = c354ad83019c815aa6478435b049858a1.Text + A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(3783) + strMailbox;
+                                    DirectoryInfo childTempDir = Directory.CreateDirectory(localFile1);
+                                }
+                                else
+                                {
+                                    iFileNameIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                                    if (-1 != iFileNameIndex)
+                                    {
+                                        while (-1 != iFileNameIndex)
+                                        {
+                                            // Segments are appended one at a time until no
+                                            // backslash remains in src.
+                                            iFileNameIndex = src.IndexOf('\\');
+                                            if (-1 != iFileNameIndex)
+                                            {
+
+                                                string sb = src.Substring(0, iFileNameIndex);
+                                                c91c0a7e62002f03675442a2fbcd2c3ef(ref sb);
+                                                if (false == System.IO.Directory.Exists(localFile1 + '\\' + sb))
+                                                {
+                                                    localFile1 = localFile1 + '\\' + sb;
+                                                    DirectoryInfo childTempDir = Directory.CreateDirectory(localFile1);
+                                                }
+                                                else
+                                                    localFile1 = localFile1 + '\\' + sb;
+                                                src = src.Remove(0, iFileNameIndex + 1);
+                                            }
+                                            else
+                                            {
+                                                string sb = src;
+                                                if (false == System.IO.Directory.Exists(localFile1 + '\\' + sb))
+                                                {
+                                                    localFile1 = localFile1 + '\\' + sb;
+                                                    DirectoryInfo childTempDir = Directory.CreateDirectory(localFile1);
+                                                }
+                                                else
+                                                    localFile1 = localFile1 + '\\' + sb;
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+
+                        // The lists are indexed by the same i, and errors for this one mailbox are
+                        // swallowed.
+                        ReadFolderStructure(20, null, localFile1, srcFoldersList[i].ToString(), "", null, null,
+                        null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i]);
+                    }
+                    catch { }
+                }
+
+                try
+                {
+                    // Word is closed on both the finished and the cancelled path.
+                    c9c5efe90d48e9b7d461fd3d03a233564.CloseWord();
+                }
+                catch { }
+
+                String msg14;
+                String msg13;
+                if (ceaa864cd53da322ff6056a3da1d38058)
+                    msg14 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21593);
+                else
+                    msg14 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21632);
+                msg14 += A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21701) + c354ad83019c815aa6478435b049858a1.Text.Trim();
+
+                String productId14;
+                try
+                {
+
+                    productId14 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21768) + c354ad83019c815aa6478435b049858a1.Text.Trim();
+
+                    c423d9e542f6d3e7f7ff33bcf0b1fa22e(productId14);
+
+                    if (ceaa864cd53da322ff6056a3da1d38058)
+                    {
+                        String url14 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21807);
+                        c423d9e542f6d3e7f7ff33bcf0b1fa22e(url14);
+                    }
+                    else
+                    {
+
+                        String url13 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21862);
+                        c423d9e542f6d3e7f7ff33bcf0b1fa22e(url13);
+                    }
+                }
+                catch { }
+
+                String path1 = c354ad83019c815aa6478435b049858a1.Text;
+                cd6ceff0065b4b199393c96d311dd46b2();
+
+                TopMostMessageBox.Show(msg14, c98122c5d140c8831fc812d1da32fac9a);
+
+                if (true == c0834c2fbeff0214fca5b0b74e05a6180)
+                {
+
+                    msg13 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21947);
+
+
+                    DialogResult r143 = TopMostMessageBox.Show(msg13, c98122c5d140c8831fc812d1da32fac9a);
+                }
+
+                String f = c0b8aef10a014c106b45ff4f62512329f + A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(1887);
+                if (true == System.IO.File.Exists(f))
+                {
+
+                    Process.Start(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(22201), f);
+                }
+
+                if (true == System.IO.Directory.Exists(path1))
+                {
+
+                    Process.Start(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(22201), path1);
+
+                }
+            }
+            catch (System.Exception excep)
+            {
+                // Word stays open if the run fails outside the per-item handling.
+                DialogResult r134 = MessageBox.Show(excep.Message);
+            }
+        }
+
+
+    }
+}
