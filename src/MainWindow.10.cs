@@ -4,14 +4,10 @@ using System.Linq;
 using System.Windows.Forms;
 using System.ServiceProcess;
 using Aspose.Email;
-using Aspose.Email.Mapi;
 using Aspose.Email.Storage.Pst;
 using System.Data.SQLite;
 using System.Web;
-using ExtensionMethods;
-using SautinSoft.PdfVision;
 using System.Runtime.InteropServices.ComTypes;
-using NReco.PdfGenerator;
 using Microsoft.Win32;
 
 namespace PSTConverterWizard

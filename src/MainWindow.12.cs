@@ -77,7 +77,7 @@ namespace PSTConverterWizard
 						string strSourceFolder = string.Empty;
 						// The source folder comes from the first picked file only. Every file is
 						// hung under that one folder node.
-						int iLastSlashIndex = arrFileNames[0].ToString().LastIndexOf('\\');
+						int iLastSlashIndex = arrFileNames[0].ToString().LastIndexOf(Path.DirectorySeparatorChar);
 						if (iLastSlashIndex != -1)
 						{
 							strSourceFolder = arrFileNames[0].ToString().Substring(0, iLastSlashIndex + 1);
@@ -94,7 +94,7 @@ namespace PSTConverterWizard
 							{
 								string fileName = arrFileNames[l];
 								string strChildName = string.Empty;
-								int lastSlash = fileName.ToString().LastIndexOf('\\');
+								int lastSlash = fileName.ToString().LastIndexOf(Path.DirectorySeparatorChar);
 								if (lastSlash != -1)
 								{
 									strChildName = fileName.ToString().Substring(lastSlash + 1);
@@ -325,7 +325,7 @@ namespace PSTConverterWizard
 					int iFilesCount = arrfilenames.Length;
 					if (iFilesCount > 0)
 					{
-						int Lastslash = arrfilenames[0].ToString().LastIndexOf('\\');
+						int Lastslash = arrfilenames[0].ToString().LastIndexOf(Path.DirectorySeparatorChar);
 						if (Lastslash != -1)
 						{
 							// The checkbox is ticked only when the first picked file is .pst or

@@ -4,17 +4,11 @@ using System.Windows.Forms;
 using System.Security;
 using System.Security.Cryptography;
 using Microsoft.Win32;
-using ChilkatDotNet4;
 using MailBee;
 using System.Data.SQLite;
 using System.Data;
 using Aspose.Email;
-using Aspose.Email.Mail;
 using SautinSoft;
-using SautinSoft.Document;
-using LotusNotesHTMLConvertLibCS;
-using ExchangeDbxOutlook;
-using NReco.PdfGenerator;
 
 namespace PSTConverterWizard
 {

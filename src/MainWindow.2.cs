@@ -2,12 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using AIM_Converter;
-using TAPE_Converter;
-using DBS_Converter;
-using GN4_Converter;
-using MailBee.Mime;
-using MailBee.SmtpMail;
 using MailBee.ImapMail;
 using System.Net;
 using System.Net.Security;
@@ -21,12 +15,8 @@ using Aspose;
 using Aspose.Email;
 using System.Runtime.InteropServices.ComTypes;
 using Microsoft.Win32.SafeHandles;
-using ST;
-using ST.Configuration;
-using ST.PDF;
 using System.Data.SQLite;
 using System.Security.Permissions;
-using NReco.PdfGenerator;
 
 namespace PSTConverterWizard
 {
@@ -52,8 +42,9 @@ namespace PSTConverterWizard
                 caption,
                 button,
                 MessageBoxIcon.Warning);
-                // This resumes the worker once the box is closed. The IsAlive check skips the call
-                // if the thread has already finished.
+                Is_Stop_Conversion = true;
+                // This resumes the worker once the box is closed, and the stop flag set above ends
+                // its run. The IsAlive check skips the call if the thread has already finished.
                 if (ThreadMainActivities != null)
                     if (ThreadMainActivities.IsAlive == true)
                         ThreadMainActivities.Resume();

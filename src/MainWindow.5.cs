@@ -1,15 +1,8 @@
-using Aspose.Email.Mapi;
-using Aspose.Email.Outlook.Pst;
 using System;
 using System.Diagnostics;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
-using IMM_Mailstore_Reader.IMM_Mailstore_Reader;
-using MBXConverter;
-using PstForLotus.MSGReader;
-using Aspose.Email.Mime;
-using SautinSoft.PdfVision;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -3,17 +3,10 @@ using System.IO;
 using System.Diagnostics;
 using System.Windows.Forms;
 using System.Security.Cryptography;
-using MailBee.Mime;
 using Chilkat;
 using SautinSoft;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
-using MailBee.Security;
-using Moon1911;
-using NReco.PdfGenerator;
-using EncryptDecryptSampleProject;
-using iTextSharp.text.pdf;
-using MailBee.SmtpMail;
 
 namespace PSTConverterWizard
 {
@@ -126,10 +119,10 @@ namespace PSTConverterWizard
 
                                 else
                                 {
-                                    // Only the presence of a backslash in the source directory is
+                                    // Only the presence of a path separator in the source directory is
                                     // tested here. The index is then reused for scanning the
                                     // relative path.
-                                    int nFolderIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                                    int nFolderIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                                     if (nFolderIndex != -1)
                                     {
 
@@ -366,7 +359,7 @@ namespace PSTConverterWizard
 
                                 else
                                 {
-                                    int nFolderIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                                    int nFolderIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                                     if (nFolderIndex != -1)
                                     {
 
@@ -569,7 +562,7 @@ namespace PSTConverterWizard
 
                                 else
                                 {
-                                    int nFolderIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                                    int nFolderIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                                     if (nFolderIndex != -1)
                                     {
 
@@ -785,7 +778,7 @@ namespace PSTConverterWizard
 
                                 else
                                 {
-                                    int nFolderIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                                    int nFolderIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                                     if (nFolderIndex != -1)
                                     {
 

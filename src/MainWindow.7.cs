@@ -135,7 +135,7 @@ namespace PSTConverterWizard
                                     // This index on strSourceDirectory only decides whether the
                                     // loop is entered at all. Inside the loop it is overwritten by
                                     // searches in src.
-                                    iFileNameIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                                    iFileNameIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                                     if (-1 != iFileNameIndex)
                                     {
                                         while (-1 != iFileNameIndex)
@@ -368,7 +368,7 @@ namespace PSTConverterWizard
                                 }
                                 else
                                 {
-                                    iFileNameIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                                    iFileNameIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                                     if (-1 != iFileNameIndex)
                                     {
                                         while (-1 != iFileNameIndex)
@@ -576,7 +576,7 @@ namespace PSTConverterWizard
                                 }
                                 else
                                 {
-                                    iFileNameIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                                    iFileNameIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                                     if (-1 != iFileNameIndex)
                                     {
                                         while (-1 != iFileNameIndex)

@@ -87,10 +87,10 @@ namespace PSTConverterWizard
                                 }
                                 else
                                 {
-                                    // The tree is only rebuilt when the source folder path has a
-                                    // backslash. Otherwise the destination stays at the output
+                                    // The tree is only rebuilt when the source folder path has a path
+                                    // separator. Otherwise the destination stays at the output
                                     // root.
-                                    int intStartOfFolder = strSourceDirectory.ToString().LastIndexOf(@"\");
+                                    int intStartOfFolder = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                                     if (intStartOfFolder != -1)
                                     {
                                         // This walks the relative path one segment at a time. It
@@ -298,7 +298,7 @@ namespace PSTConverterWizard
                                 destinationFilePath = c354ad83019c815aa6478435b049858a1.Text + Strings.GetString(3783) + strSourceFileName;
                                 System.IO.Directory.CreateDirectory(destinationFilePath);
                             }
-                            else if (strSourceDirectory.ToString().LastIndexOf(@"\") != -1)
+                            else if (strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar) != -1)
                             {
                                 int intStartOfFolder;
                                 do
@@ -439,7 +439,7 @@ namespace PSTConverterWizard
                             else
                             {
                                 destinationFilePath = c354ad83019c815aa6478435b049858a1.Text;
-                                if (strSourceDirectory.ToString().LastIndexOf(@"\") != -1)
+                                if (strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar) != -1)
                                 {
                                     int intStartOfFolder;
                                     do
@@ -578,11 +578,13 @@ namespace PSTConverterWizard
                 if (answer == DialogResult.Yes)
                 {
                     // When the user confirms, every process whose lower-case name contains the
-                    // given text is killed. An exception here is swallowed and the window still
-                    // closes, because Cancel stays false.
+                    // given text is killed. That text is a hidden string: when it is empty it
+                    // would match every process on the machine, so an empty name ends none. An
+                    // exception here is swallowed and the window still closes, because Cancel
+                    // stays false.
                     foreach (System.Diagnostics.Process process in System.Diagnostics.Process.GetProcesses())
                     {
-                        if (process.ProcessName.ToLower().Contains(Strings.GetString(43408)))
+                        if (Strings.GetString(43408).Length > 0 && process.ProcessName.ToLower().Contains(Strings.GetString(43408)))
                             process.Kill();
                     }
                 }
@@ -627,9 +629,9 @@ namespace PSTConverterWizard
                 else
                 {
                     // When the box is checked, the output goes to the parent of the source folder.
-                    // If the source folder has no backslash, the output is the source folder
+                    // If the source folder has no path separator, the output is the source folder
                     // itself.
-                    int index = strSourceDirectory.ToString().LastIndexOf(@"\");
+                    int index = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                     if (index != -1)
                     {
                         c354ad83019c815aa6478435b049858a1.Text = strSourceDirectory.Substring(0, index);

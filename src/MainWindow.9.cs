@@ -128,8 +128,8 @@ namespace PSTConverterWizard
 					}
 					s = SubDir[i];
 					string strPath = string.Empty;
-					// With no backslash, strPath stays empty and no name comparison below matches.
-					int pos = s.ToString().LastIndexOf('\\');
+					// With no path separator, strPath stays empty and no name comparison below matches.
+					int pos = s.ToString().LastIndexOf(Path.DirectorySeparatorChar);
 					if(pos!=-1)
 					{
 						strPath = s.ToString().Substring(pos+1);	
@@ -283,7 +283,7 @@ namespace PSTConverterWizard
 					if(s.ToLower().EndsWith(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43796)) == true || s.ToLower().EndsWith(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43803)) == true ||  s.ToLower().EndsWith(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43676)) == true)
 					{
 						string strPath = string.Empty;
-						int pos = s.ToString().LastIndexOf('\\');
+						int pos = s.ToString().LastIndexOf(Path.DirectorySeparatorChar);
 						if(pos!=-1)
 						{
 							strPath = s.ToString().Substring(pos+1);	
@@ -313,7 +313,7 @@ namespace PSTConverterWizard
 
                     s = SubDir[i1];
                     string strPath = string.Empty;
-                    int pos = s.ToString().LastIndexOf('\\');
+                    int pos = s.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                     if (pos != -1)
                     {
                         strPath = s.ToString().Substring(pos + 1);

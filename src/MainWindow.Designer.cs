@@ -1,0 +1,339 @@
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace PSTConverterWizard
+{
+    partial class MainWindow
+    {
+        // Controls that the code names by role; each is one of the generic fields declared in
+        // MainWindow.cs, or one of the few added below where those run out.
+        private TextBox txtPSTPath => textBox1;
+        private TextBox txtBrowseDestinationDirectory => textBox2;
+        private TextBox txtCustomPath => textBox3;
+        private CheckBox chkCreateFolder => checkBox1;
+        private CheckBox chkDefaultPath => checkBox2;
+        private CheckBox c62f6a176ee8c5f2bef32707ca58f399a => checkBox3;
+        private CheckBox c5a22047e4a2074670f18fbcdb01e38fa => checkBox4;
+        private CheckBox c0fe074ef5000ed7bea811618642ef2c1 => checkBox5;
+        private CheckBox cd1876ee2d6047c47b8c8ebd9f18df334 => checkBox6;
+        private CheckBox c522855c68862321054851e6376b42c15 => checkBox7;
+        private RadioButton rbtnExport => radioButton1;
+        private RadioButton rbtnExportDernpath => radioButton2;
+        private ComboBox cmbOperationMode => comboBox1;
+        private ComboBox cd7eb39a5e56da4c14482a1f87ba7d8ee => comboBox2;
+        private ComboBox c720db29fa64fe6b58729f20b8868bcbc => comboBox3;
+        private Button btnStart => button1;
+        private Button btnLoad => button2;
+        private Button cb6fe854cc5e6deef00c1aee5db7eea15 => button7;
+        private Button cb8a4c0ce52f7f199773d984592a2517e => button10;
+        private Label lblCustomPath => label1;
+        private Label cf3801949919513d88739a9e4f7657a3b => label2;
+        private Label c53b70d6b06874124801848ddc3dc85bb => label3;
+        private Label c77844876767b0e8dcf75cb820e477986 => label4;
+        private Label c0b0226c7993824f0707fc33a7356952e => label5;
+        private Label c9766c43fcc02ccde842fdeac261131cf => label6;
+        private Label cda731332a96280fe8f75887caea4f0e6 => label7;
+        private Label c5b20a97c8e162dde60ed85e902c67ccb => label8;
+        private Label cd36797ed9db1ad2debde76aac569ebff => label9;
+        private Label c926f04c17dab3cf4a82dcf9315138ce5 => label10;
+        private Label c347c503ab584a7daa136705e496a0ab2 => label11;
+        private Label c1120d6cf2c5bbf7a9d2c149f1ee0bc3c => label12;
+        private Panel c4d81ef9518baae71bcca6de700020ec9 => panel1;
+        private Panel cf1fb1589982bbfe51ccec7d25cf565c9 => panel10;
+        private GroupBox c396299a0a2a23d0d3efeaf6f3ae9e032 => groupBox1;
+        private ProgressBar c25ad511ae5af4c7d6483e2a8dd6d65da => progressBar2;
+        private TreeView ca26d43946af25f356cacd3ff99708b18 => treeView1;
+        private TabControl c56491a0c53aecf1c336983aa0662be1a => tabControlMain;
+        private DataGridView ca356978af741b310ffa11d922f0bd708 => dataGridView1;
+        private ContextMenuStrip ccc52bac3ed6f8c54721d93edc92b2efd => contextMenuStrip2;
+        private OpenFileDialog caf873631f29c00ceef4b72d07feec036 => openFileDialog1;
+
+        private CheckBox checkBox10;
+        private Button button12;
+        private Button button13;
+        private Button button14;
+        private ToolStripMenuItem browseToolStripMenuItem;
+
+        private void InitializeComponent()
+        {
+            components = new System.ComponentModel.Container();
+            tabControlMain = new TabControl();
+            tabPage1 = new TabPage();
+            tabPage2 = new TabPage();
+            tabPage3 = new TabPage();
+            imageList1 = new ImageList(components);
+            treeView1 = new TreeView();
+            groupBox2 = new GroupBox();
+            textBox1 = new TextBox();
+            button3 = new Button();
+            button1 = new Button();
+            button2 = new Button();
+            radioButton1 = new RadioButton();
+            radioButton2 = new RadioButton();
+            checkBox2 = new CheckBox();
+            checkBox4 = new CheckBox();
+            label1 = new Label();
+            textBox3 = new TextBox();
+            button4 = new Button();
+            linkLabel1 = new LinkLabel();
+            label3 = new Label();
+            progressBar2 = new ProgressBar();
+            comboBox1 = new ComboBox();
+            label4 = new Label();
+            textBox2 = new TextBox();
+            button9 = new Button();
+            label6 = new Label();
+            label5 = new Label();
+            label7 = new Label();
+            panel1 = new Panel();
+            checkBox1 = new CheckBox();
+            checkBox3 = new CheckBox();
+            groupBox1 = new GroupBox();
+            label8 = new Label();
+            panel10 = new Panel();
+            dataGridView1 = new DataGridView();
+            colSourceFolder = new DataGridViewTextBoxColumn();
+            colDestinationFolder = new DataGridViewTextBoxColumn();
+            colBrowse = new DataGridViewButtonColumn();
+            label9 = new Label();
+            label10 = new Label();
+            label11 = new Label();
+            label12 = new Label();
+            button10 = new Button();
+            rtbLog = new RichTextBox();
+            button5 = new Button();
+            button6 = new Button();
+            label2 = new Label();
+            progressBar1 = new ProgressBar();
+            button7 = new Button();
+            button8 = new Button();
+            linkLabel2 = new LinkLabel();
+            linkLabel3 = new LinkLabel();
+            button11 = new Button();
+            button12 = new Button();
+            checkBox7 = new CheckBox();
+            checkBox5 = new CheckBox();
+            comboBox2 = new ComboBox();
+            checkBox6 = new CheckBox();
+            comboBox3 = new ComboBox();
+            checkBox8 = new CheckBox();
+            checkBox9 = new CheckBox();
+            checkBox10 = new CheckBox();
+            button13 = new Button();
+            button14 = new Button();
+            contextMenuStrip1 = new ContextMenuStrip(components);
+            toolStripMenuItem1 = new ToolStripMenuItem();
+            toolStripMenuItem2 = new ToolStripMenuItem();
+            contextMenuStrip2 = new ContextMenuStrip(components);
+            browseToolStripMenuItem = new ToolStripMenuItem();
+            openFileDialog1 = new OpenFileDialog();
+            folderBrowserDialog1 = new FolderBrowserDialog();
+            backgroundWorker1 = new BackgroundWorker();
+
+            // Placeholder icons: the tree asks for image indexes up to 24.
+            imageList1.ImageSize = new Size(16, 16);
+            for (int i = 0; i < 25; i++)
+                imageList1.Images.Add(new Bitmap(16, 16));
+
+            // Folder tree
+            treeView1.CheckBoxes = true;
+            treeView1.HideSelection = false;
+            treeView1.ImageList = imageList1;
+            treeView1.SetBounds(8, 8, 300, 520);
+            treeView1.AfterSelect += tv_AfterSelect;
+
+            // Source
+            groupBox2.Text = "Source";
+            groupBox2.SetBounds(320, 4, 560, 172);
+            textBox1.SetBounds(10, 22, 330, 22);
+            button3.Text = "Browse...";
+            button3.SetBounds(345, 20, 75, 25);
+            button3.Click += BrowseButton_OnClick;
+            button1.Text = "Start";
+            button1.SetBounds(425, 20, 60, 25);
+            button1.Click += btnStart_Click;
+            button2.Text = "Load";
+            button2.SetBounds(490, 20, 60, 25);
+            button2.Click += btnLoad_Click;
+            radioButton1.Text = "Default location";
+            radioButton1.Checked = true;
+            radioButton1.SetBounds(10, 50, 130, 22);
+            radioButton2.Text = "Custom path";
+            radioButton2.SetBounds(145, 50, 110, 22);
+            checkBox2.Text = "Store databases";
+            checkBox2.SetBounds(260, 50, 130, 22);
+            checkBox4.Text = "PST/OST files";
+            checkBox4.SetBounds(395, 50, 130, 22);
+            label1.Text = "Custom path:";
+            label1.SetBounds(10, 76, 540, 18);
+            label1.Click += lblCustomPath_Click;
+            textBox3.SetBounds(10, 96, 430, 22);
+            button4.Text = "Stop scan";
+            button4.SetBounds(450, 94, 100, 25);
+            button4.Click += CmdConvertExit_OnClick;
+            linkLabel1.SetBounds(10, 124, 540, 18);
+            label3.Text = "Scanning folders...";
+            label3.Visible = false;
+            label3.SetBounds(10, 146, 200, 18);
+            progressBar2.Style = ProgressBarStyle.Marquee;
+            progressBar2.Visible = false;
+            progressBar2.SetBounds(220, 148, 200, 14);
+            groupBox2.Controls.AddRange(new Control[] { textBox1, button3, button1, button2, radioButton1, radioButton2,
+                checkBox2, checkBox4, label1, textBox3, button4, linkLabel1, label3, progressBar2 });
+
+            // Operation mode: index order as in cmbOperationMode_SelectedIndexChanged
+            comboBox1.DropDownStyle = ComboBoxStyle.DropDownList;
+            comboBox1.Items.AddRange(new object[] { "HTML", "MSG", "EML", "PDF", "TXT", "DOC", "DOCX", "RTF",
+                "MBOX (tar.gz)", "Thunderbird", "PST" });
+            comboBox1.SetBounds(320, 182, 200, 22);
+            comboBox1.SelectedIndexChanged += cmbOperationMode_SelectedIndexChanged;
+
+            // Output folder
+            label4.Text = "Output folder:";
+            label4.SetBounds(320, 212, 200, 18);
+            textBox2.SetBounds(320, 232, 400, 22);
+            textBox2.TextChanged += cb_textBox2_TextChanged;
+            button9.Text = "Default";
+            button9.SetBounds(725, 230, 75, 25);
+            button9.Click += SetSourceFolderBtn_Click;
+            label6.Text = "Default: a dated folder on the Desktop, or beside the source folder.";
+            label6.SetBounds(320, 258, 560, 18);
+            label5.SetBounds(320, 278, 560, 18);
+            label7.Text = "Output options:";
+            label7.SetBounds(320, 298, 200, 18);
+            panel1.SetBounds(320, 316, 560, 28);
+            checkBox1.Text = "Create a folder for each source";
+            checkBox1.SetBounds(0, 2, 250, 22);
+            checkBox1.CheckedChanged += cb_createFolder_CheckedChanged;
+            checkBox3.Text = "Save beside the source folder";
+            checkBox3.SetBounds(260, 2, 250, 22);
+            checkBox3.CheckedChanged += cb_extractToCurrentDir_CheckedChanged;
+            panel1.Controls.AddRange(new Control[] { checkBox1, checkBox3 });
+
+            // Folder list for PST files, shown in place of the output folder
+            groupBox1.Text = "Folder list";
+            groupBox1.Visible = false;
+            groupBox1.SetBounds(320, 208, 560, 176);
+            label8.Text = "One row per PST file: source folder, PST file name.";
+            label8.Visible = false;
+            label8.SetBounds(10, 18, 540, 18);
+            panel10.SetBounds(10, 38, 540, 100);
+            dataGridView1.Dock = DockStyle.Fill;
+            dataGridView1.CellContentClick += dgPstFileList_CellContentClick;
+            panel10.Controls.Add(dataGridView1);
+            label9.Text = "PST files are written to the output folder.";
+            label9.Visible = false;
+            label9.SetBounds(10, 144, 250, 18);
+            label10.Text = "Source: any folder.";
+            label10.SetBounds(10, 160, 120, 14);
+            label11.Text = "Name: without .pst";
+            label11.SetBounds(130, 160, 120, 14);
+            label12.Text = "Mailboxes below each source folder become PST folders.";
+            label12.Visible = false;
+            label12.SetBounds(270, 160, 280, 14);
+            button10.Text = "Build Folder Structure";
+            button10.SetBounds(400, 140, 150, 22);
+            button10.Click += btn_ContentList_Click;
+            groupBox1.Controls.AddRange(new Control[] { label8, panel10, label9, label10, label11, label12, button10 });
+
+            // Log, trial buttons, status and run buttons
+            rtbLog.ReadOnly = true;
+            rtbLog.SetBounds(320, 390, 560, 130);
+            button5.Text = "Buy Now";
+            button5.SetBounds(8, 530, 100, 25);
+            button6.Text = "Activate";
+            button6.SetBounds(112, 530, 100, 25);
+            label2.SetBounds(220, 534, 660, 18);
+            progressBar1.SetBounds(8, 562, 600, 20);
+            button7.Text = "Convert";
+            button7.SetBounds(620, 558, 125, 28);
+            button7.Click += ConvertButton_OnClick;
+            button8.Text = "Stop";
+            button8.SetBounds(755, 558, 125, 28);
+            button8.Click += btnStop_Click;
+
+            tabPage1.Text = "Convert";
+            tabPage1.Controls.AddRange(new Control[] { treeView1, groupBox2, comboBox1, label4, textBox2, button9, label6,
+                label5, label7, panel1, groupBox1, rtbLog, button5, button6, label2, progressBar1, button7, button8 });
+
+            // Help page
+            linkLabel2.Text = "Open the help file";
+            linkLabel2.SetBounds(20, 20, 300, 20);
+            linkLabel2.LinkClicked += lnkHelp_LinkClicked;
+            linkLabel3.Text = "Send feedback";
+            linkLabel3.SetBounds(20, 50, 300, 20);
+            linkLabel3.LinkClicked += llFeedback_LinkClicked;
+            button11.Text = "Help";
+            button11.SetBounds(20, 80, 100, 25);
+            button11.Click += btnHelp_Click;
+            button12.Text = "?";
+            button12.SetBounds(130, 80, 30, 25);
+            button12.Click += btnHelp_ClickQuestion;
+            tabPage2.Text = "Help";
+            tabPage2.Controls.AddRange(new Control[] { linkLabel2, linkLabel3, button11, button12 });
+
+            // Folder list options page; MainTab_SelectedIndexChanged looks for this tab text
+            checkBox7.Text = "All source folders";
+            checkBox7.SetBounds(20, 20, 250, 22);
+            checkBox7.CheckedChanged += cbAllSourceFolders_CheckedChanged;
+            checkBox5.Text = "Split PST files";
+            checkBox5.SetBounds(20, 50, 150, 22);
+            checkBox5.CheckedChanged += cbSplitPST_CheckedChanged;
+            comboBox2.DropDownStyle = ComboBoxStyle.DropDownList;
+            comboBox2.Items.AddRange(new object[] { "1 GB", "2 GB", "5 GB", "10 GB" });
+            comboBox2.Enabled = false;
+            comboBox2.SetBounds(180, 50, 120, 22);
+            comboBox2.SelectedIndexChanged += cbPSTFilesizeSelect_SelectedIndexChanged;
+            checkBox6.Text = "Convert only newer messages";
+            checkBox6.SetBounds(20, 80, 200, 22);
+            checkBox6.CheckedChanged += cbConvertOnlyNewer_CheckedChanged;
+            comboBox3.DropDownStyle = ComboBoxStyle.DropDownList;
+            comboBox3.Items.AddRange(new object[] { "1 week", "1 month", "3 months", "6 months", "1 year", "2 years", "5 years" });
+            comboBox3.Enabled = false;
+            comboBox3.SetBounds(230, 80, 120, 22);
+            comboBox3.SelectedIndexChanged += cmbConvertOnlyNewer_SelectedIndexChanged;
+            comboBox3.SelectedIndexChanged += cmbConvertOnlyNewer_SelectedIndexChanged1;
+            checkBox8.Text = "Attachment size";
+            checkBox8.SetBounds(20, 110, 200, 22);
+            checkBox8.CheckedChanged += AttachSize_CheckedChanged;
+            checkBox9.Text = "Create public folders";
+            checkBox9.SetBounds(20, 140, 200, 22);
+            checkBox9.CheckedChanged += cbCretePublicFolders_CheckedChanged;
+            checkBox10.Text = "Use commercial Exchange licence";
+            checkBox10.SetBounds(20, 170, 250, 22);
+            checkBox10.CheckedChanged += cbUseCommercialExchangeLicense_CheckedChanged;
+            button13.Text = "Options";
+            button13.SetBounds(20, 205, 100, 25);
+            button13.Click += btnOptions_Click;
+            button14.Text = "Exit";
+            button14.SetBounds(130, 205, 100, 25);
+            button14.Click += CmdConvertExit_OnClick1;
+            tabPage3.Text = "FolderDiagnosticsPage";
+            tabPage3.Controls.AddRange(new Control[] { checkBox7, checkBox5, comboBox2, checkBox6, comboBox3,
+                checkBox8, checkBox9, checkBox10, button13, button14 });
+
+            // Menus: the tab context menu, and the grid's browse menu
+            toolStripMenuItem1.Text = "Help";
+            toolStripMenuItem1.Click += helptoolStripMenuItem_Click;
+            toolStripMenuItem2.Text = "Folder list (PST files)";
+            toolStripMenuItem2.Click += folderDiagnosticsToolStripMenuItem_Click;
+            contextMenuStrip1.Items.AddRange(new ToolStripItem[] { toolStripMenuItem1, toolStripMenuItem2 });
+            browseToolStripMenuItem.Text = "Browse...";
+            browseToolStripMenuItem.Click += browseToolStripMenuItem_Click;
+            contextMenuStrip2.Items.Add(browseToolStripMenuItem);
+
+            openFileDialog1.Multiselect = true;
+            backgroundWorker1.DoWork += bgwFillTree_DoWork;
+
+            tabControlMain.Dock = DockStyle.Fill;
+            tabControlMain.ContextMenuStrip = contextMenuStrip1;
+            tabControlMain.TabPages.AddRange(new TabPage[] { tabPage1, tabPage2, tabPage3 });
+            tabControlMain.SelectedIndexChanged += MainTab_SelectedIndexChanged;
+
+            ClientSize = new Size(900, 620);
+            Controls.Add(tabControlMain);
+            FormClosing += MainWindow_Closing;
+        }
+    }
+}

@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Windows.Forms;
+using Aspose.Email.Storage.Mbox;
+using Aspose.Email.Storage.Pst;
+using MimeKit;
+
+namespace PSTConverterWizard
+{
+    public partial class MainWindow
+    {
+        /// <summary>
+        /// Converts the messages of one source into the output of iMode: a file (an mbox file or
+        /// one message) or a store-database folder node. The output folder is strDestination and
+        /// one sub-folder per segment of strAccountName. The four object arguments are not used.
+        /// </summary>
+        private void ReadFolderStructure(int iMode, PersonalStorage pstStorage, string strDestination, string strSourcePath,
+            string strSubFolder, object objFolder, object objStore, object objMessages, object objOptions,
+            string strAccountName, TreeNode node)
+        {
+            List<string> listMessageFiles = new List<string>();
+            bool blnMbox = false;
+            if (File.Exists(strSourcePath))
+            {
+                listMessageFiles.Add(strSourcePath);
+                using (StreamReader reader = new StreamReader(strSourcePath))
+                {
+                    char[] start = new char[5];
+                    blnMbox = reader.Read(start, 0, 5) == 5 && new string(start) == "From ";
+                }
+            }
+            else
+            {
+                foreach (StoreDBContainersTable table in listStoreDBContainers)
+                {
+                    if (node == null || table.hItemDB != node)
+                        continue;
+                    cb83a2e8f5d5776a159e643946ce5fd52.Clear();
+                    c938140f03ef5b9bda2c50cde2f785855.Clear();
+                    caf388fe6e30076f417ea218199eaf0aa.Clear();
+                    c0753a06c1a98e4dca6cef295fabc566b.Clear();
+                    StreamWriter swNone = null;
+                    string strDB = table.szDBPath.Substring(0, Math.Max(0, table.szDBPath.LastIndexOfAny(new[] { '\\', '/' }))) + "\\container.db";
+                    ConnectDB(strDB, ref swNone, table.szContainerID, true, strDB, 2);
+                    listMessageFiles.AddRange(cb83a2e8f5d5776a159e643946ce5fd52);
+                    break;
+                }
+            }
+            if (listMessageFiles.Count == 0)
+                return;
+
+            // The output folder: one level per segment of the account name, the last without its
+            // extension. Mode 12 writes that last segment as an mbox file, mode 25 as PST folders.
+            string strFolder = strDestination;
+            FolderInfo pstFolder = pstStorage == null ? null : pstStorage.RootFolder;
+            string[] arrSegments = strAccountName.Length == 0 ? new string[0] : strAccountName.Split('\\');
+            string strLastName = Path.GetFileNameWithoutExtension(strSourcePath.Replace('\\', Path.DirectorySeparatorChar));
+            for (int i = 0; i < arrSegments.Length; i++)
+            {
+                string strSegment = arrSegments[i];
+                if (i == arrSegments.Length - 1 && strSegment.LastIndexOf('.') > 0)
+                    strSegment = strSegment.Substring(0, strSegment.LastIndexOf('.'));
+                IsValidImapFolderNameCreation(ref strSegment);
+                if (i == arrSegments.Length - 1)
+                    strLastName = strSegment;
+                if (pstFolder != null)
+                    pstFolder = pstFolder.AddSubFolder(strSegment);
+                else if (i < arrSegments.Length - 1 || (iMode != 12 && iMode != 9))
+                    strFolder = strFolder + "\\" + strSegment;
+            }
+            if (pstFolder == null)
+                Directory.CreateDirectory(strFolder);
+
+            MboxrdStorageWriter mboxFile = null;
+            try
+            {
+                foreach (string strFile in listMessageFiles)
+                {
+                    using (FileStream stream = File.OpenRead(strFile))
+                    {
+                        MimeParser parser = new MimeParser(stream, blnMbox ? MimeFormat.Mbox : MimeFormat.Entity);
+                        do
+                        {
+                            if (Is_Stop_Conversion)
+                                return;
+                            MimeMessage message = parser.ParseMessage();
+                            intTotalNumberofMessage++;
+                            cdfe8cf62b2c34d08a3d2e18dab380efe("Converting message " + intTotalNumberofMessage + ": " + message.Subject, true);
+                            try
+                            {
+                                if (iMode == 25)
+                                    pstFolder.AddMessage(message);
+                                else if (iMode == 12)
+                                {
+                                    string strMboxFile = strFolder + "\\" + strLastName;
+                                    if (mboxWriter == null || c93611e87e88bbf88735837f7e628dbfb != strMboxFile)
+                                        OpenMboxWriter(strMboxFile);
+                                    mboxWriter.WriteMessage(message);
+                                }
+                                else if (iMode == 9)
+                                {
+                                    if (mboxFile == null)
+                                        mboxFile = new MboxrdStorageWriter(strFolder + "\\" + strLastName + ".mbox", false);
+                                    mboxFile.WriteMessage(message);
+                                }
+                                else
+                                    WriteMessageFile(iMode, message, strFolder);
+                            }
+                            catch (Exception ex)
+                            {
+                                WriteLog(strFile + ": " + message.Subject + ": " + ex.Message);
+                            }
+                        } while (blnMbox && !parser.IsEndOfStream);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                WriteLog(strSourcePath + ": " + ex.Message);
+            }
+            finally
+            {
+                if (mboxFile != null)
+                    mboxFile.Dispose();
+                if (iMode == 12 && mboxWriter != null)
+                {
+                    mboxWriter.Dispose();
+                    mboxWriter = null;
+                }
+            }
+        }
+
+        /// <summary>Writes one message as a file of the mode's format, named after its subject.</summary>
+        private void WriteMessageFile(int iMode, MimeMessage message, string strFolder)
+        {
+            string strName = message.Subject ?? string.Empty;
+            DecodeText(ref strName);
+            IsValidImapFolderNameCreation(ref strName);
+            if (strName.Length > 100)
+                strName = strName.Substring(0, 100);
+            if (strName.Length == 0)
+                strName = "No Subject";
+
+            string strExtension;
+            switch (iMode)
+            {
+                case 16: strExtension = ".html"; break;
+                case 17: strExtension = ".msg"; break;
+                case 18: strExtension = ".eml"; break;
+                case 19: strExtension = ".pdf"; break;
+                case 3: strExtension = ".txt"; break;
+                case 7: strExtension = ".doc"; break;
+                case 8: strExtension = ".docx"; break;
+                case 20: strExtension = ".rtf"; break;
+                default: return;
+            }
+            string strPath = strFolder + "\\" + strName + strExtension;
+            for (int i = 2; File.Exists(strPath); i++)
+                strPath = strFolder + "\\" + strName + " (" + i + ")" + strExtension;
+
+            if (iMode == 18)
+                message.WriteTo(strPath);
+            else if (iMode == 17)
+            {
+                using (MemoryStream eml = new MemoryStream())
+                using (FileStream msg = File.Create(strPath))
+                {
+                    message.WriteTo(eml);
+                    eml.Position = 0;
+                    MsgKit.Converter.ConvertEmlToMsg(eml, msg);
+                }
+            }
+            else if (iMode == 3)
+                File.WriteAllText(strPath, MessageHeaders(message, "\r\n") + "\r\n" + (message.TextBody ?? message.HtmlBody ?? string.Empty), Encoding.UTF8);
+            else
+            {
+                string strHtml = "<html><head><meta charset=\"utf-8\"><title>" + WebUtility.HtmlEncode(message.Subject ?? string.Empty) + "</title></head><body>\r\n"
+                    + "<p>" + MessageHeaders(message, "<br>\r\n") + "</p><hr>\r\n" + (message.HtmlBody ?? "<pre>" + WebUtility.HtmlEncode(message.TextBody ?? string.Empty) + "</pre>") + "\r\n</body></html>";
+                if (iMode == 16)
+                {
+                    File.WriteAllText(strPath, strHtml, Encoding.UTF8);
+                    return;
+                }
+                string strHtmlFile = Path.GetTempFileName();
+                try
+                {
+                    File.WriteAllText(strHtmlFile, strHtml, Encoding.UTF8);
+                    if (iMode == 19)
+                        pdfVision.ConvertHtmlFileToPdfFile(strHtmlFile, strPath);
+                    else
+                        useOffice.ConvertFile(strHtmlFile, strPath);
+                }
+                finally
+                {
+                    File.Delete(strHtmlFile);
+                }
+            }
+        }
+
+        /// <summary>From, To, Cc, Date and Subject lines; in HTML when strNewLine is a break tag.</summary>
+        private static string MessageHeaders(MimeMessage message, string strNewLine)
+        {
+            bool blnHtml = strNewLine != "\r\n";
+            StringBuilder sb = new StringBuilder();
+            string[,] arrHeaders = { { "From", message.From.ToString() }, { "To", message.To.ToString() }, { "Cc", message.Cc.ToString() },
+                { "Date", message.Date == DateTimeOffset.MinValue ? "" : message.Date.ToString("R") }, { "Subject", message.Subject ?? "" } };
+            for (int i = 0; i < arrHeaders.GetLength(0); i++)
+            {
+                if (arrHeaders[i, 1].Length == 0)
+                    continue;
+                sb.Append(blnHtml ? "<b>" + arrHeaders[i, 0] + ":</b> " + WebUtility.HtmlEncode(arrHeaders[i, 1]) : arrHeaders[i, 0] + ": " + arrHeaders[i, 1]);
+                sb.Append(strNewLine);
+            }
+            return sb.ToString();
+        }
+    }
+}
