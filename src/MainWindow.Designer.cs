@@ -186,6 +186,7 @@ namespace PSTConverterWizard
             comboBox1.DropDownStyle = ComboBoxStyle.DropDownList;
             comboBox1.Items.AddRange(new object[] { "HTML", "MSG", "EML", "PDF", "TXT", "DOC", "DOCX", "RTF",
                 "MBOX (tar.gz)", "Thunderbird", "PST" });
+            comboBox1.SelectedIndex = 0;
             comboBox1.SetBounds(320, 182, 200, 22);
             comboBox1.SelectedIndexChanged += cmbOperationMode_SelectedIndexChanged;
 

@@ -177,8 +177,8 @@ namespace PSTConverterWizard
                 File.WriteAllText(strPath, MessageHeaders(message, "\r\n") + "\r\n" + (message.TextBody ?? message.HtmlBody ?? string.Empty), Encoding.UTF8);
             else
             {
-                string strHtml = "<html><head><meta charset=\"utf-8\"><title>" + WebUtility.HtmlEncode(message.Subject ?? string.Empty) + "</title></head><body>\r\n"
-                    + "<p>" + MessageHeaders(message, "<br>\r\n") + "</p><hr>\r\n" + (message.HtmlBody ?? "<pre>" + WebUtility.HtmlEncode(message.TextBody ?? string.Empty) + "</pre>") + "\r\n</body></html>";
+                string strHtml = "<html><head><meta charset=\"utf-8\"><title>" + WebUtility.HtmlEncode(message.Subject ?? string.Empty) + "</title></head><body>"
+                    + "<p>" + MessageHeaders(message, "<br>") + "</p><hr>" + (message.HtmlBody ?? "<pre>" + WebUtility.HtmlEncode(message.TextBody ?? string.Empty) + "</pre>") + "</body></html>";
                 if (iMode == 16)
                 {
                     File.WriteAllText(strPath, strHtml, Encoding.UTF8);
