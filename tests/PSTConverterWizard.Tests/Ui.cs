@@ -55,8 +55,10 @@ namespace PSTConverterWizard.Tests
 
         public object Call(string name, params object[] arguments)
         {
-            return typeof(MainWindow).GetMethod(name, Members, null, Array.ConvertAll(arguments, a => a.GetType()), null)
-                .Invoke(Window, arguments);
+            foreach (MethodInfo method in typeof(MainWindow).GetMethods(Members))
+                if (method.Name == name && method.GetParameters().Length == arguments.Length)
+                    return method.Invoke(Window, arguments);
+            throw new MissingMethodException(nameof(MainWindow), name);
         }
 
         public void Click(string button)
