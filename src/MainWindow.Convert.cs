@@ -80,8 +80,14 @@ namespace PSTConverterWizard
             btnLoad.Enabled = false;
             threadConversion = new Thread(() =>
             {
-                conversion();
-                threadConversion = null;
+                try
+                {
+                    conversion();
+                }
+                finally
+                {
+                    threadConversion = null;
+                }
             });
             threadConversion.Start();
         }
@@ -117,36 +123,43 @@ namespace PSTConverterWizard
 
             StartConversion(() =>
             {
-                Directory.CreateDirectory(strOutput);
-                foreach (KeyValuePair<string, string> row in listRows)
+                try
                 {
-                    if (Is_Stop_Conversion)
-                        break;
-                    try
+                    Directory.CreateDirectory(strOutput);
+                    foreach (KeyValuePair<string, string> row in listRows)
                     {
-                        using (PersonalStorage pst = PersonalStorage.Create(strOutput + "\\" + row.Value + ".pst"))
+                        if (Is_Stop_Conversion)
+                            break;
+                        try
                         {
-                            foreach (string strMailbox in Directory.GetFiles(row.Key, "*", SearchOption.AllDirectories))
+                            using (PersonalStorage pst = PersonalStorage.Create(strOutput + "\\" + row.Value + ".pst"))
                             {
-                                string strFolder = strMailbox.Substring(row.Key.TrimEnd(Path.DirectorySeparatorChar).Length + 1);
-                                ReadFolderStructure(25, pst, strOutput, strMailbox, string.Empty, null, null, null, null,
-                                    strFolder.Replace(Path.DirectorySeparatorChar, '\\'), null);
+                                foreach (string strMailbox in Directory.GetFiles(row.Key, "*", SearchOption.AllDirectories))
+                                {
+                                    string strFolder = strMailbox.Substring(row.Key.TrimEnd(Path.DirectorySeparatorChar).Length + 1);
+                                    ReadFolderStructure(25, pst, strOutput, strMailbox, string.Empty, null, null, null, null,
+                                        strFolder.Replace(Path.DirectorySeparatorChar, '\\'), null);
+                                }
                             }
                         }
+                        catch (Exception ex)
+                        {
+                            WriteLog(row.Key + ": " + ex.Message);
+                        }
                     }
-                    catch (Exception ex)
-                    {
-                        WriteLog(row.Key + ": " + ex.Message);
-                    }
-                }
 
-                SaveLogFile(Constants.DestinationPathInformation + strOutput);
-                ResetConversionControls();
-                TopMostMessageBox.Show((Is_Stop_Conversion ? Constants.SuccessWebConversion : Constants.SuccessConversion) + strOutput, strProductName);
-                if (blnTrialVersion)
-                    TopMostMessageBox.Show(Constants.DemoConvertInformation, strProductName);
-                if (Directory.Exists(strOutput))
-                    Process.Start("explorer.exe", strOutput);
+                    SaveLogFile(Constants.DestinationPathInformation + strOutput);
+                    ResetConversionControls();
+                    TopMostMessageBox.Show((Is_Stop_Conversion ? Constants.SuccessWebConversion : Constants.SuccessConversion) + strOutput, strProductName);
+                    if (blnTrialVersion)
+                        TopMostMessageBox.Show(Constants.DemoConvertInformation, strProductName);
+                    if (Directory.Exists(strOutput))
+                        Process.Start("explorer.exe", strOutput);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message);
+                }
             });
         }
     }
