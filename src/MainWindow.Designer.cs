@@ -215,32 +215,32 @@ namespace PSTConverterWizard
             // Folder list for PST files, shown in place of the output folder
             groupBox1.Text = "Folder list";
             groupBox1.Visible = false;
-            groupBox1.SetBounds(320, 208, 560, 176);
+            groupBox1.SetBounds(320, 262, 560, 176);
             label8.Text = "One row per PST file: source folder, PST file name.";
             label8.Visible = false;
             label8.SetBounds(10, 18, 540, 18);
-            panel10.SetBounds(10, 38, 540, 100);
+            panel10.SetBounds(10, 36, 540, 84);
             dataGridView1.Dock = DockStyle.Fill;
             dataGridView1.CellContentClick += dgPstFileList_CellContentClick;
             panel10.Controls.Add(dataGridView1);
             label9.Text = "PST files are written to the output folder.";
             label9.Visible = false;
-            label9.SetBounds(10, 144, 250, 18);
+            label9.SetBounds(10, 122, 370, 16);
             label10.Text = "Source: any folder.";
-            label10.SetBounds(10, 160, 120, 14);
+            label10.SetBounds(10, 138, 120, 16);
             label11.Text = "Name: without .pst";
-            label11.SetBounds(130, 160, 120, 14);
+            label11.SetBounds(130, 138, 250, 16);
             label12.Text = "Mailboxes below each source folder become PST folders.";
             label12.Visible = false;
-            label12.SetBounds(270, 160, 280, 14);
+            label12.SetBounds(10, 154, 370, 16);
             button10.Text = "Build Folder Structure";
-            button10.SetBounds(400, 140, 150, 22);
+            button10.SetBounds(390, 124, 160, 28);
             button10.Click += btn_ContentList_Click;
             groupBox1.Controls.AddRange(new Control[] { label8, panel10, label9, label10, label11, label12, button10 });
 
             // Log, trial buttons, status and run buttons
             rtbLog.ReadOnly = true;
-            rtbLog.SetBounds(320, 390, 560, 130);
+            rtbLog.SetBounds(320, 444, 560, 78);
             button5.Text = "Buy Now";
             button5.SetBounds(8, 530, 100, 25);
             button6.Text = "Activate";

@@ -3,6 +3,7 @@
 // directory entry and each message an .eml entry in it, so that the program's folder and
 // message flow runs and its output can be read back.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using MimeKit;
@@ -12,10 +13,13 @@ namespace Aspose.Email.Storage.Pst
     public class PersonalStorage : IDisposable
     {
         readonly ZipArchive archive;
+        // Folder path -> number of messages in it.
+        readonly Dictionary<string, int> folders = new Dictionary<string, int>();
 
         PersonalStorage(string path)
         {
             archive = ZipFile.Open(path, ZipArchiveMode.Create);
+            folders[""] = 0;
             RootFolder = new FolderInfo(this, "");
         }
 
@@ -29,16 +33,20 @@ namespace Aspose.Email.Storage.Pst
 
         public FolderInfo RootFolder { get; private set; }
 
-        internal void AddEntry(string name, MimeMessage message)
+        internal void AddFolder(string path)
         {
-            ZipArchiveEntry entry = archive.CreateEntry(name);
-            using (Stream stream = entry.Open())
-                message.WriteTo(stream);
+            if (folders.ContainsKey(path))
+                return;
+            folders[path] = 0;
+            archive.CreateEntry(path + "/");
         }
 
-        internal void AddDirectory(string name)
+        internal void AddMessage(string path, MimeMessage message)
         {
-            archive.CreateEntry(name + "/");
+            int number = ++folders[path];
+            ZipArchiveEntry entry = archive.CreateEntry((path.Length == 0 ? "" : path + "/") + number.ToString("D5") + ".eml");
+            using (Stream stream = entry.Open())
+                message.WriteTo(stream);
         }
 
         public void Dispose()
@@ -51,7 +59,6 @@ namespace Aspose.Email.Storage.Pst
     {
         readonly PersonalStorage storage;
         readonly string path;
-        int messageCount;
 
         internal FolderInfo(PersonalStorage storage, string path)
         {
@@ -70,18 +77,17 @@ namespace Aspose.Email.Storage.Pst
             return path;
         }
 
+        /// <summary>The sub-folder of this name, made when it is not there yet.</summary>
         public FolderInfo AddSubFolder(string name)
         {
             string child = path.Length == 0 ? name : path + "/" + name;
-            storage.AddDirectory(child);
+            storage.AddFolder(child);
             return new FolderInfo(storage, child);
         }
 
         public void AddMessage(MimeMessage message)
         {
-            messageCount++;
-            string name = (path.Length == 0 ? "" : path + "/") + messageCount.ToString("D5") + ".eml";
-            storage.AddEntry(name, message);
+            storage.AddMessage(path, message);
         }
     }
 }
