@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Aspose.Email.Storage.Pst;
@@ -107,11 +108,10 @@ namespace PSTConverterWizard
         /// </summary>
         private bool IsValidImapFolderNameCreation(ref string strFolderName)
         {
-            string strValid = strFolderName;
-            foreach (char c in Path.GetInvalidFileNameChars())
-                strValid = strValid.Replace(c, '_');
-            strValid = strValid.Replace('\\', '_').Replace('/', '_').Replace(':', '_').Replace('*', '_')
-                .Replace('?', '_').Replace('"', '_').Replace('<', '_').Replace('>', '_').Replace('|', '_').Trim();
+            StringBuilder sbValid = new StringBuilder();
+            foreach (char c in strFolderName)
+                sbValid.Append(c < ' ' || "\\/:*?\"<>|".IndexOf(c) >= 0 ? '_' : c);
+            string strValid = sbValid.ToString().Trim();
             bool blnValid = strValid == strFolderName;
             strFolderName = strValid;
             return blnValid;

@@ -147,5 +147,20 @@ namespace PSTConverterWizard.Tests
                 Assert.Contains("broken.eml", File.ReadAllText(Path.Combine(logFolder, "log.txt")));
             }
         }
+
+        [Fact]
+        public void FileNamesAreMadeSafeAndNumberedWhenTaken()
+        {
+            string source = TestData.NewFolder();
+            TestData.WriteMbox(Path.Combine(source, "Inbox.mbox"),
+                TestData.Message("Re: plans/costs?", "a"), TestData.Message("Re: plans/costs?", "b"), TestData.Message("", "c"));
+            using (Ui ui = new Ui())
+            {
+                TreeTests.Load(ui, source);
+                string output = Convert(ui, "EML", Path.Combine(TestData.NewFolder(), "out"));
+
+                Assert.Equal(new[] { "No Subject.eml", "Re_ plans_costs_ (2).eml", "Re_ plans_costs_.eml" }, Files(output));
+            }
+        }
     }
 }
