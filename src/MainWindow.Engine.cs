@@ -53,7 +53,8 @@ namespace PSTConverterWizard
                 return;
 
             // The output folder: one level per segment of the account name, the last without its
-            // extension. Mode 12 writes that last segment as an mbox file, mode 25 as PST folders.
+            // extension. Modes 9 and 12 write the last segment as an mbox file; mode 25 makes the
+            // segments PST folders instead.
             string strFolder = strDestination;
             FolderInfo pstFolder = pstStorage == null ? null : pstStorage.RootFolder;
             string[] arrSegments = strAccountName.Length == 0 ? new string[0] : strAccountName.Split('\\');
