@@ -175,11 +175,11 @@ namespace PSTConverterWizard
                 }
             }
             else if (iMode == 3)
-                File.WriteAllText(strPath, MessageHeaders(message, "\r\n") + "\r\n" + (message.TextBody ?? message.HtmlBody ?? string.Empty), Encoding.UTF8);
+                File.WriteAllText(strPath, MessageHeaders(message, false) + "\r\n" + (message.TextBody ?? message.HtmlBody ?? string.Empty), Encoding.UTF8);
             else
             {
                 string strHtml = "<html><head><meta charset=\"utf-8\"><title>" + WebUtility.HtmlEncode(message.Subject ?? string.Empty) + "</title></head><body>"
-                    + "<p>" + MessageHeaders(message, "<br>") + "</p><hr>" + (message.HtmlBody ?? "<pre>" + WebUtility.HtmlEncode(message.TextBody ?? string.Empty) + "</pre>") + "</body></html>";
+                    + "<p>" + MessageHeaders(message, true) + "</p><hr>" + (message.HtmlBody ?? "<pre>" + WebUtility.HtmlEncode(message.TextBody ?? string.Empty) + "</pre>") + "</body></html>";
                 if (iMode == 16)
                 {
                     File.WriteAllText(strPath, strHtml, Encoding.UTF8);
@@ -201,10 +201,9 @@ namespace PSTConverterWizard
             }
         }
 
-        /// <summary>From, To, Cc, Date and Subject lines; in HTML when strNewLine is a break tag.</summary>
-        private static string MessageHeaders(MimeMessage message, string strNewLine)
+        /// <summary>The From, To, Cc, Date and Subject lines of a message, as text or as HTML.</summary>
+        private static string MessageHeaders(MimeMessage message, bool blnHtml)
         {
-            bool blnHtml = strNewLine != "\r\n";
             StringBuilder sb = new StringBuilder();
             string[,] arrHeaders = { { "From", message.From.ToString() }, { "To", message.To.ToString() }, { "Cc", message.Cc.ToString() },
                 { "Date", message.Date == DateTimeOffset.MinValue ? "" : message.Date.ToString("R") }, { "Subject", message.Subject ?? "" } };
@@ -213,7 +212,7 @@ namespace PSTConverterWizard
                 if (arrHeaders[i, 1].Length == 0)
                     continue;
                 sb.Append(blnHtml ? "<b>" + arrHeaders[i, 0] + ":</b> " + WebUtility.HtmlEncode(arrHeaders[i, 1]) : arrHeaders[i, 0] + ": " + arrHeaders[i, 1]);
-                sb.Append(strNewLine);
+                sb.Append(blnHtml ? "<br>" : "\r\n");
             }
             return sb.ToString();
         }

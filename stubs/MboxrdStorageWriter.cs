@@ -3,6 +3,7 @@
 // and one more '>' before every body line that starts with any number of '>' and "From ".
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using MimeKit;
@@ -23,13 +24,8 @@ namespace Aspose.Email.Storage.Mbox
 
         public void WriteMessage(MimeMessage message)
         {
-            string sender = "MAILER-DAEMON";
-            if (message.From.Mailboxes != null)
-                foreach (MailboxAddress address in message.From.Mailboxes)
-                {
-                    sender = address.Address;
-                    break;
-                }
+            MailboxAddress from = message.From.Mailboxes.FirstOrDefault();
+            string sender = from == null ? "MAILER-DAEMON" : from.Address;
             DateTimeOffset date = message.Date == DateTimeOffset.MinValue ? DateTimeOffset.Now : message.Date;
             string separator = "From " + sender + " " + date.UtcDateTime.ToString("ddd MMM dd HH:mm:ss yyyy", System.Globalization.CultureInfo.InvariantCulture) + "\n";
 
