@@ -48,7 +48,9 @@ namespace PSTConverterWizard
 
           string szParentContainerID = ContainersTable.szParentContainerID;
 
-          if (szParentContainerID != szRootFolder) continue;
+          // A container that already has its node is neither given another one nor walked again,
+          // so the walk ends even when a container's parent id is its own id.
+          if (szParentContainerID != szRootFolder || ContainersTable.hItemDB != null) continue;
 
           string szContainerID = ContainersTable.szContainerID;
 
@@ -147,8 +149,7 @@ namespace PSTConverterWizard
 
             oFolderNode = c2658ab1b711d9bfa9fed350a9ec6b363;
 
-            // Recording the node marks this container as assigned, which moves the starting point
-            // on the next call.
+            // Recording the node marks this container as assigned, so no later call adds it again.
             ContainersTable.hItemDB = oFolderNode;
           }
           else

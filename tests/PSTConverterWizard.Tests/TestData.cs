@@ -55,11 +55,13 @@ namespace PSTConverterWizard.Tests
         /// the message id, 1 its folder under Messages, 3 the container id), and each message is
         /// Messages\&lt;folder&gt;\&lt;id&gt;\Content.0.
         /// </summary>
-        public static void WriteStoreDatabase(string folder)
+        public const string ChildContainersFirst = "('3', '3', 'Inbox'), ('3', '3', 'Archive'), ('3', '', 'Mailbox')";
+
+        public static void WriteStoreDatabase(string folder, string containerRows = ChildContainersFirst)
         {
             Sql(Path.Combine(folder, "names.nsf"),
                 "CREATE TABLE Containers (idCnt TEXT, IDPath TEXT, Path TEXT, Cnt TEXT, DisplayName TEXT, Label TEXT, DTModifed TEXT, DTCreated TEXT)",
-                "INSERT INTO Containers (idCnt, IDPath, Cnt) VALUES ('3', '3', 'Inbox'), ('3', '3', 'Archive'), ('3', '', 'Mailbox')");
+                "INSERT INTO Containers (idCnt, IDPath, Cnt) VALUES " + containerRows);
             Sql(Path.Combine(folder, "container.db"),
                 "CREATE TABLE Emails (idEmail TEXT, DTReceivedDT TEXT, messageID TEXT, Path TEXT, idCnt INTEGER, Deleted INTEGER, MIMEShortHeader TEXT)",
                 "INSERT INTO Emails VALUES ('101', '2026a', '1', '3', 4, 0, 'h'), ('102', '2026b', '2', '3', 4, 0, 'h'), ('103', '2026c', '3', '3', 4, 0, 'h')");

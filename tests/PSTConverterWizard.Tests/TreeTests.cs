@@ -46,21 +46,28 @@ namespace PSTConverterWizard.Tests
             }
         }
 
-        [Fact]
-        public void StoreDatabaseLoadsItsContainersAsNestedNodes()
+        [Theory]
+        [InlineData(TestData.ChildContainersFirst, "Mailbox", "Archive")]
+        [InlineData("('3', '', 'Personal'), ('3', '3', 'Inbox'), ('3', '3', 'Sent Items')", "Personal", "Sent Items")]
+        public void StoreDatabaseLoadsEachContainerOnceAsNestedNodes(string containerRows, string rootLabel, string childLabel)
         {
             string source = TestData.NewFolder();
-            TestData.WriteStoreDatabase(source);
+            TestData.WriteStoreDatabase(source, containerRows);
 
             using (Ui ui = new Ui())
             {
                 Load(ui, source, storeDatabases: true);
 
+                // Every container id is "3", so the root container is the source node itself,
+                // Inbox sits under it and the other child under Inbox.
                 TreeNode top = ui.Get<TreeView>("treeView1").Nodes[0].Nodes[0];
-                Assert.Contains("Inbox", Children(top));
-                TreeNode inbox = top.Nodes.Cast<TreeNode>().First(n => n.Text == "Inbox");
-                Assert.Equal(new[] { "Archive" }, Children(inbox));
-                Assert.Same(top, ui.Get<System.Collections.Generic.LinkedList<MainWindow.StoreDBContainersTable>>("listStoreDBContainers").Last.Value.hItemDB);
+                TreeNode inbox = Assert.Single(top.Nodes.Cast<TreeNode>());
+                Assert.Equal("Inbox", inbox.Text);
+                TreeNode child = Assert.Single(inbox.Nodes.Cast<TreeNode>());
+                Assert.Equal(childLabel, child.Text);
+                Assert.Empty(child.Nodes);
+                var containers = ui.Get<System.Collections.Generic.LinkedList<MainWindow.StoreDBContainersTable>>("listStoreDBContainers");
+                Assert.Same(top, containers.Single(c => c.szLabel == rootLabel).hItemDB);
             }
         }
 
