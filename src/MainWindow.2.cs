@@ -34,7 +34,7 @@ namespace PSTConverterWizard
                         ThreadMainActivities.Suspend();
                 string messageBoxText = "Are you sure, you would like to abort the current process?";
                 string caption = strProductName;
-                MessageBoxButtons button = MessageBoxButtons.OK;
+                MessageBoxButtons button = MessageBoxButtons.YesNo;
                 DialogResult dResult;
 
                 DialogResult result = MessageBox.Show(
@@ -42,9 +42,11 @@ namespace PSTConverterWizard
                 caption,
                 button,
                 MessageBoxIcon.Warning);
-                Is_Stop_Conversion = true;
-                // This resumes the worker once the box is closed, and the stop flag set above ends
-                // its run. The IsAlive check skips the call if the thread has already finished.
+                if (result == DialogResult.Yes)
+                    Is_Stop_Conversion = true;
+                // This resumes the worker once the box is closed. After Yes the stop flag set above
+                // ends its run; after No it goes on. The IsAlive check skips the call if the thread
+                // has already finished.
                 if (ThreadMainActivities != null)
                     if (ThreadMainActivities.IsAlive == true)
                         ThreadMainActivities.Resume();

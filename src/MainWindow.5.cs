@@ -22,8 +22,8 @@ namespace PSTConverterWizard
             {
                 // srcMboxFiles, srcFoldersList and srchItemDB are read with the same index, so all
                 // three must stay the same length and in the same order. A shorter srcFoldersList
-                // or srchItemDB throws inside the per-item try, and that item is skipped without
-                // notice.
+                // or srchItemDB throws inside the per-item try, and that item is logged, shown and
+                // skipped.
                 for (int i = 0; i < srcMboxFiles.Count; i++)
                 {
                     try
@@ -96,10 +96,9 @@ namespace PSTConverterWizard
                                     {
                                         string extension = strSourceInnerPath.Substring(strSourceInnerPath.Length - 5, 5);
                                         // The test is case-sensitive, so ".MBOX" stays in the
-                                        // folder name. Replace removes every ".mbox" in the
-                                        // relative path, not only the trailing one.
+                                        // folder name. Only the trailing ".mbox" is cut.
                                         if (extension == ".mbox")
-                                            strSourceInnerPath = strSourceInnerPath.Replace(".mbox", "");
+                                            strSourceInnerPath = strSourceInnerPath.Substring(0, strSourceInnerPath.Length - 5);
                                     }
                                 }
                                 catch
@@ -185,8 +184,10 @@ namespace PSTConverterWizard
                         // exception ends only this item.
                         ReadFolderStructure(16, null, strDestDir, srcFoldersList[i].ToString(), "", null, null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        WriteLog(srcMboxFiles[i] + ": " + ex.Message);
+                        MessageBox.Show(srcMboxFiles[i] + ": " + ex.Message);
                     }
                 }
 
@@ -331,7 +332,7 @@ namespace PSTConverterWizard
                                     {
                                         string extension = strSourceInnerPath.Substring(strSourceInnerPath.Length - 5, 5);
                                         if (extension == ".mbox")
-                                            strSourceInnerPath = strSourceInnerPath.Replace(".mbox", "");
+                                            strSourceInnerPath = strSourceInnerPath.Substring(0, strSourceInnerPath.Length - 5);
                                     }
                                 }
                                 catch
@@ -391,8 +392,10 @@ namespace PSTConverterWizard
                         // index i.
                         ReadFolderStructure(17, null, strDestDir, srcFoldersList[i].ToString(), "", null, null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        WriteLog(srcMboxFiles[i] + ": " + ex.Message);
+                        MessageBox.Show(srcMboxFiles[i] + ": " + ex.Message);
                     }
                 }
 
@@ -511,7 +514,7 @@ namespace PSTConverterWizard
                                     {
                                         string extension = strSourceInnerPath.Substring(strSourceInnerPath.Length - 5, 5);
                                         if (extension == ".mbox")
-                                            strSourceInnerPath = strSourceInnerPath.Replace(".mbox", "");
+                                            strSourceInnerPath = strSourceInnerPath.Substring(0, strSourceInnerPath.Length - 5);
                                     }
                                 }
                                 catch
@@ -569,8 +572,10 @@ namespace PSTConverterWizard
                         // Mode 18 selects the output format for this item.
                         ReadFolderStructure(18, null, strDestDir, srcFoldersList[i].ToString(), "", null, null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        WriteLog(srcMboxFiles[i] + ": " + ex.Message);
+                        MessageBox.Show(srcMboxFiles[i] + ": " + ex.Message);
                     }
                 }
 
@@ -690,7 +695,7 @@ namespace PSTConverterWizard
                                     {
                                         string extension = strSourceInnerPath.Substring(strSourceInnerPath.Length - 5, 5);
                                         if (extension == ".mbox")
-                                            strSourceInnerPath = strSourceInnerPath.Replace(".mbox", "");
+                                            strSourceInnerPath = strSourceInnerPath.Substring(0, strSourceInnerPath.Length - 5);
                                     }
                                 }
                                 catch
@@ -747,8 +752,10 @@ namespace PSTConverterWizard
                         // Mode 19 selects the output format for this item.
                         ReadFolderStructure(19, null, strDestDir, srcFoldersList[i].ToString(), "", null, null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        WriteLog(srcMboxFiles[i] + ": " + ex.Message);
+                        MessageBox.Show(srcMboxFiles[i] + ": " + ex.Message);
                     }
                 }
 

@@ -18,8 +18,8 @@ namespace PSTConverterWizard
             try
             {
                 // This loop converts one source file per pass. It stops early once
-                // ceaa864cd53da322ff6056a3da1d38058 is set. Any failure inside a pass is
-                // swallowed, so one bad file does not stop the rest.
+                // ceaa864cd53da322ff6056a3da1d38058 is set. Any failure inside a pass is logged
+                // and shown, and one bad file does not stop the rest.
                 for (int index = 0; index < srcMboxFiles.Count; index++)
                 {
                     if (ceaa864cd53da322ff6056a3da1d38058)
@@ -98,10 +98,10 @@ namespace PSTConverterWizard
                                     {
                                         string extn = iface_name.Substring((iface_name.Length - 5), 5);
                                         // This compares only the last five characters, and the
-                                        // match is case-sensitive. Replace then removes every
-                                        // ".tbox" in the path, not only the trailing one.
+                                        // match is case-sensitive. Only the trailing ".tbox" is
+                                        // then cut.
                                         if (extn == ".tbox")
-                                            iface_name = iface_name.Replace(".tbox", "");
+                                            iface_name = iface_name.Substring(0, iface_name.Length - 5);
                                     }
                                 }
                                 catch
@@ -190,8 +190,11 @@ namespace PSTConverterWizard
                         ReadFolderStructure((int)ConversionSource.HTML, null, root_folder, srcFoldersList[index].ToString(), string.Empty, null, null, null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[index] as TreeNode);
                         #endregion
                     }
-                    catch
-                    { }
+                    catch (System.Exception ex)
+                    {
+                        WriteLog(srcMboxFiles[index] + ": " + ex.Message);
+                        MessageBox.Show(srcMboxFiles[index] + ": " + ex.Message);
+                    }
 
                 }
 
@@ -285,7 +288,7 @@ namespace PSTConverterWizard
             {
                 // Same flow as HTML, but ConversionSource.MSG is passed to ReadFolderStructure.
                 // Each pass handles one source file and stops early when
-                // ceaa864cd53da322ff6056a3da1d38058 is set. Failures in a pass are swallowed.
+                // ceaa864cd53da322ff6056a3da1d38058 is set. Failures in a pass are logged and shown.
                 for (int i = 0; i < srcMboxFiles.Count; i++)
                 {
                     if (ceaa864cd53da322ff6056a3da1d38058)
@@ -344,7 +347,7 @@ namespace PSTConverterWizard
                                     {
                                         string extn = iface_name.Substring((iface_name.Length - 5), 5);
                                         if (extn == ".tbox")
-                                            iface_name = iface_name.Replace(".tbox", "");
+                                            iface_name = iface_name.Substring(0, iface_name.Length - 5);
                                     }
                                 }
                                 catch
@@ -412,8 +415,11 @@ namespace PSTConverterWizard
 
                         #endregion
                     }
-                    catch
-                    { }
+                    catch (System.Exception ex)
+                    {
+                        WriteLog(srcMboxFiles[i] + ": " + ex.Message);
+                        MessageBox.Show(srcMboxFiles[i] + ": " + ex.Message);
+                    }
                 }
                 string _info = string.Empty;
 
@@ -547,7 +553,7 @@ namespace PSTConverterWizard
                                     {
                                         string extn = iface_name.Substring((iface_name.Length - 5), 5);
                                         if (extn == ".tbox")
-                                            iface_name = iface_name.Replace(".tbox", "");
+                                            iface_name = iface_name.Substring(0, iface_name.Length - 5);
                                     }
                                 }
                                 catch
@@ -613,8 +619,11 @@ namespace PSTConverterWizard
                         ReadFolderStructure((int)ConversionSource.EML, null, root_folder, srcFoldersList[i].ToString(), string.Empty, null, null, null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i] as TreeNode);
                         #endregion
                     }
-                    catch
-                    { }
+                    catch (System.Exception ex)
+                    {
+                        WriteLog(srcMboxFiles[i] + ": " + ex.Message);
+                        MessageBox.Show(srcMboxFiles[i] + ": " + ex.Message);
+                    }
                 }
 
                 string _info = string.Empty;
@@ -763,7 +772,7 @@ namespace PSTConverterWizard
                                     {
                                         string extn = iface_name.Substring((iface_name.Length - 5), 5);
                                         if (extn == ".tbox")
-                                            iface_name = iface_name.Replace(".tbox", "");
+                                            iface_name = iface_name.Substring(0, iface_name.Length - 5);
                                     }
                                 }
                                 catch
@@ -829,8 +838,11 @@ namespace PSTConverterWizard
                         ReadFolderStructure((int)ConversionSource.PDF, null, root_folder, srcFoldersList[i].ToString(), string.Empty, null, null, null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i] as TreeNode);
                         #endregion
                     }
-                    catch
-                    { }
+                    catch (System.Exception ex)
+                    {
+                        WriteLog(srcMboxFiles[i] + ": " + ex.Message);
+                        MessageBox.Show(srcMboxFiles[i] + ": " + ex.Message);
+                    }
                 }
 
                 string _info = string.Empty;

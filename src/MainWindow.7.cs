@@ -104,14 +104,13 @@ namespace PSTConverterWizard
                                 {
                                     src = srcMboxFiles[i].ToString().Substring(strMboxDir1Length + 1);
                                     // The suffix test only runs for relative paths longer than 5
-                                    // characters. When the last 5 characters match, Replace
-                                    // removes every occurrence of that text in the path, not only
-                                    // the ending.
+                                    // characters. When the last 5 characters match, only that
+                                    // ending is cut.
                                     if (src.Length > 5)
                                     {
                                         string sb = src.Substring(src.Length - 5, 5);
                                         if (sb == (A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(25340)))
-                                            src = src.Replace(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(25340), "");
+                                            src = src.Substring(0, src.Length - 5);
                                     }
                                 }
                                 catch
@@ -187,12 +186,16 @@ namespace PSTConverterWizard
 
 
 
-                        // Any exception for this item is swallowed by the catch below, so one
-                        // failing mailbox does not stop the others.
+                        // Any exception for this item is logged and shown by the catch below, and
+                        // one failing mailbox does not stop the others.
                         ReadFolderStructure(7, null, localFile1, srcFoldersList[i].ToString(), "", null, null, null, null,
                         c1020c26cef969824877f6e85817574ff, srchItemDB[i]);
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        WriteLog(srcMboxFiles[i] + ": " + ex.Message);
+                        MessageBox.Show(srcMboxFiles[i] + ": " + ex.Message);
+                    }
                 }
 
                 try
@@ -351,9 +354,9 @@ namespace PSTConverterWizard
                                     {
                                         string sb = src.Substring(src.Length - 5, 5);
                                         // This only applies to paths longer than 5 characters, and
-                                        // Replace strips every occurrence of the text.
+                                        // only the ending is cut.
                                         if (sb == (A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(25340)))
-                                            src = src.Replace(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(25340), "");
+                                            src = src.Substring(0, src.Length - 5);
                                     }
                                 }
                                 catch
@@ -412,7 +415,11 @@ namespace PSTConverterWizard
                         ReadFolderStructure(8, null, localFile1, srcFoldersList[i].ToString(), "", null, null,
                         null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i]);
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        WriteLog(srcMboxFiles[i] + ": " + ex.Message);
+                        MessageBox.Show(srcMboxFiles[i] + ": " + ex.Message);
+                    }
                 }
 
                 try
@@ -559,9 +566,9 @@ namespace PSTConverterWizard
                                     {
                                         string sb = src.Substring(src.Length - 5, 5);
                                         // The suffix is only tested when the path is longer than 5
-                                        // characters. Replace then removes every occurrence.
+                                        // characters. Only the ending is then cut.
                                         if (sb == (A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(25340)))
-                                            src = src.Replace(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(25340), "");
+                                            src = src.Substring(0, src.Length - 5);
                                     }
                                 }
                                 catch
@@ -616,11 +623,15 @@ namespace PSTConverterWizard
                         }
 
                         // The lists are indexed by the same i, and errors for this one mailbox are
-                        // swallowed.
+                        // logged and shown.
                         ReadFolderStructure(20, null, localFile1, srcFoldersList[i].ToString(), "", null, null,
                         null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i]);
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        WriteLog(srcMboxFiles[i] + ": " + ex.Message);
+                        MessageBox.Show(srcMboxFiles[i] + ": " + ex.Message);
+                    }
                 }
 
                 try

@@ -69,7 +69,7 @@ namespace PSTConverterWizard
                                         // they are.
                                         string strCheckFor = strOutputFolder.Substring(strOutputFolder.Length - 5, 5);
                                         if (strCheckFor == Strings.GetString(25340))
-                                            strOutputFolder = strOutputFolder.Replace(Strings.GetString(25340), "");
+                                            strOutputFolder = strOutputFolder.Substring(0, strOutputFolder.Length - 5);
                                     }
                                 }
                                 catch
@@ -139,15 +139,16 @@ namespace PSTConverterWizard
                         }
                         // srcFoldersList and srchItemDB are read with the same index as
                         // srcMboxFiles, so the three lists must stay in the same order and have
-                        // the same length. Any exception for one file is swallowed and the loop
-                        // goes on to the next file.
+                        // the same length. Any exception for one file is logged and shown, and the
+                        // loop goes on to the next file.
                         ReadFolderStructure(9, null, destinationFilePath, srcFoldersList[i].ToString(), string.Empty, null
                                                 , null, null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i]);
                     
                     }
-                    catch
+                    catch (Exception ex)
                     {
-                        // Skip the file
+                        WriteLog(srcMboxFiles[i] + ": " + ex.Message);
+                        MessageBox.Show(srcMboxFiles[i] + ": " + ex.Message);
                     }
                 }
                 try
@@ -286,7 +287,7 @@ namespace PSTConverterWizard
                             {
                                 strOutputFolder = srcMboxFiles[i].ToString().Substring(strSourceDirectory.Length + 1);
                                 if (strOutputFolder.Length > 5 && strOutputFolder.Substring(strOutputFolder.Length - 5, 5) == Strings.GetString(25340))
-                                    strOutputFolder = strOutputFolder.Replace(Strings.GetString(25340), "");
+                                    strOutputFolder = strOutputFolder.Substring(0, strOutputFolder.Length - 5);
                             }
                             catch
                             {
@@ -322,9 +323,10 @@ namespace PSTConverterWizard
                         ReadFolderStructure(3, null, destinationFilePath, srcFoldersList[i].ToString(), string.Empty, null
                                                 , null, null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i]);
                     }
-                    catch
+                    catch (Exception ex)
                     {
-                        // Skip the file
+                        WriteLog(srcMboxFiles[i] + ": " + ex.Message);
+                        MessageBox.Show(srcMboxFiles[i] + ": " + ex.Message);
                     }
                 }
 
@@ -412,7 +414,7 @@ namespace PSTConverterWizard
                             {
                                 strOutputFolder = srcMboxFiles[i].ToString().Substring(iLength + 1);
                                 if (strOutputFolder.Length > 5 && strOutputFolder.Substring(strOutputFolder.Length - 5, 5) == Strings.GetString(25340))
-                                    strOutputFolder = strOutputFolder.Replace(Strings.GetString(25340), "");
+                                    strOutputFolder = strOutputFolder.Substring(0, strOutputFolder.Length - 5);
                             }
                             catch
                             {
@@ -469,9 +471,10 @@ namespace PSTConverterWizard
                         ReadFolderStructure(12, null, destinationFilePath, srcFoldersList[i].ToString(), string.Empty, null
                                                 , null, null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i]);
                     }
-                    catch
+                    catch (Exception ex)
                     {
-                        // Skip the file
+                        WriteLog(srcMboxFiles[i] + ": " + ex.Message);
+                        MessageBox.Show(srcMboxFiles[i] + ": " + ex.Message);
                     }
                 }
 

@@ -71,7 +71,10 @@ namespace PSTConverterWizard
             StartConversion(conversion);
         }
 
-        /// <summary>Runs a conversion on threadConversion, which is cleared when it ends.</summary>
+        /// <summary>
+        /// Runs a conversion on threadConversion. The thread and the stop flag are cleared when it
+        /// ends, so a stopped run does not cut short the next store-database load.
+        /// </summary>
         private void StartConversion(MethodInvoker conversion)
         {
             Is_Stop_Conversion = false;
@@ -86,6 +89,7 @@ namespace PSTConverterWizard
                 }
                 finally
                 {
+                    Is_Stop_Conversion = false;
                     threadConversion = null;
                 }
             });

@@ -93,17 +93,20 @@ namespace PSTConverterWizard.Tests
             }
         }
 
-        [Fact]
-        public void StopButtonSetsTheStopFlagOfTheRunningConversion()
+        [Theory]
+        [InlineData(DialogResult.Yes, true)]
+        [InlineData(DialogResult.No, false)]
+        public void StopButtonSetsTheStopFlagOfTheRunningConversionOnYes(DialogResult answer, bool stopped)
         {
             using (Ui ui = new Ui())
             {
                 Thread worker = new Thread(() => Thread.Sleep(Timeout.Infinite)) { IsBackground = true };
                 worker.Start();
                 ui.Set("threadConversion", worker);
+                ui.Answer = answer;
                 ui.Click("button8");
 
-                Assert.True(ui.Get<bool>("Is_Stop_Conversion"));
+                Assert.Equal(stopped, ui.Get<bool>("Is_Stop_Conversion"));
                 Assert.Equal(1, ui.DialogCount);
             }
         }
@@ -145,6 +148,26 @@ namespace PSTConverterWizard.Tests
 
                 Assert.Equal(new[] { "Good one.eml" }, Files(output));
                 Assert.Contains("broken.eml", File.ReadAllText(Path.Combine(logFolder, "log.txt")));
+            }
+        }
+
+        [Fact]
+        public void FolderThatFailsIsLoggedAndShownBeforeTheSummary()
+        {
+            string logFolder = TestData.NewFolder();
+            string blocker = Path.Combine(TestData.NewFolder(), "blocker");
+            TestData.WriteFile(blocker, "a file where the output folder should go");
+            using (Ui ui = new Ui())
+            {
+                ui.Set("m_sTempFilesPath", logFolder);
+                TreeTests.Load(ui, MakeSource());
+                Convert(ui, "HTML", Path.Combine(blocker, "out"));
+
+                // One box for each of the two failed sources, then the summary and the trial notice.
+                Assert.Equal(4, ui.DialogCount);
+                string log = File.ReadAllText(Path.Combine(logFolder, "log.txt"));
+                Assert.Contains("Inbox.mbox: ", log);
+                Assert.Contains("single.eml: ", log);
             }
         }
 
