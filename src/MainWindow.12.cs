@@ -101,15 +101,14 @@ namespace PSTConverterWizard
 								}
 								// The length test keeps the 5-character Substring in range. For
 								// example, "mail.box.lock" becomes "mail.box" so the name checks
-								// below can match. Replace removes every ".lock", not just the
-								// last one.
+								// below can match. Only the trailing ".lock" is cut.
 								if (strChildName.Length > 5)
 								{
 									string strExtention = strChildName.Substring(strChildName.Length - 5, 5);
 									if (strExtention == ".lock")
-										strChildName = strChildName.Replace(".lock", "");
+										strChildName = strChildName.Substring(0, strChildName.Length - 5);
 								}
-								if (fileName.ToLower().EndsWith(".pst") || fileName.ToLower().EndsWith(".ost"))
+								if (string.Compare(strChildName, "priv1.stm", true) == 0 || string.Compare(strChildName, "priv.edb", true) == 0 || string.Compare(strChildName, "mail.box", true) == 0)
 								{
 									// The lists are reset for each store file, so only the last
 									// store's entries remain after the loop.
@@ -146,8 +145,8 @@ namespace PSTConverterWizard
 								}
 								else
 								{
-									// Files that do not end in .pst or .ost get a plain node with
-									// image indexes 19 and 20.
+									// Every other file, .pst and .ost files too, gets a plain node
+									// with image indexes 19 and 20.
 									this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), tnTopNode, strChildName, 19, 20);
 									this.c2658ab1b711d9bfa9fed350a9ec6b363.Tag = strChildName;
 									tnChildNode = this.c2658ab1b711d9bfa9fed350a9ec6b363;
@@ -181,8 +180,8 @@ namespace PSTConverterWizard
 				{
 					TreeNode tn = nodes.Add(ParentFolder, value);
 					// IndexOf must return 0, so the container class has to begin with
-					// "ipf.appointment" exactly as written.
-					if (value.ToLower().Trim().Contains("exchange top of information store") || !(folderInfo.ContainerClass.IndexOf("ipf.appointment", 0) != 0))
+					// "ipf.appointment", in any case.
+					if (value.ToLower().Trim().Contains("exchange top of information store") || !(folderInfo.ContainerClass.IndexOf("ipf.appointment", 0, StringComparison.OrdinalIgnoreCase) != 0))
 					{
 						nodes[nodes.Count - 1].ImageIndex = 3;
 					}

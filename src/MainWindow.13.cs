@@ -172,9 +172,8 @@ namespace PSTConverterWizard
 					}
 					else
 					{
-						// The test is <= 0, so a match at index 0 counts as absent. Only text that
-						// has the marker after its first character takes this path.
-						notFound = text.IndexOf(strings.Get(25726), 0) <= 0;
+						// Text that holds this marker anywhere, at index 0 too, takes this path.
+						notFound = text.IndexOf(strings.Get(25726), 0) < 0;
 						if (!notFound)
 						{
 							// Most right-hand values in this table are the same StringTable

@@ -72,6 +72,48 @@ namespace PSTConverterWizard.Tests
         }
 
         [Fact]
+        public void StoreDatabaseLoadsWholeAfterAStoppedConversion()
+        {
+            string source = TestData.NewFolder();
+            TestData.WriteStoreDatabase(source);
+
+            using (Ui ui = new Ui())
+            {
+                // An EML run that is stopped before its first folder, as Stop answered Yes does.
+                ui.Set("srcMboxFiles", new System.Collections.ArrayList());
+                ui.Get<TextBox>("txtBrowseDestinationDirectory").Text = Path.Combine(TestData.NewFolder(), "out");
+                ui.Call("StartConversion", (MethodInvoker)(() => { ui.Set("Is_Stop_Conversion", true); ui.Call("EML"); }));
+                ui.WaitForConversion();
+                Load(ui, source, storeDatabases: true);
+
+                TreeNode top = ui.Get<TreeView>("treeView1").Nodes[0].Nodes[0];
+                Assert.Equal(new[] { "Inbox" }, Children(top));
+            }
+        }
+
+        [Fact]
+        public void PickedStoreDatabaseFileLoadsItsContainers()
+        {
+            string source = TestData.NewFolder();
+            TestData.Sql(Path.Combine(source, "priv1.stm"),
+                "CREATE TABLE Containers (idCnt TEXT, IDPath TEXT, Path TEXT, Cnt TEXT, DisplayName TEXT, Label TEXT, DTModifed TEXT, DTCreated TEXT)",
+                "INSERT INTO Containers (idCnt, IDPath, Cnt) VALUES ('3', '', 'Personal'), ('3', '3', 'Inbox')");
+
+            using (Ui ui = new Ui())
+            {
+                // What Browse leaves after the file was picked in its dialog.
+                ui.Set("c73487255c8e2a63dd5cdde9a9d467fa9", true);
+                ui.Get<OpenFileDialog>("openFileDialog1").FileName = Path.Combine(source, "priv1.stm");
+                ui.Get<TextBox>("txtPSTPath").Text = source;
+                ui.Click("btnLoad");
+                ui.WaitFor(() => !ui.Get<BackgroundWorker>("backgroundWorker1").IsBusy);
+
+                TreeNode top = ui.Get<TreeView>("treeView1").Nodes[0].Nodes[0];
+                Assert.Equal(new[] { "Inbox" }, Children(top));
+            }
+        }
+
+        [Fact]
         public void MissingSourceGivesOnlyMachineAndSourceNodes()
         {
             string source = Path.Combine(TestData.NewFolder(), "missing");
