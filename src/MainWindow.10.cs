@@ -86,6 +86,7 @@ namespace PSTConverterWizard
                   }
                 }
                 catch { }
+                oRegKey.Close();
               }
             }
           }

@@ -11,8 +11,8 @@ public partial class MainWindow : Form
     /// Picks one of three paths from the file name at the end of strDBPath. "container.db" with
     /// giIncredimailReadDb == 2 lists folders or collects message content files. "container.rdf"
     /// writes every live message as event text to FinalStream. Any other name reopens
-    /// strSourcePath. Errors during a query are swallowed. Only a failed Open, or a failed folder
-    /// listing, returns false; every other path returns true.
+    /// strSourcePath. A failed Open, a failed folder listing, and a failed Emails query return
+    /// false; an error while matching a folder by file name is swallowed.
     /// </summary>
     public bool ConnectDB(string strDBPath, ref StreamWriter FinalStream, string strContainerID, bool blHeadersData, string strSourcePath, int giIncredimailReadDb)
     {
@@ -43,7 +43,8 @@ public partial class MainWindow : Form
                     }
                     catch (Exception)
                     {
-                        // A failed open returns false without closing dbCon.
+                        // A failed open disposes dbCon and returns false.
+                        dbCon.Dispose();
                         return false;
                     }
                     if (blHeadersData)
@@ -168,15 +169,19 @@ public partial class MainWindow : Form
                             }
                             // When no start values were gathered, the first content path is
                             // dropped. That path belongs to the newest row, because of the DESC
-                            // order. The index list keeps all of its entries, so afterwards it is
-                            // one longer than the path list.
+                            // order. Its index is dropped with it, so the two lists stay in step.
                             if ((this.caf388fe6e30076f417ea218199eaf0aa.Count == 0) && (this.cb83a2e8f5d5776a159e643946ce5fd52.Count > 0))
                             {
                                 this.cb83a2e8f5d5776a159e643946ce5fd52.RemoveAt(0);
+                                this.c938140f03ef5b9bda2c50cde2f785855.RemoveAt(0);
                             }
                         }
                         catch (Exception)
                         {
+                            // A failed query closes dbCon and returns false. What was read
+                            // before the failure stays in the lists.
+                            dbCon.Close();
+                            return false;
                         }
                     }
                     else
@@ -258,8 +263,9 @@ public partial class MainWindow : Form
                         }
                         catch (Exception)
                         {
-                            // A failure while listing folders returns false without closing dbCon.
+                            // A failure while listing folders closes dbCon and returns false.
                             // Entries already appended stay in the list.
+                            dbCon.Close();
                             return false;
                         }
                     }
@@ -296,6 +302,7 @@ public partial class MainWindow : Form
                 }
                 catch (Exception)
                 {
+                    rdfCon.Dispose();
                     return false;
                 }
                 try
@@ -472,10 +479,9 @@ public partial class MainWindow : Form
                                 eventText = (eventText + "NAME:") + extraValue;
                                 eventText = eventText + "\r\n";
                             }
-                            // hh is a 12-hour clock in local time, with no AM/PM. Times in the
-                            // morning and the afternoon can therefore give the same text. Messages
-                            // written within the same second also share one X-UID.
-                            string stamp = DateTime.Now.ToString("yyyyMMdd'T'hhmmss'Z'");
+                            // The stamp is the UTC time on a 24-hour clock, as its Z says. Messages
+                            // written within the same second share one X-UID.
+                            string stamp = DateTime.UtcNow.ToString("yyyyMMdd'T'HHmmss'Z'");
                             eventText = (eventText + "X-UID:") + stamp;
                             eventText = eventText + "\r\n";
                             eventText = (eventText + "END:VEVENT") + "\r\n";
@@ -487,6 +493,9 @@ public partial class MainWindow : Form
                 }
                 catch (Exception)
                 {
+                    // A failed query or write closes rdfCon and returns false.
+                    rdfCon.Close();
+                    return false;
                 }
             }
             catch (Exception)
@@ -522,7 +531,8 @@ public partial class MainWindow : Form
                     }
                     catch (Exception)
                     {
-                        // A failed open returns false without closing sourceCon.
+                        // A failed open disposes sourceCon and returns false.
+                        sourceCon.Dispose();
                         return false;
                     }
                     try
@@ -597,8 +607,9 @@ public partial class MainWindow : Form
                     }
                     catch (Exception)
                     {
-                        // A failure while listing returns false without closing sourceCon. Entries
+                        // A failure while listing closes sourceCon and returns false. Entries
                         // already appended stay in the list.
+                        sourceCon.Close();
                         return false;
                     }
                 }
@@ -644,6 +655,7 @@ public partial class MainWindow : Form
                         }
                         catch (Exception)
                         {
+                            cn.Dispose();
                             return false;
                         }
                         // When header mode is off, no folder is matched. found stays false and no
@@ -781,6 +793,8 @@ public partial class MainWindow : Form
                         }
                         catch (Exception)
                         {
+                            cn.Close();
+                            return false;
                         }
                     }
                     try

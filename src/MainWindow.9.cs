@@ -147,8 +147,11 @@ namespace PSTConverterWizard
 					{
 						// Scans the whole subtree with AllDirectories. A folder gets a node and is
 						// walked only if some file at any depth below it has one of the two
-						// endings, so folders with no data are left out.
-						string[] SubFile = System.IO.Directory.GetFiles(s, "*", System.IO.SearchOption.AllDirectories);
+						// endings, so folders with no data are left out. A folder that can't be
+						// read is left out too, and the walk goes on with the next one.
+						string[] SubFile;
+						try { SubFile = System.IO.Directory.GetFiles(s, "*", System.IO.SearchOption.AllDirectories); }
+						catch { continue; }
 						if(SubFile.Length > 0)
 						{
 							string strTempFile = string.Empty;
@@ -206,6 +209,7 @@ namespace PSTConverterWizard
                                                 catch
                                                 {
                                                 }
+                                                rk.Close();
                                             }
                                         }
                                         catch
@@ -337,8 +341,10 @@ namespace PSTConverterWizard
                     if (bFlag1 == true)
                     {
                         // As in recurNotesTree, a subfolder is shown and walked into only if a
-                        // matching file exists somewhere below it.
-                        string[] SubFile1 = System.IO.Directory.GetFiles(s, "*", System.IO.SearchOption.AllDirectories);
+                        // matching file exists somewhere below it and it can be read.
+                        string[] SubFile1;
+                        try { SubFile1 = System.IO.Directory.GetFiles(s, "*", System.IO.SearchOption.AllDirectories); }
+                        catch { continue; }
                         if (SubFile1.Length > 0)
                         {
                             string strTempFile = string.Empty;
