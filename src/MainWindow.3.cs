@@ -45,9 +45,9 @@ namespace PSTConverterWizard
         /// <summary>
         /// Builds sFileName from the collected body parts. Each part is written as
         /// "\r\nbodytype:1", a line break, its text and another line break, and its start and
-        /// length are recorded in m_arrRtfOffsets and m_arrRtfLengths. Every failure is swallowed
-        /// and the method always returns true, so callers cannot tell from the result whether
-        /// anything was written.
+        /// length are recorded in m_arrRtfOffsets and m_arrRtfLengths. A part that fails is left
+        /// out and the merge goes on; the method then returns false, as it does when the output
+        /// can't be written.
         /// </summary>
         private bool MergeMultipartMessage(string sFileName, string sDirName)
         {   //let's insert all attachments in the mime-text file
@@ -58,7 +58,7 @@ namespace PSTConverterWizard
                 // FileMode.Create truncates any earlier output, and FileShare.None keeps other
                 // readers out until the stream is closed.
                 FileStream fsOut = new FileStream(sFileName, FileMode.Create, FileAccess.Write, FileShare.None);
-                StreamWriter swOut = new StreamWriter(fsOut, Encoding.ASCII);
+                StreamWriter swOut = new StreamWriter(fsOut, new UTF8Encoding(false));
                 bool bDir = true;
                 bool bIsDirectory = false;
                 FileAttributes attr = 0;
@@ -131,8 +131,7 @@ namespace PSTConverterWizard
                                                     // end of file. iRead is what gets stored as the new
                                                     // length.
                                                     int iRead = fsRtf.Read(tempBuff, 0, (int)lCurrentLength);
-                                                    string tempRtfString = Encoding.UTF8.GetString(tempBuff);
-                                                    tempRtfString = tempRtfString.Substring(0, iRead); //don't trust length, trust read
+                                                    string tempRtfString = Encoding.UTF8.GetString(tempBuff, 0, iRead); //don't trust length, trust read
                                                     m_arrRtfLengths[ii] = iRead; //update length
                                                     swOut.Write(tempRtfString);
                                                     // lOffset advances by characters, not bytes. For
@@ -145,6 +144,7 @@ namespace PSTConverterWizard
                                                 }
                                                 catch
                                                 {
+                                                    bError = true;
                                                 }
                                             }
                                             try
@@ -160,14 +160,14 @@ namespace PSTConverterWizard
                                             }
                                             try
                                             {
-                                                swOut.Close();
-                                                fsOut.Close();
+                                                swOut.Flush();
                                             }
                                             catch
                                             {
                                             }
                                             // Index 0 has been consumed as the combined source
-                                            // file, so the loop below starts at the second path.
+                                            // file, so the loop below starts at the second path and
+                                            // writes to the same open output.
                                             i = 1;
                                         }
                                     }
@@ -175,6 +175,7 @@ namespace PSTConverterWizard
                             }
                             catch
                             {
+                                bError = true;
                             }
                         }
                         for (; i < m_arrRtfPaths.Count; i++)
@@ -203,7 +204,7 @@ namespace PSTConverterWizard
                                         fsOut.Close();
                                         File.Copy(sPath, sFileName, true);
                                         fsOut = new FileStream(sFileName, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
-                                        swOut = new StreamWriter(fsOut, Encoding.ASCII);
+                                        swOut = new StreamWriter(fsOut, new UTF8Encoding(false));
                                         fsOut.Seek(0, SeekOrigin.End);
                                         continue;
                                     }
@@ -274,10 +275,10 @@ namespace PSTConverterWizard
                                                     if (j > 0)
                                                     {
                                                         // The search is case-insensitive, but the Replace
-                                                        // below matches case exactly. j + 9 keeps the first
-                                                        // nine characters of the header and cuts the rest of
-                                                        // that line up to the CR.
-                                                        j = j + 9;
+                                                        // below matches case exactly. The header's name is
+                                                        // kept and its value, up to the CR, is cut, so the
+                                                        // Replace puts the file name in its place.
+                                                        j = j + A.c("content-transfer-encoding:").Length;
                                                         int jj = s1.IndexOf('\r', j);
                                                         if (jj != -1)
                                                         {
@@ -305,6 +306,8 @@ namespace PSTConverterWizard
                                                     }
                                                 }
                                             }
+                                            // The '\0' padding is cut when no filename fix removed it.
+                                            if (inFile.Length > lLen) Array.Resize(ref inFile, iNum);
                                             m_arrRtfOffsets.Add(lOffset);
                                             // The stored length adds 47 to the text length; the
                                             // offset stored just above is the position before the
@@ -327,12 +330,14 @@ namespace PSTConverterWizard
                                         }
                                         catch (Exception ex)
                                         {
+                                            bError = true;
                                         }
                                     }
                                 }
                             }
                             catch
                             {
+                                bError = true;
                             }
                         }
                     }
@@ -380,11 +385,10 @@ namespace PSTConverterWizard
                                             fsOut.Close();
                                             File.Copy(sPath2, sFileName, true);
                                             fsOut = new FileStream(sFileName, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
-                                            // After this reopen the writer uses UTF8, while the
-                                            // writer created at the start uses ASCII. Parts
-                                            // appended after this point are written in a different
-                                            // encoding.
-                                            swOut = new StreamWriter(fsOut, Encoding.UTF8);
+                                            // The reopened writer uses the same UTF-8 encoding,
+                                            // without a byte order mark, as the one created at the
+                                            // start.
+                                            swOut = new StreamWriter(fsOut, new UTF8Encoding(false));
                                             long lSize = fsOut.Seek(0, SeekOrigin.End);
                                             continue;
                                         }
@@ -440,7 +444,7 @@ namespace PSTConverterWizard
                                                         int iPos3 = s1.IndexOf(A.c("content-transfer-encoding:"), 0, StringComparison.OrdinalIgnoreCase);
                                                         if (iPos3 > 0)
                                                         {
-                                                            iPos3 = iPos3 + 9;
+                                                            iPos3 = iPos3 + A.c("content-transfer-encoding:").Length;
                                                             int iPos4 = s1.IndexOf('\r', iPos3);
                                                             if (iPos4 != -1)
                                                             {
@@ -514,9 +518,10 @@ namespace PSTConverterWizard
                                                         }
                                                     }
                                                 }
-                                                catch { }
+                                                catch { bError = true; }
                                                 //end DetachCloneFiles
 
+                                                if (inFile.Length > lLen) Array.Resize(ref inFile, iNum);
                                                 m_arrRtfOffsets.Add(lOffset);
                                                 // Same record as in the path-list branch: the start
                                                 // offset before the prefix, and the text length plus
@@ -539,13 +544,14 @@ namespace PSTConverterWizard
                                             }
                                             catch (Exception ex)
                                             {
-
+                                                bError = true;
                                             }
                                         }
                                     }
                                 }
                                 catch
                                 {
+                                    bError = true;
                                 }
                             }
                         }
@@ -553,6 +559,7 @@ namespace PSTConverterWizard
                 }
                 catch
                 {
+                    bError = true;
                 }
                 // Closing here flushes the writer's buffer. Without the flush, the size check
                 // below could see a shorter file or an empty one.
@@ -579,11 +586,12 @@ namespace PSTConverterWizard
                 catch
                 {
                 }
+                return !bError;
             }
             catch
             {
             }
-            return true;
+            return false;
         }
 
     }
