@@ -95,9 +95,8 @@ namespace PSTConverterWizard.Tests
         public void PickedStoreDatabaseFileLoadsItsContainers()
         {
             string source = TestData.NewFolder();
-            TestData.Sql(Path.Combine(source, "priv1.stm"),
-                "CREATE TABLE Containers (idCnt TEXT, IDPath TEXT, Path TEXT, Cnt TEXT, DisplayName TEXT, Label TEXT, DTModifed TEXT, DTCreated TEXT)",
-                "INSERT INTO Containers (idCnt, IDPath, Cnt) VALUES ('3', '', 'Personal'), ('3', '3', 'Inbox')");
+            TestData.WriteStoreDatabase(source, "('3', '', 'Personal'), ('3', '3', 'Inbox')");
+            File.Move(Path.Combine(source, "names.nsf"), Path.Combine(source, "priv1.stm"));
 
             using (Ui ui = new Ui())
             {
