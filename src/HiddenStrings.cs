@@ -2,8 +2,8 @@ namespace PSTConverterWizard
 {
     /// <summary>
     /// The program's hidden string table, read by number. The table itself is not part of these
-    /// sources, so every lookup returns an empty string. StringTable, Strings and A are other
-    /// names of the same lookup.
+    /// sources, so every lookup returns an empty string. StringTable and Strings are other names
+    /// of the same lookup.
     /// </summary>
     static class StringResources
     {
@@ -34,10 +34,5 @@ namespace PSTConverterWizard
     {
         /// <summary>Wraps a string that already stands in plain text and returns it.</summary>
         public static string c(string text) => text;
-
-        public static class c807af9ffcb8df40f385fa61edd3ba3e0
-        {
-            public static string c389f36e5ee81136e7486384f7671a8c7(int offset) => StringResources.GetString(offset);
-        }
     }
 }

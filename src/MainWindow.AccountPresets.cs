@@ -14,7 +14,7 @@ namespace PSTConverterWizard
         {
             // Only values 0 to 6 match a case. Any other value falls through with no assignment,
             // leaving every setting unchanged.
-            switch (this.c156f8ef68250acd0d561a70cf99b24bf)
+            switch (this.intConvertOnlyNewerIndex)
             {
                 case 0:
                     host = StringTable.Get(24799);

@@ -16,7 +16,7 @@ public partial class MainWindow : Form
     /// </summary>
     public bool ConnectDB(string strDBPath, ref StreamWriter FinalStream, string strContainerID, bool blHeadersData, string strSourcePath, int giIncredimailReadDb)
     {
-        this.cdfe8cf62b2c34d08a3d2e18dab380efe("Loading Incredimail.", true);
+        this.ShowStatus("Loading Incredimail.", true);
         string fileName = "";
         // Only a backslash separates path parts here. A path without one leaves fileName empty,
         // and that falls through to the last branch.
@@ -72,7 +72,7 @@ public partial class MainWindow : Form
                             {
                                 // Either flag stops reading at the next row. Whatever was added to
                                 // the lists before the stop is kept.
-                                if (this.ca0d6a41689d99e3a85a90281d9940a18 || this.ceaa864cd53da322ff6056a3da1d38058)
+                                if (this.blnStopScan || this.Is_Stop_Conversion)
                                 {
                                     break;
                                 }
@@ -86,7 +86,7 @@ public partial class MainWindow : Form
                                 int column = 0;
                                 while (column < rdr.FieldCount)
                                 {
-                                    if (this.ca0d6a41689d99e3a85a90281d9940a18 || this.ceaa864cd53da322ff6056a3da1d38058)
+                                    if (this.blnStopScan || this.Is_Stop_Conversion)
                                     {
                                         break;
                                     }
@@ -138,9 +138,9 @@ public partial class MainWindow : Form
                                 // content-file branch below.
                                 if (((emailFolder == "") && (startValue != -1L)) && (endValue != -1L))
                                 {
-                                    this.c938140f03ef5b9bda2c50cde2f785855.Add(emailIndex);
-                                    this.caf388fe6e30076f417ea218199eaf0aa.Add(startValue);
-                                    this.c0753a06c1a98e4dca6cef295fabc566b.Add(endValue);
+                                    this.ListEmailIndexes.Add(emailIndex);
+                                    this.ListStartOffsets.Add(startValue);
+                                    this.ListEndOffsets.Add(endValue);
                                 }
                                 else if (strDBPath.LastIndexOf('\\') != -1)
                                 {
@@ -158,22 +158,22 @@ public partial class MainWindow : Form
                                     // those two lists grow in step.
                                     if (File.Exists(contentPath))
                                     {
-                                        this.cb83a2e8f5d5776a159e643946ce5fd52.Add(contentPath);
-                                        this.c938140f03ef5b9bda2c50cde2f785855.Add(emailIndex);
+                                        this.ListContentFiles.Add(contentPath);
+                                        this.ListEmailIndexes.Add(emailIndex);
                                         // The count shown is the size of the index list. It can
                                         // include entries added by the other branch.
-                                        string status = "Counting : " + this.c938140f03ef5b9bda2c50cde2f785855.Count;
-                                        this.cdfe8cf62b2c34d08a3d2e18dab380efe(status, true);
+                                        string status = "Counting : " + this.ListEmailIndexes.Count;
+                                        this.ShowStatus(status, true);
                                     }
                                 }
                             }
                             // When no start values were gathered, the first content path is
                             // dropped. That path belongs to the newest row, because of the DESC
                             // order. Its index is dropped with it, so the two lists stay in step.
-                            if ((this.caf388fe6e30076f417ea218199eaf0aa.Count == 0) && (this.cb83a2e8f5d5776a159e643946ce5fd52.Count > 0))
+                            if ((this.ListStartOffsets.Count == 0) && (this.ListContentFiles.Count > 0))
                             {
-                                this.cb83a2e8f5d5776a159e643946ce5fd52.RemoveAt(0);
-                                this.c938140f03ef5b9bda2c50cde2f785855.RemoveAt(0);
+                                this.ListContentFiles.RemoveAt(0);
+                                this.ListEmailIndexes.RemoveAt(0);
                             }
                         }
                         catch (Exception)
@@ -201,14 +201,14 @@ public partial class MainWindow : Form
                                 string parentId = "";
                                 string label = "";
                                 string szFileName = "";
-                                if (this.ca0d6a41689d99e3a85a90281d9940a18 || this.ceaa864cd53da322ff6056a3da1d38058)
+                                if (this.blnStopScan || this.Is_Stop_Conversion)
                                 {
                                     break;
                                 }
                                 int column = 0;
                                 while (column < rdr.FieldCount)
                                 {
-                                    if (this.ca0d6a41689d99e3a85a90281d9940a18 || this.ceaa864cd53da322ff6056a3da1d38058)
+                                    if (this.blnStopScan || this.Is_Stop_Conversion)
                                     {
                                         break;
                                     }
@@ -257,7 +257,7 @@ public partial class MainWindow : Form
                                         hItemDB = null,
                                         giIncredimailReadDb = giIncredimailReadDb
                                     };
-                                    this.c87486485b9c596f2fb6c0bb2041fea96.AddLast(table);
+                                    this.listStoreDBContainers.AddLast(table);
                                 }
                             }
                         }
@@ -287,10 +287,10 @@ public partial class MainWindow : Form
         }
         else if (string.Compare(fileName, "container.rdf", true) == 0)
         {
-            this.cdfe8cf62b2c34d08a3d2e18dab380efe("Converting Incredimail...", true);
+            this.ShowStatus("Converting Incredimail...", true);
             // The message counter restarts for each conversion run. It is used only for the
             // progress text.
-            this.c7f99d13280d3b32f69404e19cd8e12d6 = 0;
+            this.intTotalNumberofMessage = 0;
             SQLiteConnection rdfCon = null;
             try
             {
@@ -338,14 +338,14 @@ public partial class MainWindow : Form
                         messageId = "";
                         emailPath = "";
                         extraValue = "";
-                        if (this.ca0d6a41689d99e3a85a90281d9940a18 || this.ceaa864cd53da322ff6056a3da1d38058)
+                        if (this.blnStopScan || this.Is_Stop_Conversion)
                         {
                             break;
                         }
                         int column = 0;
                         while (column < rdr.FieldCount)
                         {
-                            if (this.ca0d6a41689d99e3a85a90281d9940a18 || this.ceaa864cd53da322ff6056a3da1d38058)
+                            if (this.blnStopScan || this.Is_Stop_Conversion)
                             {
                                 break;
                             }
@@ -409,9 +409,9 @@ public partial class MainWindow : Form
                         {
                             // Progress shows a 1-based number, so the first message reads
                             // "Converting Message : 1".
-                            string status = "Converting Message : " + (this.c7f99d13280d3b32f69404e19cd8e12d6 + 1);
-                            this.cdfe8cf62b2c34d08a3d2e18dab380efe(status, true);
-                            this.c7f99d13280d3b32f69404e19cd8e12d6++;
+                            string status = "Converting Message : " + (this.intTotalNumberofMessage + 1);
+                            this.ShowStatus(status, true);
+                            this.intTotalNumberofMessage++;
                             string eventText = "BEGIN:VEVENT";
                             eventText = eventText + "\r\n";
                             // The \\r\\n in this literal is a backslash-r backslash-n as text, not
@@ -549,14 +549,14 @@ public partial class MainWindow : Form
                             string parentId = "";
                             string label = "";
                             string szFileName = "";
-                            if (this.ca0d6a41689d99e3a85a90281d9940a18 || this.ceaa864cd53da322ff6056a3da1d38058)
+                            if (this.blnStopScan || this.Is_Stop_Conversion)
                             {
                                 break;
                             }
                             int column = 0;
                             while (column < rdr.FieldCount)
                             {
-                                if (this.ca0d6a41689d99e3a85a90281d9940a18 || this.ceaa864cd53da322ff6056a3da1d38058)
+                                if (this.blnStopScan || this.Is_Stop_Conversion)
                                 {
                                     break;
                                 }
@@ -601,7 +601,7 @@ public partial class MainWindow : Form
                                     hItemDB = null,
                                     giIncredimailReadDb = giIncredimailReadDb
                                 };
-                                this.c87486485b9c596f2fb6c0bb2041fea96.AddLast(table);
+                                this.listStoreDBContainers.AddLast(table);
                             }
                         }
                     }
@@ -628,9 +628,9 @@ public partial class MainWindow : Form
             {
                 // The three lists are cleared before a new lookup, so results from an earlier call
                 // are not mixed in. The content-path list is not cleared.
-                this.c0753a06c1a98e4dca6cef295fabc566b.Clear();
-                this.caf388fe6e30076f417ea218199eaf0aa.Clear();
-                this.c938140f03ef5b9bda2c50cde2f785855.Clear();
+                this.ListEndOffsets.Clear();
+                this.ListStartOffsets.Clear();
+                this.ListEmailIndexes.Clear();
                 // fileName never contains a backslash after the split above, so this leaves it
                 // unchanged.
                 fileName = fileName.Replace(@"\", "");
@@ -670,14 +670,14 @@ public partial class MainWindow : Form
                                 SQLiteDataReader rdr = cmd.ExecuteReader();
                                 while (rdr.Read())
                                 {
-                                    if (this.ca0d6a41689d99e3a85a90281d9940a18 || this.ceaa864cd53da322ff6056a3da1d38058)
+                                    if (this.blnStopScan || this.Is_Stop_Conversion)
                                     {
                                         break;
                                     }
                                     int column = 0;
                                     while (column < rdr.FieldCount)
                                     {
-                                        if (this.ca0d6a41689d99e3a85a90281d9940a18 || this.ceaa864cd53da322ff6056a3da1d38058)
+                                        if (this.blnStopScan || this.Is_Stop_Conversion)
                                         {
                                             break;
                                         }
@@ -744,14 +744,14 @@ public partial class MainWindow : Form
                             SQLiteDataReader rdr = cmd.ExecuteReader();
                             while (rdr.Read())
                             {
-                                if (this.ca0d6a41689d99e3a85a90281d9940a18 || this.ceaa864cd53da322ff6056a3da1d38058)
+                                if (this.blnStopScan || this.Is_Stop_Conversion)
                                 {
                                     break;
                                 }
                                 int column = 0;
                                 while (column < rdr.FieldCount)
                                 {
-                                    if (this.ca0d6a41689d99e3a85a90281d9940a18 || this.ceaa864cd53da322ff6056a3da1d38058)
+                                    if (this.blnStopScan || this.Is_Stop_Conversion)
                                     {
                                         break;
                                     }
@@ -770,17 +770,17 @@ public partial class MainWindow : Form
                                                 // read. A row with a NULL in one column leaves the
                                                 // three lists at different lengths, so their
                                                 // positions stop lining up.
-                                                this.c938140f03ef5b9bda2c50cde2f785855.Add(intValue);
+                                                this.ListEmailIndexes.Add(intValue);
                                                 break;
 
                                             case 1:
-                                                this.caf388fe6e30076f417ea218199eaf0aa.Add(longValue);
+                                                this.ListStartOffsets.Add(longValue);
                                                 break;
 
                                             case 2:
                                                 // Column 2 is Path. Column 3, Main, is read but not
                                                 // stored.
-                                                this.c0753a06c1a98e4dca6cef295fabc566b.Add(longValue);
+                                                this.ListEndOffsets.Add(longValue);
                                                 break;
                                         }
                                     }

@@ -23,7 +23,7 @@ namespace PSTConverterWizard
         {
             intFileType = iIndex;
             if (iIndex >= 0 && iIndex < OperationModes.Length)
-                c36a7f21613f5eb83616802780a535c34 = OperationModes[iIndex];
+                intOperationMode = OperationModes[iIndex];
         }
 
         /// <summary>Loads the folder tree of the source folder.</summary>
@@ -39,8 +39,8 @@ namespace PSTConverterWizard
             }
             else
             {
-                c53b70d6b06874124801848ddc3dc85bb.Visible = true;
-                c25ad511ae5af4c7d6483e2a8dd6d65da.Visible = true;
+                lblScanning.Visible = true;
+                prgScanning.Visible = true;
                 backgroundWorker1.RunWorkerAsync();
             }
         }
@@ -49,7 +49,7 @@ namespace PSTConverterWizard
         private void ConvertButton_OnClick(object sender, EventArgs e)
         {
             MethodInvoker conversion;
-            switch (c36a7f21613f5eb83616802780a535c34)
+            switch (intOperationMode)
             {
                 case 16: conversion = HTML; break;
                 case 17: conversion = MSG; break;
@@ -67,7 +67,7 @@ namespace PSTConverterWizard
             List<string> listFolders = new List<string>();
             srcMboxFiles = new ArrayList(GetSelectedFolders(treeView1.Nodes, ref srchItemDB, ref listFolders));
             srcFoldersList = new ArrayList(listFolders);
-            cac3d8cb1dc3bdd4b925adae168e0b992 = txtBrowseDestinationDirectory.Text + ".tar.gz";
+            strTarGzFilePath = txtBrowseDestinationDirectory.Text + ".tar.gz";
             StartConversion(conversion);
         }
 
@@ -79,7 +79,7 @@ namespace PSTConverterWizard
         {
             Is_Stop_Conversion = false;
             intTotalNumberofMessage = 0;
-            cb6fe854cc5e6deef00c1aee5db7eea15.Enabled = false;
+            btnConvert.Enabled = false;
             btnLoad.Enabled = false;
             threadConversion = new Thread(() =>
             {

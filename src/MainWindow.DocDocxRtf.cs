@@ -23,19 +23,19 @@ namespace PSTConverterWizard
                 // If creating the converter or setting its serial throws, the exception is
                 // swallowed and the run carries on with whatever the converter field already
                 // holds.
-                try { c9c5efe90d48e9b7d461fd3d03a233564 = new SautinSoft.UseOffice(); c9c5efe90d48e9b7d461fd3d03a233564.Serial = (A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(42022)); }
+                try { useOffice = new SautinSoft.UseOffice(); useOffice.Serial = (StringResources.GetString(42022)); }
                 catch { }
                 try
                 {
-                    int status = c9c5efe90d48e9b7d461fd3d03a233564.InitWord();
+                    int status = useOffice.InitWord();
                     // A status of 4 from InitWord stops the run before any mailbox is touched.
                     // Word was not started in that case, so there is nothing to close and no
                     // summary is shown.
                     if (4 == status)
                     {
-                        String text = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(42045);
+                        String text = StringResources.GetString(42045);
 
-                        TopMostMessageBox.Show(text, c98122c5d140c8831fc812d1da32fac9a);
+                        TopMostMessageBox.Show(text, strProductName);
                         return;
                     }
                 }
@@ -50,7 +50,7 @@ namespace PSTConverterWizard
 
                         // The cancel flag is only checked at the start of each item. A mailbox
                         // already inside ReadFolderStructure finishes before the loop stops.
-                        if (ceaa864cd53da322ff6056a3da1d38058) break;
+                        if (Is_Stop_Conversion) break;
 
                         String strMailbox = String.Empty;
                         // strMailbox is the last path segment of the source. If the path has no
@@ -62,13 +62,13 @@ namespace PSTConverterWizard
                             strMailbox = srcMboxFiles[i].ToString().Substring(iFileNameIndex + 1);
                         }
 
-                        String localFile1 = c354ad83019c815aa6478435b049858a1.Text;
+                        String localFile1 = txtBrowseDestinationDirectory.Text;
                         // The relative-path field is cleared for every item so a value from the
                         // previous mailbox is never passed on.
-                        c1020c26cef969824877f6e85817574ff = String.Empty;
+                        Temp_MY_DOC_ACCOUNT_NAME = String.Empty;
 
                         // if this condition is true then we are creating PST for all the mailboxes on server
-                        if ((true == c89f6d1bceae4541aeb6ac374801dc189) || (0 == strMailbox.IndexOf(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21389), 0, StringComparison.OrdinalIgnoreCase)))
+                        if ((true == isMUltipleAccount) || (0 == strMailbox.IndexOf(StringResources.GetString(21389), 0, StringComparison.OrdinalIgnoreCase)))
                         {
                             try
                             {
@@ -80,7 +80,7 @@ namespace PSTConverterWizard
                                 // and file "C:\Data\a\b.pst" give "a\b.pst". A path no longer than
                                 // the directory plus one makes Substring throw, and that item is
                                 // skipped.
-                                c1020c26cef969824877f6e85817574ff = tempString1.Substring(strMboxDir1Length + 1);
+                                Temp_MY_DOC_ACCOUNT_NAME = tempString1.Substring(strMboxDir1Length + 1);
 
                             }
                             catch (Exception)
@@ -94,8 +94,8 @@ namespace PSTConverterWizard
                         {
                             // When this box is checked, every mailbox goes straight into the
                             // output folder and no subfolders are created.
-                            if (c35826aa398bacc355d3bc7b28088292b.Checked)
-                                localFile1 = c354ad83019c815aa6478435b049858a1.Text;
+                            if (chkCreateFolder.Checked)
+                                localFile1 = txtBrowseDestinationDirectory.Text;
                             else
                             {
                                 Int32 strMboxDir1Length = strSourceDirectory.Length;
@@ -109,7 +109,7 @@ namespace PSTConverterWizard
                                     if (src.Length > 5)
                                     {
                                         string sb = src.Substring(src.Length - 5, 5);
-                                        if (sb == (A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(25340)))
+                                        if (sb == (StringResources.GetString(25340)))
                                             src = src.Substring(0, src.Length - 5);
                                     }
                                 }
@@ -126,7 +126,7 @@ namespace PSTConverterWizard
                                     // Output folder plus separator plus mailbox name.
                                     // CreateDirectory also creates any missing parents and does
                                     // nothing if the folder exists.
-                                    localFile1 = c354ad83019c815aa6478435b049858a1.Text + A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(3783) + strMailbox;
+                                    localFile1 = txtBrowseDestinationDirectory.Text + StringResources.GetString(3783) + strMailbox;
                                     DirectoryInfo childTempDir = Directory.CreateDirectory(localFile1);
                                 }
                                 else
@@ -150,7 +150,7 @@ namespace PSTConverterWizard
                                                 // Only intermediate segments are passed through this
                                                 // helper, which may change them in place. The final
                                                 // segment below is used as it stands.
-                                                c91c0a7e62002f03675442a2fbcd2c3ef(ref sb);
+                                                IsValidImapFolderNameCreation(ref sb);
                                                 // Both branches append the segment, so localFile1
                                                 // always ends up as the full nested path whether or
                                                 // not the folder already existed.
@@ -189,7 +189,7 @@ namespace PSTConverterWizard
                         // Any exception for this item is logged and shown by the catch below, and
                         // one failing mailbox does not stop the others.
                         ReadFolderStructure(7, null, localFile1, srcFoldersList[i].ToString(), "", null, null, null, null,
-                        c1020c26cef969824877f6e85817574ff, srchItemDB[i]);
+                        Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
                     }
                     catch (Exception ex)
                     {
@@ -202,7 +202,7 @@ namespace PSTConverterWizard
                 {
                     // Word is closed whether the loop ran to the end or was broken by
                     // cancellation.
-                    c9c5efe90d48e9b7d461fd3d03a233564.CloseWord();
+                    useOffice.CloseWord();
                 }
                 catch { }
 
@@ -211,64 +211,64 @@ namespace PSTConverterWizard
 
                 // The cancel flag picks the opening of the summary message. The output folder is
                 // appended to it after this.
-                if (ceaa864cd53da322ff6056a3da1d38058)
-                    msg11 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21593);
+                if (Is_Stop_Conversion)
+                    msg11 = StringResources.GetString(21593);
                 else
-                    msg11 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21632);
+                    msg11 = StringResources.GetString(21632);
 
-                msg11 += A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21701) + c354ad83019c815aa6478435b049858a1.Text.Trim();
+                msg11 += StringResources.GetString(21701) + txtBrowseDestinationDirectory.Text.Trim();
 
                 String productId13;
                 try
                 {
 
-                    productId13 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21768) + c354ad83019c815aa6478435b049858a1.Text.Trim();
+                    productId13 = StringResources.GetString(21768) + txtBrowseDestinationDirectory.Text.Trim();
 
                     // Both this call and the one for the follow-up text run inside one try block,
                     // so a failure here skips the follow-up call.
-                    c423d9e542f6d3e7f7ff33bcf0b1fa22e(productId13);
+                    WriteLog(productId13);
 
-                    if (ceaa864cd53da322ff6056a3da1d38058)
+                    if (Is_Stop_Conversion)
                     {
-                        String url11 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21807);
-                        c423d9e542f6d3e7f7ff33bcf0b1fa22e(url11);
+                        String url11 = StringResources.GetString(21807);
+                        WriteLog(url11);
                     }
                     else
                     {
 
-                        String url13 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21862);
-                        c423d9e542f6d3e7f7ff33bcf0b1fa22e(url13);
+                        String url13 = StringResources.GetString(21862);
+                        WriteLog(url13);
                     }
                 }
                 catch { }
 
-                String path1 = c354ad83019c815aa6478435b049858a1.Text;
+                String path1 = txtBrowseDestinationDirectory.Text;
                 // This runs before the summary box is shown, so it finishes before the user sees
                 // the result.
-                cd6ceff0065b4b199393c96d311dd46b2();
+                ResetConversionControls();
 
-                DialogResult r112 = TopMostMessageBox.Show(msg11, c98122c5d140c8831fc812d1da32fac9a);
+                DialogResult r112 = TopMostMessageBox.Show(msg11, strProductName);
 
                 // When this flag is set, a second message is shown after the summary.
-                if (true == c0834c2fbeff0214fca5b0b74e05a6180)
+                if (true == blnTrialVersion)
                 {
 
-                    msg13 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21947);
+                    msg13 = StringResources.GetString(21947);
 
-                    DialogResult r113 = TopMostMessageBox.Show(msg13, c98122c5d140c8831fc812d1da32fac9a);
+                    DialogResult r113 = TopMostMessageBox.Show(msg13, strProductName);
                 }
                 // The file built from this field is opened only if it exists, and the same applies
                 // to the output folder below.
-                String f = c0b8aef10a014c106b45ff4f62512329f + A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(1887);
+                String f = strProgramFilesPath + StringResources.GetString(1887);
                 if (true == System.IO.File.Exists(f))
                 {
 
-                    Process.Start(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(22201), f);
+                    Process.Start(StringResources.GetString(22201), f);
                 }
 
                 if (true == System.IO.Directory.Exists(path1))
                 {
-                    Process.Start(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(22201), path1);
+                    Process.Start(StringResources.GetString(22201), path1);
 
                 }
             }
@@ -287,15 +287,15 @@ namespace PSTConverterWizard
         {
             try
             {
-                try { c9c5efe90d48e9b7d461fd3d03a233564 = new SautinSoft.UseOffice(); c9c5efe90d48e9b7d461fd3d03a233564.Serial = (A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(42022)); }
+                try { useOffice = new SautinSoft.UseOffice(); useOffice.Serial = (StringResources.GetString(42022)); }
                 catch { }
                 try
                 {
-                    int status = c9c5efe90d48e9b7d461fd3d03a233564.InitWord();
+                    int status = useOffice.InitWord();
                     if (4 == status)
                     {
-                        String text = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(42045);
-                        TopMostMessageBox.Show(text, c98122c5d140c8831fc812d1da32fac9a);
+                        String text = StringResources.GetString(42045);
+                        TopMostMessageBox.Show(text, strProductName);
                         return;
                     }
                 }
@@ -307,7 +307,7 @@ namespace PSTConverterWizard
                     {
                         // Cancellation is checked per item, so the mailbox in progress completes
                         // first.
-                        if (ceaa864cd53da322ff6056a3da1d38058) break;
+                        if (Is_Stop_Conversion) break;
 
                         String strMailbox = String.Empty;
                         Int32 iFileNameIndex = srcMboxFiles[i].ToString().LastIndexOf('\\');
@@ -317,11 +317,11 @@ namespace PSTConverterWizard
                             strMailbox = srcMboxFiles[i].ToString().Substring(iFileNameIndex + 1);
                         }
 
-                        String localFile1 = c354ad83019c815aa6478435b049858a1.Text;
-                        c1020c26cef969824877f6e85817574ff = String.Empty;
+                        String localFile1 = txtBrowseDestinationDirectory.Text;
+                        Temp_MY_DOC_ACCOUNT_NAME = String.Empty;
 
                         // if this condition is true then we are creating PST for all the mailboxes on server
-                        if ((true == c89f6d1bceae4541aeb6ac374801dc189) || (0 == strMailbox.IndexOf(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21389), 0, StringComparison.OrdinalIgnoreCase)))
+                        if ((true == isMUltipleAccount) || (0 == strMailbox.IndexOf(StringResources.GetString(21389), 0, StringComparison.OrdinalIgnoreCase)))
                         {
                             try
                             {
@@ -330,7 +330,7 @@ namespace PSTConverterWizard
                                 String tempString1 = srcMboxFiles[i].ToString();
                                 // The relative path skips the source directory and its separator.
                                 // If Substring throws, this mailbox is skipped.
-                                c1020c26cef969824877f6e85817574ff = tempString1.Substring(strMboxDir1Length + 1);
+                                Temp_MY_DOC_ACCOUNT_NAME = tempString1.Substring(strMboxDir1Length + 1);
                             }
                             catch (Exception)
                             {
@@ -341,8 +341,8 @@ namespace PSTConverterWizard
                         }
                         else
                         {
-                            if (c35826aa398bacc355d3bc7b28088292b.Checked)
-                                localFile1 = c354ad83019c815aa6478435b049858a1.Text;
+                            if (chkCreateFolder.Checked)
+                                localFile1 = txtBrowseDestinationDirectory.Text;
                             else
                             {
                                 Int32 strMboxDir1Length = strSourceDirectory.Length;
@@ -355,7 +355,7 @@ namespace PSTConverterWizard
                                         string sb = src.Substring(src.Length - 5, 5);
                                         // This only applies to paths longer than 5 characters, and
                                         // only the ending is cut.
-                                        if (sb == (A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(25340)))
+                                        if (sb == (StringResources.GetString(25340)))
                                             src = src.Substring(0, src.Length - 5);
                                     }
                                 }
@@ -366,7 +366,7 @@ namespace PSTConverterWizard
 
                                 if (src == string.Empty)
                                 {
-                                    localFile1 = c354ad83019c815aa6478435b049858a1.Text + A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(3783) + strMailbox;
+                                    localFile1 = txtBrowseDestinationDirectory.Text + StringResources.GetString(3783) + strMailbox;
                                     DirectoryInfo childTempDir = Directory.CreateDirectory(localFile1);
                                 }
                                 else
@@ -383,7 +383,7 @@ namespace PSTConverterWizard
                                             {
 
                                                 string sb = src.Substring(0, iFileNameIndex);
-                                                c91c0a7e62002f03675442a2fbcd2c3ef(ref sb);
+                                                IsValidImapFolderNameCreation(ref sb);
                                                 if (false == System.IO.Directory.Exists(localFile1 + '\\' + sb))
                                                 {
                                                     localFile1 = localFile1 + '\\' + sb;
@@ -413,7 +413,7 @@ namespace PSTConverterWizard
                         // The three lists must stay aligned by index. A failure here only skips
                         // this mailbox.
                         ReadFolderStructure(8, null, localFile1, srcFoldersList[i].ToString(), "", null, null,
-                        null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i]);
+                        null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
                     }
                     catch (Exception ex)
                     {
@@ -425,65 +425,65 @@ namespace PSTConverterWizard
                 try
                 {
                     // Word is closed after a normal end and after cancellation alike.
-                    c9c5efe90d48e9b7d461fd3d03a233564.CloseWord();
+                    useOffice.CloseWord();
                 }
                 catch { }
 
                 String msg12;
                 String msg13;
 
-                if (ceaa864cd53da322ff6056a3da1d38058)
-                    msg12 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21593);
+                if (Is_Stop_Conversion)
+                    msg12 = StringResources.GetString(21593);
                 else
-                    msg12 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21632);
-                msg12 += A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21701) + c354ad83019c815aa6478435b049858a1.Text.Trim();
+                    msg12 = StringResources.GetString(21632);
+                msg12 += StringResources.GetString(21701) + txtBrowseDestinationDirectory.Text.Trim();
 
                 String productId12;
                 try
                 {
 
-                    productId12 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21768) + c354ad83019c815aa6478435b049858a1.Text.Trim();
+                    productId12 = StringResources.GetString(21768) + txtBrowseDestinationDirectory.Text.Trim();
 
-                    c423d9e542f6d3e7f7ff33bcf0b1fa22e(productId12);
+                    WriteLog(productId12);
 
-                    if (ceaa864cd53da322ff6056a3da1d38058)
+                    if (Is_Stop_Conversion)
                     {
-                        String url12 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21807);
-                        c423d9e542f6d3e7f7ff33bcf0b1fa22e(url12);
+                        String url12 = StringResources.GetString(21807);
+                        WriteLog(url12);
                     }
                     else
                     {
 
-                        String url13 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21862);
-                        c423d9e542f6d3e7f7ff33bcf0b1fa22e(url13);
+                        String url13 = StringResources.GetString(21862);
+                        WriteLog(url13);
                     }
                 }
                 catch { }
 
-                String path1 = c354ad83019c815aa6478435b049858a1.Text;
-                cd6ceff0065b4b199393c96d311dd46b2();
+                String path1 = txtBrowseDestinationDirectory.Text;
+                ResetConversionControls();
 
-                DialogResult r121 = TopMostMessageBox.Show(msg12, c98122c5d140c8831fc812d1da32fac9a);
+                DialogResult r121 = TopMostMessageBox.Show(msg12, strProductName);
 
-                if (true == c0834c2fbeff0214fca5b0b74e05a6180)
+                if (true == blnTrialVersion)
                 {
 
-                    msg13 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21947);
+                    msg13 = StringResources.GetString(21947);
 
-                    DialogResult r122 = TopMostMessageBox.Show(msg13, c98122c5d140c8831fc812d1da32fac9a);
+                    DialogResult r122 = TopMostMessageBox.Show(msg13, strProductName);
                 }
 
-                String f = c0b8aef10a014c106b45ff4f62512329f + A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(1887);
+                String f = strProgramFilesPath + StringResources.GetString(1887);
                 if (true == System.IO.File.Exists(f))
                 {
 
-                    Process.Start(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(22201), f);
+                    Process.Start(StringResources.GetString(22201), f);
                 }
 
                 if (true == System.IO.Directory.Exists(path1))
                 {
 
-                    Process.Start(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(22201), path1);
+                    Process.Start(StringResources.GetString(22201), path1);
 
                 }
             }
@@ -500,15 +500,15 @@ namespace PSTConverterWizard
         {
             try
             {
-                try { c9c5efe90d48e9b7d461fd3d03a233564 = new SautinSoft.UseOffice(); c9c5efe90d48e9b7d461fd3d03a233564.Serial = (A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(42022)); }
+                try { useOffice = new SautinSoft.UseOffice(); useOffice.Serial = (StringResources.GetString(42022)); }
                 catch { }
                 try
                 {
-                    int status = c9c5efe90d48e9b7d461fd3d03a233564.InitWord();
+                    int status = useOffice.InitWord();
                     if (4 == status)
                     {
-                        String text = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(42045);
-                        TopMostMessageBox.Show(text, c98122c5d140c8831fc812d1da32fac9a);
+                        String text = StringResources.GetString(42045);
+                        TopMostMessageBox.Show(text, strProductName);
                         return;
                     }
                 }
@@ -519,7 +519,7 @@ namespace PSTConverterWizard
                     try
                     {
                         // Cancellation is only checked between mailboxes.
-                        if (ceaa864cd53da322ff6056a3da1d38058) break;
+                        if (Is_Stop_Conversion) break;
 
                         String strMailbox = String.Empty;
                         Int32 iFileNameIndex = srcMboxFiles[i].ToString().LastIndexOf('\\');
@@ -529,10 +529,10 @@ namespace PSTConverterWizard
                             strMailbox = srcMboxFiles[i].ToString().Substring(iFileNameIndex + 1);
                         }
 
-                        String localFile1 = c354ad83019c815aa6478435b049858a1.Text;
-                        c1020c26cef969824877f6e85817574ff = String.Empty;
+                        String localFile1 = txtBrowseDestinationDirectory.Text;
+                        Temp_MY_DOC_ACCOUNT_NAME = String.Empty;
                         // if this condition is true then we are creating PST for all the mailboxes on server
-                        if ((true == c89f6d1bceae4541aeb6ac374801dc189) || (0 == strMailbox.IndexOf(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21389), 0, StringComparison.OrdinalIgnoreCase)))
+                        if ((true == isMUltipleAccount) || (0 == strMailbox.IndexOf(StringResources.GetString(21389), 0, StringComparison.OrdinalIgnoreCase)))
                         {
                             try
                             {
@@ -541,7 +541,7 @@ namespace PSTConverterWizard
                                 String tempString1 = srcMboxFiles[i].ToString();
                                 // A path not longer than the source directory plus one throws
                                 // here, and the item is skipped.
-                                c1020c26cef969824877f6e85817574ff = tempString1.Substring(strMboxDir1Length + 1);
+                                Temp_MY_DOC_ACCOUNT_NAME = tempString1.Substring(strMboxDir1Length + 1);
 
                             }
                             catch (Exception)
@@ -553,8 +553,8 @@ namespace PSTConverterWizard
                         }
                         else
                         {
-                            if (c35826aa398bacc355d3bc7b28088292b.Checked)
-                                localFile1 = c354ad83019c815aa6478435b049858a1.Text;
+                            if (chkCreateFolder.Checked)
+                                localFile1 = txtBrowseDestinationDirectory.Text;
                             else
                             {
                                 Int32 strMboxDir1Length = strSourceDirectory.Length;
@@ -567,7 +567,7 @@ namespace PSTConverterWizard
                                         string sb = src.Substring(src.Length - 5, 5);
                                         // The suffix is only tested when the path is longer than 5
                                         // characters. Only the ending is then cut.
-                                        if (sb == (A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(25340)))
+                                        if (sb == (StringResources.GetString(25340)))
                                             src = src.Substring(0, src.Length - 5);
                                     }
                                 }
@@ -578,7 +578,7 @@ namespace PSTConverterWizard
 
                                 if (src == string.Empty)
                                 {
-                                    localFile1 = c354ad83019c815aa6478435b049858a1.Text + A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(3783) + strMailbox;
+                                    localFile1 = txtBrowseDestinationDirectory.Text + StringResources.GetString(3783) + strMailbox;
                                     DirectoryInfo childTempDir = Directory.CreateDirectory(localFile1);
                                 }
                                 else
@@ -595,7 +595,7 @@ namespace PSTConverterWizard
                                             {
 
                                                 string sb = src.Substring(0, iFileNameIndex);
-                                                c91c0a7e62002f03675442a2fbcd2c3ef(ref sb);
+                                                IsValidImapFolderNameCreation(ref sb);
                                                 if (false == System.IO.Directory.Exists(localFile1 + '\\' + sb))
                                                 {
                                                     localFile1 = localFile1 + '\\' + sb;
@@ -625,7 +625,7 @@ namespace PSTConverterWizard
                         // The lists are indexed by the same i, and errors for this one mailbox are
                         // logged and shown.
                         ReadFolderStructure(20, null, localFile1, srcFoldersList[i].ToString(), "", null, null,
-                        null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i]);
+                        null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
                     }
                     catch (Exception ex)
                     {
@@ -637,65 +637,65 @@ namespace PSTConverterWizard
                 try
                 {
                     // Word is closed on both the finished and the cancelled path.
-                    c9c5efe90d48e9b7d461fd3d03a233564.CloseWord();
+                    useOffice.CloseWord();
                 }
                 catch { }
 
                 String msg14;
                 String msg13;
-                if (ceaa864cd53da322ff6056a3da1d38058)
-                    msg14 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21593);
+                if (Is_Stop_Conversion)
+                    msg14 = StringResources.GetString(21593);
                 else
-                    msg14 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21632);
-                msg14 += A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21701) + c354ad83019c815aa6478435b049858a1.Text.Trim();
+                    msg14 = StringResources.GetString(21632);
+                msg14 += StringResources.GetString(21701) + txtBrowseDestinationDirectory.Text.Trim();
 
                 String productId14;
                 try
                 {
 
-                    productId14 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21768) + c354ad83019c815aa6478435b049858a1.Text.Trim();
+                    productId14 = StringResources.GetString(21768) + txtBrowseDestinationDirectory.Text.Trim();
 
-                    c423d9e542f6d3e7f7ff33bcf0b1fa22e(productId14);
+                    WriteLog(productId14);
 
-                    if (ceaa864cd53da322ff6056a3da1d38058)
+                    if (Is_Stop_Conversion)
                     {
-                        String url14 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21807);
-                        c423d9e542f6d3e7f7ff33bcf0b1fa22e(url14);
+                        String url14 = StringResources.GetString(21807);
+                        WriteLog(url14);
                     }
                     else
                     {
 
-                        String url13 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21862);
-                        c423d9e542f6d3e7f7ff33bcf0b1fa22e(url13);
+                        String url13 = StringResources.GetString(21862);
+                        WriteLog(url13);
                     }
                 }
                 catch { }
 
-                String path1 = c354ad83019c815aa6478435b049858a1.Text;
-                cd6ceff0065b4b199393c96d311dd46b2();
+                String path1 = txtBrowseDestinationDirectory.Text;
+                ResetConversionControls();
 
-                TopMostMessageBox.Show(msg14, c98122c5d140c8831fc812d1da32fac9a);
+                TopMostMessageBox.Show(msg14, strProductName);
 
-                if (true == c0834c2fbeff0214fca5b0b74e05a6180)
+                if (true == blnTrialVersion)
                 {
 
-                    msg13 = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(21947);
+                    msg13 = StringResources.GetString(21947);
 
 
-                    DialogResult r143 = TopMostMessageBox.Show(msg13, c98122c5d140c8831fc812d1da32fac9a);
+                    DialogResult r143 = TopMostMessageBox.Show(msg13, strProductName);
                 }
 
-                String f = c0b8aef10a014c106b45ff4f62512329f + A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(1887);
+                String f = strProgramFilesPath + StringResources.GetString(1887);
                 if (true == System.IO.File.Exists(f))
                 {
 
-                    Process.Start(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(22201), f);
+                    Process.Start(StringResources.GetString(22201), f);
                 }
 
                 if (true == System.IO.Directory.Exists(path1))
                 {
 
-                    Process.Start(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(22201), path1);
+                    Process.Start(StringResources.GetString(22201), path1);
 
                 }
             }

@@ -38,14 +38,14 @@ namespace PSTConverterWizard
                 {
                     if (node == null || table.hItemDB != node)
                         continue;
-                    cb83a2e8f5d5776a159e643946ce5fd52.Clear();
-                    c938140f03ef5b9bda2c50cde2f785855.Clear();
-                    caf388fe6e30076f417ea218199eaf0aa.Clear();
-                    c0753a06c1a98e4dca6cef295fabc566b.Clear();
+                    ListContentFiles.Clear();
+                    ListEmailIndexes.Clear();
+                    ListStartOffsets.Clear();
+                    ListEndOffsets.Clear();
                     StreamWriter swNone = null;
                     string strDB = table.szDBPath.Substring(0, Math.Max(0, table.szDBPath.LastIndexOfAny(new[] { '\\', '/' }))) + "\\container.db";
                     ConnectDB(strDB, ref swNone, table.szContainerID, true, strDB, 2);
-                    listMessageFiles.AddRange(cb83a2e8f5d5776a159e643946ce5fd52);
+                    listMessageFiles.AddRange(ListContentFiles);
                     break;
                 }
             }
@@ -89,7 +89,7 @@ namespace PSTConverterWizard
                                 return;
                             MimeMessage message = parser.ParseMessage();
                             intTotalNumberofMessage++;
-                            cdfe8cf62b2c34d08a3d2e18dab380efe("Converting message " + intTotalNumberofMessage + ": " + message.Subject, true);
+                            ShowStatus("Converting message " + intTotalNumberofMessage + ": " + message.Subject, true);
                             try
                             {
                                 if (iMode == 25)
@@ -97,7 +97,7 @@ namespace PSTConverterWizard
                                 else if (iMode == 12)
                                 {
                                     string strMboxFile = strFolder + "\\" + strLastName;
-                                    if (mboxWriter == null || c93611e87e88bbf88735837f7e628dbfb != strMboxFile)
+                                    if (mboxWriter == null || strMboxFilePath != strMboxFile)
                                         OpenMboxWriter(strMboxFile);
                                     mboxWriter.WriteMessage(message);
                                 }

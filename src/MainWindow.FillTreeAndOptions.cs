@@ -39,38 +39,38 @@ namespace PSTConverterWizard
 			}
 			try
 			{
-				c6fa16acc6c3cf379a549d1112b3dbdf8.Clear();
-				if (c73487255c8e2a63dd5cdde9a9d467fa9 == false)
+				ListFolderInfo.Clear();
+				if (blnSourceSelected == false)
 				{
 					// Invoke runs Add1 on the UI thread. The next line reads
-					// c2658ab1b711d9bfa9fed350a9ec6b363 as the node just added, so the two lines
+					// tnLastAddedNode as the node just added, so the two lines
 					// must stay in this order.
-					this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), null, System.Environment.MachineName, 21, 21);
-					this.c2658ab1b711d9bfa9fed350a9ec6b363.Tag = System.Environment.MachineName;
+					this.treeView1.Invoke(new Add(Add1), null, System.Environment.MachineName, 21, 21);
+					this.tnLastAddedNode.Tag = System.Environment.MachineName;
 					TreeNode tnTopNode;
-					tnTopNode = this.c2658ab1b711d9bfa9fed350a9ec6b363;
-					this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), tnTopNode, this.strSourceDirectory, 0, 0);
-					this.c2658ab1b711d9bfa9fed350a9ec6b363.Tag = this.strSourceDirectory;
-					tnTopNode = this.c2658ab1b711d9bfa9fed350a9ec6b363;
-					if (c89f6d1bceae4541aeb6ac374801dc189 == true)
+					tnTopNode = this.tnLastAddedNode;
+					this.treeView1.Invoke(new Add(Add1), tnTopNode, this.strSourceDirectory, 0, 0);
+					this.tnLastAddedNode.Tag = this.strSourceDirectory;
+					tnTopNode = this.tnLastAddedNode;
+					if (isMUltipleAccount == true)
 					{
-						cb83a2e8f5d5776a159e643946ce5fd52.Clear();
-						c938140f03ef5b9bda2c50cde2f785855.Clear();
-						c87486485b9c596f2fb6c0bb2041fea96.Clear();
+						ListContentFiles.Clear();
+						ListEmailIndexes.Clear();
+						listStoreDBContainers.Clear();
 						// These three lists are cleared before a store-database walk so entries
 						// from an earlier walk are not mixed in.
-						this.FindSubsRecurseStoreDB(this.c7840e6b1630a3024a289f080cb3e88dc.Text, tnTopNode);
+						this.FindSubsRecurseStoreDB(this.txtPSTPath.Text, tnTopNode);
 					}
 					else
 					{
-						this.FindSubsRecurse(this.c7840e6b1630a3024a289f080cb3e88dc.Text, tnTopNode);
+						this.FindSubsRecurse(this.txtPSTPath.Text, tnTopNode);
 					}
 					this.ExpandNodes();
 				}
 				else
 				{
 					string strName = string.Empty;
-					string[] arrFileNames = this.caf873631f29c00ceef4b72d07feec036.FileNames;
+					string[] arrFileNames = this.openFileDialog1.FileNames;
 					int iFilesCount = arrFileNames.Length;
 					if (arrFileNames.Length > 0)
 					{
@@ -82,13 +82,13 @@ namespace PSTConverterWizard
 						{
 							strSourceFolder = arrFileNames[0].ToString().Substring(0, iLastSlashIndex + 1);
 							this.strSourceDirectory = arrFileNames[0].ToString().Substring(0, iLastSlashIndex);
-							this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), null, System.Environment.MachineName, 21, 21);
-							this.c2658ab1b711d9bfa9fed350a9ec6b363.Tag = System.Environment.MachineName;
+							this.treeView1.Invoke(new Add(Add1), null, System.Environment.MachineName, 21, 21);
+							this.tnLastAddedNode.Tag = System.Environment.MachineName;
 							TreeNode tnTopNode;
-							tnTopNode = this.c2658ab1b711d9bfa9fed350a9ec6b363;
-							this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), tnTopNode, this.strSourceDirectory, 0, 0);
-							this.c2658ab1b711d9bfa9fed350a9ec6b363.Tag = this.strSourceDirectory;
-							tnTopNode = this.c2658ab1b711d9bfa9fed350a9ec6b363;
+							tnTopNode = this.tnLastAddedNode;
+							this.treeView1.Invoke(new Add(Add1), tnTopNode, this.strSourceDirectory, 0, 0);
+							this.tnLastAddedNode.Tag = this.strSourceDirectory;
+							tnTopNode = this.tnLastAddedNode;
 							TreeNode tnChildNode;
 							for (int l = 0; l < iFilesCount; l++)
 							{
@@ -112,14 +112,14 @@ namespace PSTConverterWizard
 								{
 									// The lists are reset for each store file, so only the last
 									// store's entries remain after the loop.
-									cb83a2e8f5d5776a159e643946ce5fd52.Clear();
-									c938140f03ef5b9bda2c50cde2f785855.Clear();
-									c87486485b9c596f2fb6c0bb2041fea96.Clear();
+									ListContentFiles.Clear();
+									ListEmailIndexes.Clear();
+									listStoreDBContainers.Clear();
 									StreamWriter swStore = null;
 									string strStoreDB = string.Empty;
 									if (string.Compare(strChildName, "priv1.stm", true) == 0)
 									{
-										c89f6d1bceae4541aeb6ac374801dc189 = true;
+										isMUltipleAccount = true;
 										strStoreDB = fileName;
 										// The last argument picks the store kind: 2 here, 1 for
 										// priv.edb. FillTreeFromDomainServices gets the same
@@ -129,35 +129,35 @@ namespace PSTConverterWizard
 									}
 									else if (string.Compare(strChildName, "priv.edb", true) == 0)
 									{
-										c89f6d1bceae4541aeb6ac374801dc189 = true;
+										isMUltipleAccount = true;
 										strStoreDB = fileName;
 										this.ConnectDB(strStoreDB, ref swStore, "", false, strStoreDB, 1);
 										this.FillTreeFromDomainServices(tnTopNode, "", 1);
 									}
 									else if (string.Compare(strChildName, "mail.box", true) == 0)
 									{
-										c89f6d1bceae4541aeb6ac374801dc189 = true;
+										isMUltipleAccount = true;
 										strStoreDB = fileName;
-										this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), tnTopNode, strChildName, 3, 3);
-										this.c2658ab1b711d9bfa9fed350a9ec6b363.Tag = strChildName;
-										tnChildNode = this.c2658ab1b711d9bfa9fed350a9ec6b363;
+										this.treeView1.Invoke(new Add(Add1), tnTopNode, strChildName, 3, 3);
+										this.tnLastAddedNode.Tag = strChildName;
+										tnChildNode = this.tnLastAddedNode;
 									}
 								}
 								else
 								{
 									// Every other file, .pst and .ost files too, gets a plain node
 									// with image indexes 19 and 20.
-									this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), tnTopNode, strChildName, 19, 20);
-									this.c2658ab1b711d9bfa9fed350a9ec6b363.Tag = strChildName;
-									tnChildNode = this.c2658ab1b711d9bfa9fed350a9ec6b363;
+									this.treeView1.Invoke(new Add(Add1), tnTopNode, strChildName, 19, 20);
+									this.tnLastAddedNode.Tag = strChildName;
+									tnChildNode = this.tnLastAddedNode;
 								}
 							}
 						}
 						// FileName is reset to the first file, and that path becomes
-						// cc275c0f0e9e05564cc09fd1ab42932f7 until ExpandNodes overwrites it with
+						// strCurrentFolder until ExpandNodes overwrites it with
 						// the first node's path.
-						this.caf873631f29c00ceef4b72d07feec036.FileName = arrFileNames[0];
-						this.cc275c0f0e9e05564cc09fd1ab42932f7 = this.caf873631f29c00ceef4b72d07feec036.FileName;
+						this.openFileDialog1.FileName = arrFileNames[0];
+						this.strCurrentFolder = this.openFileDialog1.FileName;
 						this.ExpandNodes();
 					}
 				}
@@ -231,7 +231,7 @@ namespace PSTConverterWizard
 					FolderInfoClass fic = new FolderInfoClass();
 					fic.FolderName = value;
 					fic.Parent = folderInfo.RetrieveFullPath();
-					cd7afc438746b997ddf2a544225ed2c51.Add(fic);
+					ListFolderInfo.Add(fic);
 				}
 			}
 			catch
@@ -246,28 +246,28 @@ namespace PSTConverterWizard
 		{
 			try
 			{
-				if (this.ca26d43946af25f356cacd3ff99708b18.InvokeRequired == false)
+				if (this.treeView1.InvokeRequired == false)
 				{
-					this.c53b70d6b06874124801848ddc3dc85bb.Visible = false;
-					this.ca0d6a41689d99e3a85a90281d9940a18 = false;
-					this.c25ad511ae5af4c7d6483e2a8dd6d65da.Visible = false;
+					this.lblScanning.Visible = false;
+					this.blnStopScan = false;
+					this.prgScanning.Visible = false;
 					// Sorting comes before the selection, so Nodes[0] is the first node in sorted
 					// order.
-					this.ca26d43946af25f356cacd3ff99708b18.Sort();
-					if (this.ca26d43946af25f356cacd3ff99708b18.Nodes.Count > 0)
+					this.treeView1.Sort();
+					if (this.treeView1.Nodes.Count > 0)
 					{
-						this.cc275c0f0e9e05564cc09fd1ab42932f7 = this.ca26d43946af25f356cacd3ff99708b18.Nodes[0].FullPath;
-						this.ca26d43946af25f356cacd3ff99708b18.SelectedNode = this.ca26d43946af25f356cacd3ff99708b18.Nodes[0];
-						this.ca26d43946af25f356cacd3ff99708b18.Focus();
+						this.strCurrentFolder = this.treeView1.Nodes[0].FullPath;
+						this.treeView1.SelectedNode = this.treeView1.Nodes[0];
+						this.treeView1.Focus();
 						// For store databases only the root and its first child are expanded. A
 						// full ExpandAll is used only for plain folder trees. If the root has no
 						// child, FirstNode is null and the error is swallowed.
-						if (c89f6d1bceae4541aeb6ac374801dc189 == true)
+						if (isMUltipleAccount == true)
 						{
 							try
 							{
-								this.ca26d43946af25f356cacd3ff99708b18.SelectedNode.Expand();
-								TreeNode treeNode = this.ca26d43946af25f356cacd3ff99708b18.SelectedNode.FirstNode;
+								this.treeView1.SelectedNode.Expand();
+								TreeNode treeNode = this.treeView1.SelectedNode.FirstNode;
 								treeNode.Expand();
 							}
 							catch
@@ -276,15 +276,15 @@ namespace PSTConverterWizard
 						}
 						else
 						{
-							this.ca26d43946af25f356cacd3ff99708b18.ExpandAll();
+							this.treeView1.ExpandAll();
 						}
 					}
 					else
 					{
 						// With an empty tree, the current path falls back to the source directory.
-						this.cc275c0f0e9e05564cc09fd1ab42932f7 = this.strSourceDirectory;
-						this.ca26d43946af25f356cacd3ff99708b18.ExpandAll();
-						this.ca26d43946af25f356cacd3ff99708b18.Focus();
+						this.strCurrentFolder = this.strSourceDirectory;
+						this.treeView1.ExpandAll();
+						this.treeView1.Focus();
 					}
 				}
 				else
@@ -313,14 +313,14 @@ namespace PSTConverterWizard
 		{
 			try
 			{
-				this.cd7afc438746b997ddf2a544225ed2c51.Clear();
-				DialogResult dr = this.caf873631f29c00ceef4b72d07feec036.ShowDialog();
+				this.ListFolderInfo.Clear();
+				DialogResult dr = this.openFileDialog1.ShowDialog();
 				if (dr != DialogResult.Cancel)
 				{
 					// This flag sends the next FillTree down the picked-file branch instead of the
 					// folder walk.
-					this.c73487255c8e2a63dd5cdde9a9d467fa9 = true;
-					string[] arrfilenames = this.caf873631f29c00ceef4b72d07feec036.FileNames;
+					this.blnSourceSelected = true;
+					string[] arrfilenames = this.openFileDialog1.FileNames;
 					int iFilesCount = arrfilenames.Length;
 					if (iFilesCount > 0)
 					{
@@ -331,45 +331,45 @@ namespace PSTConverterWizard
 							// .ost. It is never unticked here.
 							if (arrfilenames[0].ToString().ToLower().EndsWith(".pst") || arrfilenames[0].ToString().ToLower().EndsWith(".ost"))
 							{
-								this.c5a22047e4a2074670f18fbcdb01e38fa.Checked = true;
+								this.chkPstOstFiles.Checked = true;
 							}
 							string strFolder = arrfilenames[0].Substring(0, Lastslash);
-							this.c7840e6b1630a3024a289f080cb3e88dc.Text = strFolder;
+							this.txtPSTPath.Text = strFolder;
 						}
 					}
 				}
 			}
 			catch
 			{
-				this.c25ad511ae5af4c7d6483e2a8dd6d65da.Visible = false;
+				this.prgScanning.Visible = false;
 			}
 		}
 		private void CmdConvertExit_OnClick(object Sender, System.EventArgs e)
 		{
-			// Answering Yes sets ca0d6a41689d99e3a85a90281d9940a18 to true. ExpandNodes resets it
+			// Answering Yes sets blnStopScan to true. ExpandNodes resets it
 			// to false on every tree fill.
 			string strMsg = "Broken folders detected. We will try to retrieve the original name. Do you want to turn off this feature?";
 			MessageBoxButtons btn = MessageBoxButtons.YesNo;
 			DialogResult result;
-			result = MessageBox.Show(strMsg, this.c98122c5d140c8831fc812d1da32fac9a, btn, MessageBoxIcon.Question);
+			result = MessageBox.Show(strMsg, this.strProductName, btn, MessageBoxIcon.Question);
 			if (result == DialogResult.Yes)
-				ca0d6a41689d99e3a85a90281d9940a18 = true;
+				blnStopScan = true;
 			else
-				ca0d6a41689d99e3a85a90281d9940a18 = false;
+				blnStopScan = false;
 		}
 		private void cbPSTFilesizeSelect_SelectedIndexChanged(object Sender, System.EventArgs e)
 		{
-			this.c6718b7eac07ddf870ee895cdca55110d = this.cd7eb39a5e56da4c14482a1f87ba7d8ee.SelectedIndex;
+			this.intPSTFileSizeIndex = this.cmbPSTFileSize.SelectedIndex;
 		}
 		private void cbSplitPST_CheckedChanged(object Sender, System.EventArgs e)
 		{
-			if (c0fe074ef5000ed7bea811618642ef2c1.Checked == true)
+			if (chkSplitPST.Checked == true)
 			{
-				this.cd7eb39a5e56da4c14482a1f87ba7d8ee.Enabled = true;
+				this.cmbPSTFileSize.Enabled = true;
 			}
 			else
 			{
-				this.cd7eb39a5e56da4c14482a1f87ba7d8ee.Enabled = false;
+				this.cmbPSTFileSize.Enabled = false;
 			}
 		}
 		private void AttachSize_CheckedChanged(object Sender, System.EventArgs e)
@@ -384,17 +384,17 @@ namespace PSTConverterWizard
 		}
 		private void cmbConvertOnlyNewer_SelectedIndexChanged(object Sender, System.EventArgs e)
 		{
-			this.c156f8ef68250acd0d561a70cf99b24bf = this.c720db29fa64fe6b58729f20b8868bcbc.SelectedIndex;
+			this.intConvertOnlyNewerIndex = this.cmbConvertOnlyNewer.SelectedIndex;
 		}
 		private void cbConvertOnlyNewer_CheckedChanged(object Sender, System.EventArgs e)
 		{
-			if (cd1876ee2d6047c47b8c8ebd9f18df334.Checked == true)
+			if (chkConvertOnlyNewer.Checked == true)
 			{
-				this.c720db29fa64fe6b58729f20b8868bcbc.Enabled = true;
+				this.cmbConvertOnlyNewer.Enabled = true;
 			}
 			else
 			{
-				this.c720db29fa64fe6b58729f20b8868bcbc.Enabled = false;
+				this.cmbConvertOnlyNewer.Enabled = false;
 			}
 		}
 		private void cbCretePublicFolders_CheckedChanged(object Sender, System.EventArgs e)
@@ -417,15 +417,15 @@ namespace PSTConverterWizard
 		{
 			if (e.RowIndex >= 0 && e.ColumnIndex == 2)
 			{
-				ccc52bac3ed6f8c54721d93edc92b2efd.Tag = e.RowIndex;
-				ccc52bac3ed6f8c54721d93edc92b2efd.Show(System.Windows.Forms.Cursor.Position);
+				contextMenuStrip2.Tag = e.RowIndex;
+				contextMenuStrip2.Show(System.Windows.Forms.Cursor.Position);
 			}
 		}
 		private void btn_ContentList_Click(object Sender, System.EventArgs e)
 		{
 			bool bNoValidFolder = true;
-			this.cde97bf57e7173a668fa869f3f5c12b45.Clear();
-			foreach (DataGridViewRow dr in this.ca356978af741b310ffa11d922f0bd708.Rows)
+			this.ListDestinationFolder.Clear();
+			foreach (DataGridViewRow dr in this.dataGridView1.Rows)
 			{
 				try
 				{
@@ -448,7 +448,7 @@ namespace PSTConverterWizard
 					}
 					// Every row is added, including "(see above)" rows, but only other names count
 					// as valid. Rows with a null cell are skipped by the outer catch.
-					cde97bf57e7173a668fa869f3f5c12b45.Add(strFileName);
+					ListDestinationFolder.Add(strFileName);
 					if (strFileName != "(see above)")
 					{
 						bNoValidFolder = false;
@@ -463,19 +463,19 @@ namespace PSTConverterWizard
 				string strMsg = "No valid folder name found! Please use the 'Select Folders' button";
 				MessageBoxButtons btn = MessageBoxButtons.OK;
 				DialogResult result;
-				result = MessageBox.Show(strMsg, this.c98122c5d140c8831fc812d1da32fac9a, btn, MessageBoxIcon.Exclamation);
+				result = MessageBox.Show(strMsg, this.strProductName, btn, MessageBoxIcon.Exclamation);
 			}
 			else
 			{
-				this.cf1fb1589982bbfe51ccec7d25cf565c9.Enabled = false;
-				this.c56491a0c53aecf1c336983aa0662be1a.SelectedIndex = 0;
+				this.pnlFolderList.Enabled = false;
+				this.tabControlMain.SelectedIndex = 0;
 				// Only values 25, 26 and 27 start a conversion. Any other value disables the
 				// button and starts nothing.
-				if (c36a7f21613f5eb83616802780a535c34 == 25)
+				if (intOperationMode == 25)
 				{
 					this.StartConverting_PST_Files();
 				}
-				else if (c36a7f21613f5eb83616802780a535c34 == 26 || c36a7f21613f5eb83616802780a535c34 == 27)
+				else if (intOperationMode == 26 || intOperationMode == 27)
 				{
 					this.StartConverting_EDB_Files();
 				}
@@ -483,57 +483,57 @@ namespace PSTConverterWizard
 		}
 		private void folderDiagnosticsToolStripMenuItem_Click(object Sender, System.EventArgs e)
 		{
-			this.c56491a0c53aecf1c336983aa0662be1a.SelectedIndex = 0;
-			this.c77844876767b0e8dcf75cb820e477986.Visible = false;
-			this.c0b0226c7993824f0707fc33a7356952e.Visible = false;
-			this.c0b0226c7993824f0707fc33a7356952e.Text = "";
-			this.c8a466e83a4193c433e05dcffd4b65ec9 = "";
-			cb6fe854cc5e6deef00c1aee5db7eea15.Enabled = false;
-			cb6fe854cc5e6deef00c1aee5db7eea15.Visible = false;
-			this.c4d81ef9518baae71bcca6de700020ec9.Visible = false;
-			this.cda731332a96280fe8f75887caea4f0e6.Visible = false;
-			this.c354ad83019c815aa6478435b049858a1.Visible = false;
-			this.c9766c43fcc02ccde842fdeac261131cf.Visible = false;
-			this.c396299a0a2a23d0d3efeaf6f3ae9e032.Visible = true;
-			this.c5b20a97c8e162dde60ed85e902c67ccb.Visible = true;
-			this.c1120d6cf2c5bbf7a9d2c149f1ee0bc3c.Visible = true;
-			this.cd36797ed9db1ad2debde76aac569ebff.Visible = true;
-			c5b20a97c8e162dde60ed85e902c67ccb.Enabled = true;
-			cd36797ed9db1ad2debde76aac569ebff.Enabled = true;
-			c926f04c17dab3cf4a82dcf9315138ce5.Enabled = true;
-			c347c503ab584a7daa136705e496a0ab2.Enabled = true;
-			cb8a4c0ce52f7f199773d984592a2517e.Text = "Build PST Files";
+			this.tabControlMain.SelectedIndex = 0;
+			this.lblOutputFolder.Visible = false;
+			this.lblOutputFolderNote.Visible = false;
+			this.lblOutputFolderNote.Text = "";
+			this.strOutputFolderNote = "";
+			btnConvert.Enabled = false;
+			btnConvert.Visible = false;
+			this.pnlOutputOptions.Visible = false;
+			this.lblOutputOptions.Visible = false;
+			this.txtBrowseDestinationDirectory.Visible = false;
+			this.lblDefaultOutputFolder.Visible = false;
+			this.grpFolderList.Visible = true;
+			this.lblFolderListHint.Visible = true;
+			this.lblMailboxesHint.Visible = true;
+			this.lblPSTOutputHint.Visible = true;
+			lblFolderListHint.Enabled = true;
+			lblPSTOutputHint.Enabled = true;
+			lblSourceColumnHint.Enabled = true;
+			lblNameColumnHint.Enabled = true;
+			btnBuild.Text = "Build PST Files";
 		}
 		private void MainTab_SelectedIndexChanged(object Sender, System.EventArgs e)
 		{
-			string strTabName = this.c56491a0c53aecf1c336983aa0662be1a.SelectedTab.Text.Trim();
+			string strTabName = this.tabControlMain.SelectedTab.Text.Trim();
 			if (strTabName == "FolderDiagnosticsPage")
 			{
-				this.cb8a4c0ce52f7f199773d984592a2517e.Text = "Build Folder Structure";
+				this.btnBuild.Text = "Build Folder Structure";
 				// On the diagnostics tab the button says "Build PST Files" only for values 25 to
-				// 27 with c522855c68862321054851e6376b42c15 checked.
-				if (c36a7f21613f5eb83616802780a535c34 == 25 || c36a7f21613f5eb83616802780a535c34 == 26 || c36a7f21613f5eb83616802780a535c34 == 27)
+				// 27 with chkAllSourceFolders checked.
+				if (intOperationMode == 25 || intOperationMode == 26 || intOperationMode == 27)
 				{
-					if (c522855c68862321054851e6376b42c15.Checked)
+					if (chkAllSourceFolders.Checked)
 					{
-						cb8a4c0ce52f7f199773d984592a2517e.Text = "Build PST Files";
+						btnBuild.Text = "Build PST Files";
 					}
 				}
 			}
 		}
 		private void cmbConvertOnlyNewer_SelectedIndexChanged1(object Sender, System.EventArgs e)
 		{
-			this.c156f8ef68250acd0d561a70cf99b24bf = this.c720db29fa64fe6b58729f20b8868bcbc.SelectedIndex;
+			this.intConvertOnlyNewerIndex = this.cmbConvertOnlyNewer.SelectedIndex;
 		}
 		private void cbAllSourceFolders_CheckedChanged(object Sender, System.EventArgs e)
 		{
-			if (this.c522855c68862321054851e6376b42c15.Checked)
+			if (this.chkAllSourceFolders.Checked)
 			{
-				this.cb8a4c0ce52f7f199773d984592a2517e.Text = "Build PST Files";
+				this.btnBuild.Text = "Build PST Files";
 			}
 			else
 			{
-				this.cb8a4c0ce52f7f199773d984592a2517e.Text = "Build Folder Structure";
+				this.btnBuild.Text = "Build Folder Structure";
 			}
 		}
 		private void tv_AfterSelect(object Sender, System.Windows.Forms.TreeViewEventArgs e)
@@ -543,7 +543,7 @@ namespace PSTConverterWizard
 				// Any running node worker is aborted first, and the one-second pause gives it time
 				// to unwind before the new node is processed. If the thread is null or not
 				// started, the error is swallowed.
-				c5ac6152a3882b884c607c7ce56d5d374.Abort();
+				threadLoadFolders.Abort();
 				Thread.Sleep(1000);
 			}
 			catch

@@ -19,14 +19,14 @@ namespace PSTConverterWizard
             {
                 // If the help file is missing, nothing happens, and any error while starting it is
                 // ignored.
-                if (File.Exists(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43447)) == true)
+                if (File.Exists(StringResources.GetString(43447)) == true)
                 {
                     // Starts the help viewer with the stored argument and blocks the UI thread
                     // until the viewer closes. The two checks below run only after that.
-                    System.Diagnostics.Process pr = System.Diagnostics.Process.Start(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43447), cbb99e52fce58fe9cbec99c6dec388f64);
+                    System.Diagnostics.Process pr = System.Diagnostics.Process.Start(StringResources.GetString(43447), strLicenseInfo);
                     pr.WaitForExit();
-                    bool ret1 = c64a79bd80ae6cb24b1fd0b74a704c0fa();
-                    bool ret2 = c1d0c38b9cc183a9f07d4a68603b8bb33();
+                    bool ret1 = initialise_License();
+                    bool ret2 = initialise_License();
                 }
             }
             catch
@@ -40,9 +40,9 @@ namespace PSTConverterWizard
 		{
 			// The flag chooses between the stored target and the web page. Process.Start hands
 			// either one to the shell to open.
-			if(c684f966cb106f342f6fb5b03afcd70f3 == true)
+			if(blnUseLocalHelp == true)
 			{
-				System.Diagnostics.Process proc = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43472)));
+				System.Diagnostics.Process proc = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(StringResources.GetString(43472)));
 			}
 			else
 			{
@@ -61,20 +61,20 @@ namespace PSTConverterWizard
 		{
 			// The status label is updated before the node is added, so it shows the current name
 			// even if adding fails.
-			cf3801949919513d88739a9e4f7657a3b.Text = strSource + A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43553) ;
-			if(ca26d43946af25f356cacd3ff99708b18.Nodes.Count == 0)
+			lblStatus.Text = strSource + StringResources.GetString(43553) ;
+			if(treeView1.Nodes.Count == 0)
 			{
-				c2658ab1b711d9bfa9fed350a9ec6b363 = ca26d43946af25f356cacd3ff99708b18.Nodes.Add(strSource ,strSource, iImage, yImage);
-				c2658ab1b711d9bfa9fed350a9ec6b363.Checked = true;
-				ca26d43946af25f356cacd3ff99708b18.SelectedNode = ca26d43946af25f356cacd3ff99708b18.Nodes[0];
-				ca26d43946af25f356cacd3ff99708b18.Focus();
+				tnLastAddedNode = treeView1.Nodes.Add(strSource ,strSource, iImage, yImage);
+				tnLastAddedNode.Checked = true;
+				treeView1.SelectedNode = treeView1.Nodes[0];
+				treeView1.Focus();
 			}
 			else
 			{
 				// strSource is both the key and the text, which recurTree1 relies on when it finds
 				// existing children by ContainsKey.
-				c2658ab1b711d9bfa9fed350a9ec6b363 = treeNodes.Nodes.Add(strSource, strSource, iImage, yImage);
-				c2658ab1b711d9bfa9fed350a9ec6b363.Checked	= true;
+				tnLastAddedNode = treeNodes.Nodes.Add(strSource, strSource, iImage, yImage);
+				tnLastAddedNode.Checked	= true;
 			}
 		}
 
@@ -91,7 +91,7 @@ namespace PSTConverterWizard
 				string s = string.Empty;
 				// The cancel flag is checked before the work, between subfolders and between
 				// files, so a cancel stops the walk soon and keeps the partial tree.
-				if(ca0d6a41689d99e3a85a90281d9940a18 == true)
+				if(blnStopScan == true)
 				{
 					return;
 				}
@@ -122,7 +122,7 @@ namespace PSTConverterWizard
 				string[] SubDir = System.IO.Directory.GetDirectories(sDir, "*", System.IO.SearchOption.TopDirectoryOnly);
 				for(int i=0;i<SubDir.Length;i++)
 				{
-					if(ca0d6a41689d99e3a85a90281d9940a18 == true)
+					if(blnStopScan == true)
 					{
 						break;
 					}
@@ -138,7 +138,7 @@ namespace PSTConverterWizard
 					
 					// Subfolders whose name contains this text are skipped with all their
 					// contents.
-					if(strPath.Contains(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43660)) == true)
+					if(strPath.Contains(StringResources.GetString(43660)) == true)
 					{
 						bFlag = false;
 					}
@@ -158,12 +158,12 @@ namespace PSTConverterWizard
 							bool bFlag1 = false;
 							for(int j=0;j<SubFile.Length;j++)
 							{
-								if(ca0d6a41689d99e3a85a90281d9940a18 == true)
+								if(blnStopScan == true)
 								{
 									break;
 								}
 								strTempFile = SubFile[j];
-								if(strTempFile.ToLower().EndsWith(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43671)) == true || strTempFile.ToLower().EndsWith(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43676)) == true)
+								if(strTempFile.ToLower().EndsWith(StringResources.GetString(43671)) == true || strTempFile.ToLower().EndsWith(StringResources.GetString(43676)) == true)
 								{
 									bFlag1 = true;
 									break;
@@ -171,13 +171,13 @@ namespace PSTConverterWizard
 							}
 							if(bFlag1 == true)
 							{
-								if(strPath.ToLower() ==A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(4356).ToString())
+								if(strPath.ToLower() ==StringResources.GetString(4356).ToString())
 								{
 									// Invoke runs Add1 on the UI thread and returns only when it
 									// is done, so the shared field already holds this node when
 									// its Tag is set on the next line.
-									this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), new object[]{tn, strPath , 3 , 3 });
-									c2658ab1b711d9bfa9fed350a9ec6b363.Tag = strPath;
+									this.treeView1.Invoke(new Add(Add1), new object[]{tn, strPath , 3 , 3 });
+									tnLastAddedNode.Tag = strPath;
 								}
 								else
 								{
@@ -186,11 +186,11 @@ namespace PSTConverterWizard
 									// Only names with the expected prefix and suffix get a
 									// registry lookup. A non-empty value found there becomes the
 									// node text (icon 24), while the Tag keeps the folder name.
-									if(strPath.StartsWith(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43683)) == true && strPath.EndsWith(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43686)) == true)
+									if(strPath.StartsWith(StringResources.GetString(43683)) == true && strPath.EndsWith(StringResources.GetString(43686)) == true)
 									{
 										String strRegPath = String.Empty;
-										strRegPath = A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43689);
-										strRegPath = strRegPath + A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(3783)+ strPath;
+										strRegPath = StringResources.GetString(43689);
+										strRegPath = strRegPath + StringResources.GetString(3783)+ strPath;
                                         try
                                         {
                                             // A missing key or value leaves strBYU empty, and the
@@ -200,7 +200,7 @@ namespace PSTConverterWizard
                                             {
                                                 try
                                                 {
-                                                    object value = rk.GetValue(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43752));
+                                                    object value = rk.GetValue(StringResources.GetString(43752));
                                                     if (value != null && value.ToString() != "")
                                                     {
                                                         strBYU=value.ToString();
@@ -218,15 +218,15 @@ namespace PSTConverterWizard
 									}
 									if(strBYU!=string.Empty)
 									{				
-                                        this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), new object[]{tn, strBYU , 24 , 24 });
-                                        c2658ab1b711d9bfa9fed350a9ec6b363.Tag = strPath;
+                                        this.treeView1.Invoke(new Add(Add1), new object[]{tn, strBYU , 24 , 24 });
+                                        tnLastAddedNode.Tag = strPath;
                                     }
                                     else
                                     {
-                                        if (strPath != A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43769))
+                                        if (strPath != StringResources.GetString(43769))
                                         {
-                                            this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), new object[] { tn, strPath, 6, 6 });
-                                            c2658ab1b711d9bfa9fed350a9ec6b363.Tag = strPath;
+                                            this.treeView1.Invoke(new Add(Add1), new object[] { tn, strPath, 6, 6 });
+                                            tnLastAddedNode.Tag = strPath;
                                         }
                                     }
 								}
@@ -234,9 +234,9 @@ namespace PSTConverterWizard
 								// Its contents are then walked into tn, so that level is left out
 								// of the tree.
 								TreeNode tN = null;
-								if(strPath != A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43769))
+								if(strPath != StringResources.GetString(43769))
 								{
-									tN = c2658ab1b711d9bfa9fed350a9ec6b363;
+									tN = tnLastAddedNode;
 								}
 								else
 								{
@@ -264,14 +264,14 @@ namespace PSTConverterWizard
 					string strNisPath;
 					strNisPath = sDir;
 					strNisPath = strNisPath.Remove(0, pos);
-					if(String.Compare(strNisPath, A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(4379), true) == 0)
+					if(String.Compare(strNisPath, StringResources.GetString(4379), true) == 0)
 					{
 						bFlag = true;
 					}
 				}
 
 				string tRegPath = System.IO.Path.GetTempPath();
-				tRegPath += A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(31584);
+				tRegPath += StringResources.GetString(31584);
 
 				string s = string.Empty;
 				// Only files directly in sDir are listed here. Files ending in the third extension
@@ -279,12 +279,12 @@ namespace PSTConverterWizard
 				string[] SubFile = System.IO.Directory.GetFiles(sDir, "*", System.IO.SearchOption.TopDirectoryOnly);
 				for(int i=0;i<SubFile.Length;i++)
 				{
-					if(ca0d6a41689d99e3a85a90281d9940a18 == true)
+					if(blnStopScan == true)
 					{
 						break;
 					}
 					s = SubFile[i];
-					if(s.ToLower().EndsWith(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43796)) == true || s.ToLower().EndsWith(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43803)) == true ||  s.ToLower().EndsWith(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43676)) == true)
+					if(s.ToLower().EndsWith(StringResources.GetString(43796)) == true || s.ToLower().EndsWith(StringResources.GetString(43803)) == true ||  s.ToLower().EndsWith(StringResources.GetString(43676)) == true)
 					{
 						string strPath = string.Empty;
 						int pos = s.ToString().LastIndexOf(Path.DirectorySeparatorChar);
@@ -292,17 +292,17 @@ namespace PSTConverterWizard
 						{
 							strPath = s.ToString().Substring(pos+1);	
 						}
-						if(s.ToLower().EndsWith(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43676)) == true)
+						if(s.ToLower().EndsWith(StringResources.GetString(43676)) == true)
 						{
 							
-							this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), new object[]{tn, strPath , 3 , 3 });
-							c2658ab1b711d9bfa9fed350a9ec6b363.Tag = strPath;
+							this.treeView1.Invoke(new Add(Add1), new object[]{tn, strPath , 3 , 3 });
+							tnLastAddedNode.Tag = strPath;
 						}
 						else
 						{
 
-							this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), new object[]{tn, strPath , 19 , 20 });
-							c2658ab1b711d9bfa9fed350a9ec6b363.Tag = strPath;
+							this.treeView1.Invoke(new Add(Add1), new object[]{tn, strPath , 19 , 20 });
+							tnLastAddedNode.Tag = strPath;
 						}
                     }
                 }
@@ -310,7 +310,7 @@ namespace PSTConverterWizard
                 string[] SubDir = System.IO.Directory.GetDirectories(sDir, "*", System.IO.SearchOption.TopDirectoryOnly);
                 for (int i1 = 0; i1 < SubDir.Length; i1++)
                 {
-                    if (ca0d6a41689d99e3a85a90281d9940a18 == true)
+                    if (blnStopScan == true)
                     {
                         break;
                     }
@@ -323,19 +323,19 @@ namespace PSTConverterWizard
                         strPath = s.ToString().Substring(pos + 1);
                     }
                     bool bFlag1 = true;
-                    if (s.IndexOf(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(1745), 0, StringComparison.OrdinalIgnoreCase) != -1)
+                    if (s.IndexOf(StringResources.GetString(1745), 0, StringComparison.OrdinalIgnoreCase) != -1)
                     {
                         string strTempDir = s;
                         // Takes the text that starts 9 characters after the match. If that text is
                         // non-empty and has no further separator, the folder is shown with icon 6
                         // and not walked into.
-                        int iCount = s.IndexOf(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(1745), 0, StringComparison.OrdinalIgnoreCase);
+                        int iCount = s.IndexOf(StringResources.GetString(1745), 0, StringComparison.OrdinalIgnoreCase);
                         strTempDir = strTempDir.Substring(iCount + 9);
-                        if (strTempDir.IndexOf(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(3783), 0) == -1 && strTempDir.Length > 0)
+                        if (strTempDir.IndexOf(StringResources.GetString(3783), 0) == -1 && strTempDir.Length > 0)
                         {
                             bFlag1 = false;
-                            this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), new object[] { tn, strPath, 6, 6 });
-                            c2658ab1b711d9bfa9fed350a9ec6b363.Tag = strPath;
+                            this.treeView1.Invoke(new Add(Add1), new object[] { tn, strPath, 6, 6 });
+                            tnLastAddedNode.Tag = strPath;
                         }
                     }
                     if (bFlag1 == true)
@@ -351,12 +351,12 @@ namespace PSTConverterWizard
                             bool bFlag2 = false;
                             for (int j = 0; j < SubFile1.Length; j++)
                             {
-                                if (ca0d6a41689d99e3a85a90281d9940a18 == true)
+                                if (blnStopScan == true)
                                 {
                                     break;
                                 }
                                 strTempFile = SubFile1[j];
-                                if (strTempFile.ToLower().EndsWith(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43796)) == true || strTempFile.ToLower().EndsWith(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43803)) == true || strTempFile.ToLower().EndsWith(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43676)) == true)
+                                if (strTempFile.ToLower().EndsWith(StringResources.GetString(43796)) == true || strTempFile.ToLower().EndsWith(StringResources.GetString(43803)) == true || strTempFile.ToLower().EndsWith(StringResources.GetString(43676)) == true)
                                 {
                                     bFlag2 = true;
                                     break;
@@ -364,29 +364,29 @@ namespace PSTConverterWizard
                             }
                             if (bFlag2 == true)
                             {
-                                if (strPath.ToLower() == A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(4356))
+                                if (strPath.ToLower() == StringResources.GetString(4356))
                                 {
-                                    this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), new object[] { tn, strPath, 3, 3 });
-                                    c2658ab1b711d9bfa9fed350a9ec6b363.Tag = strPath;
+                                    this.treeView1.Invoke(new Add(Add1), new object[] { tn, strPath, 3, 3 });
+                                    tnLastAddedNode.Tag = strPath;
                                 }
                                 else
                                 {
                                     // Names containing this text get icon 6 rather than the
                                     // generic 19/20.
-                                    if (strPath.IndexOf(A.c807af9ffcb8df40f385fa61edd3ba3e0.c389f36e5ee81136e7486384f7671a8c7(43810), 0, StringComparison.OrdinalIgnoreCase) != -1)
+                                    if (strPath.IndexOf(StringResources.GetString(43810), 0, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
-                                        this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), new object[] { tn, strPath, 6, 6 });
-                                        c2658ab1b711d9bfa9fed350a9ec6b363.Tag = strPath;
+                                        this.treeView1.Invoke(new Add(Add1), new object[] { tn, strPath, 6, 6 });
+                                        tnLastAddedNode.Tag = strPath;
                                     }
                                     else
                                     {
-                                        this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), new object[] { tn, strPath, 19, 20 });
-                                        c2658ab1b711d9bfa9fed350a9ec6b363.Tag = strPath;
+                                        this.treeView1.Invoke(new Add(Add1), new object[] { tn, strPath, 19, 20 });
+                                        tnLastAddedNode.Tag = strPath;
                                     }
                                 }
                                 // Unlike recurNotesTree, every folder that gets here has a node,
                                 // and its children always go under that node.
-                                TreeNode tN = c2658ab1b711d9bfa9fed350a9ec6b363;
+                                TreeNode tN = tnLastAddedNode;
                                 recurNotesNis14Tree(s, tN);
                             }
                         }
@@ -470,9 +470,9 @@ namespace PSTConverterWizard
                     // "inbox" become two separate nodes.
                     if (!parentNode.Nodes.ContainsKey(srpath))
                     {
-                        this.ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), new object[] { parentNode, srpath, iIcon, iIcon });
-                        c2658ab1b711d9bfa9fed350a9ec6b363.Tag = srpath;
-                        tempNode = c2658ab1b711d9bfa9fed350a9ec6b363;
+                        this.treeView1.Invoke(new Add(Add1), new object[] { parentNode, srpath, iIcon, iIcon });
+                        tnLastAddedNode.Tag = srpath;
+                        tempNode = tnLastAddedNode;
                     }
                     else
                         tempNode = parentNode.Nodes[srpath];

@@ -18,11 +18,11 @@ namespace PSTConverterWizard
             try
             {
                 // This loop converts one source file per pass. It stops early once
-                // ceaa864cd53da322ff6056a3da1d38058 is set. Any failure inside a pass is logged
+                // Is_Stop_Conversion is set. Any failure inside a pass is logged
                 // and shown, and one bad file does not stop the rest.
                 for (int index = 0; index < srcMboxFiles.Count; index++)
                 {
-                    if (ceaa864cd53da322ff6056a3da1d38058)
+                    if (Is_Stop_Conversion)
                         break;
 
                     try
@@ -40,19 +40,19 @@ namespace PSTConverterWizard
                             strZipEntryName = srcMboxFiles[index].ToString().Substring(nIndex + 1);
 
                         }
-                        string root_folder = c354ad83019c815aa6478435b049858a1.Text;
+                        string root_folder = txtBrowseDestinationDirectory.Text;
                         // This field is cleared on every pass so a relative path from an earlier
                         // file never reaches ReadFolderStructure for this one.
-                        c1020c26cef969824877f6e85817574ff = string.Empty;
+                        Temp_MY_DOC_ACCOUNT_NAME = string.Empty;
 
-                        // This branch is taken when c89f6d1bceae4541aeb6ac374801dc189 is set, or
+                        // This branch is taken when isMUltipleAccount is set, or
                         // when the file name starts with
                         // Constants.PartialMailMigrationSrcFileName. The name test ignores case
                         // and only matches at position 0. In this branch the destination root is
                         // left unchanged and no folders are created here. Only the relative source
-                        // path is stored in c1020c26cef969824877f6e85817574ff for
+                        // path is stored in Temp_MY_DOC_ACCOUNT_NAME for
                         // ReadFolderStructure.
-                        if ((c89f6d1bceae4541aeb6ac374801dc189 || (strZipEntryName.IndexOf(Constants.PartialMailMigrationSrcFileName, 0, StringComparison.OrdinalIgnoreCase) == 0)))
+                        if ((isMUltipleAccount || (strZipEntryName.IndexOf(Constants.PartialMailMigrationSrcFileName, 0, StringComparison.OrdinalIgnoreCase) == 0)))
                         {
                             try
                             {
@@ -64,7 +64,7 @@ namespace PSTConverterWizard
                                 // "C:\Mail\Inbox\a.tbox", the result is "Inbox\a.tbox". If the
                                 // file path is not longer than the directory plus one character,
                                 // Substring throws and the file is skipped by the continue below.
-                                c1020c26cef969824877f6e85817574ff = strSource_path.Substring(intSourceLen + 1);
+                                Temp_MY_DOC_ACCOUNT_NAME = strSource_path.Substring(intSourceLen + 1);
                             }
                             catch (System.Exception)
                             {
@@ -73,11 +73,11 @@ namespace PSTConverterWizard
                         }
                         else
                         {
-                            // When c35826aa398bacc355d3bc7b28088292b is unchecked, every file is
+                            // When chkCreateFolder is unchecked, every file is
                             // written straight into the chosen destination with no subfolders.
-                            if (c35826aa398bacc355d3bc7b28088292b.Checked == false)
+                            if (chkCreateFolder.Checked == false)
                             {
-                                root_folder = c354ad83019c815aa6478435b049858a1.Text;
+                                root_folder = txtBrowseDestinationDirectory.Text;
                             }
                             else
                             {
@@ -113,7 +113,7 @@ namespace PSTConverterWizard
                                     // Fallback: one folder named after the source file, directly
                                     // under the destination root. CreateDirectory does nothing if
                                     // the folder already exists.
-                                    root_folder = c354ad83019c815aa6478435b049858a1.Text + "\\" + strZipEntryName;
+                                    root_folder = txtBrowseDestinationDirectory.Text + "\\" + strZipEntryName;
                                     DirectoryInfo di = Directory.CreateDirectory(root_folder);
                                 }
 
@@ -187,7 +187,7 @@ namespace PSTConverterWizard
                         // They must have matching order and at least as many entries as
                         // srcMboxFiles. The first argument selects the output format. root_folder
                         // is the destination folder built above.
-                        ReadFolderStructure((int)ConversionSource.HTML, null, root_folder, srcFoldersList[index].ToString(), string.Empty, null, null, null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[index] as TreeNode);
+                        ReadFolderStructure((int)ConversionSource.HTML, null, root_folder, srcFoldersList[index].ToString(), string.Empty, null, null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[index] as TreeNode);
                         #endregion
                     }
                     catch (System.Exception ex)
@@ -201,25 +201,25 @@ namespace PSTConverterWizard
                 string _info = String.Empty;
 
                 // The same flag that stops the loop early picks which completion message is shown.
-                if (this.ceaa864cd53da322ff6056a3da1d38058 == true)
+                if (this.Is_Stop_Conversion == true)
                     _info = Constants.SuccessWebConversion;
                 else
                     _info = Constants.SuccessConversion;
 
                 // The destination path is added after a double quote, trimmed of surrounding
                 // spaces.
-                _info = _info + "\"" + c354ad83019c815aa6478435b049858a1.Text.Trim();
+                _info = _info + "\"" + txtBrowseDestinationDirectory.Text.Trim();
                 try
                 {
 
                     // The status file gets the destination line first, then the result line.
                     // Failures while writing it are ignored so the user still gets the completion
                     // dialogs.
-                    string strSaveStatusPath = Constants.DestinationPathInformation + c354ad83019c815aa6478435b049858a1.Text.Trim();
+                    string strSaveStatusPath = Constants.DestinationPathInformation + txtBrowseDestinationDirectory.Text.Trim();
 
                     WriteStatusFile(strSaveStatusPath);
 
-                    if (this.ceaa864cd53da322ff6056a3da1d38058 == true)
+                    if (this.Is_Stop_Conversion == true)
                     {
                         string[] info = { Constants.SuccessWebConversion + "\n" + Constants.HTMLIs32BitOnly };
                         WriteStatusFile(string.Concat(info));
@@ -238,24 +238,24 @@ namespace PSTConverterWizard
 
                 // The folder is read before ResetConversionControls, since resetting may change
                 // the destination text box.
-                string szFolder = c354ad83019c815aa6478435b049858a1.Text;
+                string szFolder = txtBrowseDestinationDirectory.Text;
                 ResetConversionControls();
 
                 string szInformation = _info;
 
                 // The trial notice appears only after the main message has been closed, because
                 // TopMostMessageBox.Show blocks until then.
-                DialogResult dr = TopMostMessageBox.Show(szInformation, c98122c5d140c8831fc812d1da32fac9a);
+                DialogResult dr = TopMostMessageBox.Show(szInformation, strProductName);
 
-                if (this.c0834c2fbeff0214fca5b0b74e05a6180)
+                if (this.blnTrialVersion)
                 {
                     szInformation = Constants.DemoConvertInformation;
 
-                    DialogResult INFO = TopMostMessageBox.Show(szInformation, c98122c5d140c8831fc812d1da32fac9a);
+                    DialogResult INFO = TopMostMessageBox.Show(szInformation, strProductName);
 
                 }
 
-                string szFile = this.c0b8aef10a014c106b45ff4f62512329f + @"Adobe\Reader 11.0\Reader\AcroRd32.exe";
+                string szFile = this.strProgramFilesPath + @"Adobe\Reader 11.0\Reader\AcroRd32.exe";
                 if (File.Exists(szFile))
                 {
                     Process wmp = System.Diagnostics.Process.Start(@"explorer.exe", szFile);
@@ -288,10 +288,10 @@ namespace PSTConverterWizard
             {
                 // Same flow as HTML, but ConversionSource.MSG is passed to ReadFolderStructure.
                 // Each pass handles one source file and stops early when
-                // ceaa864cd53da322ff6056a3da1d38058 is set. Failures in a pass are logged and shown.
+                // Is_Stop_Conversion is set. Failures in a pass are logged and shown.
                 for (int i = 0; i < srcMboxFiles.Count; i++)
                 {
-                    if (ceaa864cd53da322ff6056a3da1d38058)
+                    if (Is_Stop_Conversion)
                         break;
 
                     try
@@ -306,20 +306,20 @@ namespace PSTConverterWizard
                             strZipEntryName = srcMboxFiles[i].ToString().Substring(nIndex + 1);
 
                         }
-                        string root_folder = c354ad83019c815aa6478435b049858a1.Text;
-                        c1020c26cef969824877f6e85817574ff = string.Empty;
+                        string root_folder = txtBrowseDestinationDirectory.Text;
+                        Temp_MY_DOC_ACCOUNT_NAME = string.Empty;
 
                         // Files matching the prefix, or all files when
-                        // c89f6d1bceae4541aeb6ac374801dc189 is set, keep the destination root.
+                        // isMUltipleAccount is set, keep the destination root.
                         // Only their relative path is passed on.
-                        if ((c89f6d1bceae4541aeb6ac374801dc189 || (strZipEntryName.IndexOf(Constants.PartialMailMigrationSrcFileName, 0, StringComparison.OrdinalIgnoreCase) == 0)))
+                        if ((isMUltipleAccount || (strZipEntryName.IndexOf(Constants.PartialMailMigrationSrcFileName, 0, StringComparison.OrdinalIgnoreCase) == 0)))
                         {
                             try
                             {
                                 int intSourceLen = strSourceDirectory.Length;
                                 string strSource_path = srcMboxFiles[i].ToString();
 
-                                c1020c26cef969824877f6e85817574ff = strSource_path.Substring(intSourceLen + 1);
+                                Temp_MY_DOC_ACCOUNT_NAME = strSource_path.Substring(intSourceLen + 1);
                             }
                             catch (System.Exception)
                             {
@@ -328,9 +328,9 @@ namespace PSTConverterWizard
                         }
                         else
                         {
-                            if (c35826aa398bacc355d3bc7b28088292b.Checked == false)
+                            if (chkCreateFolder.Checked == false)
                             {
-                                root_folder = c354ad83019c815aa6478435b049858a1.Text;
+                                root_folder = txtBrowseDestinationDirectory.Text;
                             }
                             else
                             {
@@ -356,7 +356,7 @@ namespace PSTConverterWizard
                                 }
                                 if (iface_name == string.Empty)
                                 {
-                                    root_folder = c354ad83019c815aa6478435b049858a1.Text + "\\" + strZipEntryName;
+                                    root_folder = txtBrowseDestinationDirectory.Text + "\\" + strZipEntryName;
                                     DirectoryInfo di = Directory.CreateDirectory(root_folder);
                                 }
 
@@ -411,7 +411,7 @@ namespace PSTConverterWizard
                         }
                         // All three lists are read at index i, so they must stay parallel to
                         // srcMboxFiles.
-                        ReadFolderStructure((int)ConversionSource.MSG, null, root_folder, srcFoldersList[i].ToString(), string.Empty, null, null, null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i] as TreeNode);
+                        ReadFolderStructure((int)ConversionSource.MSG, null, root_folder, srcFoldersList[i].ToString(), string.Empty, null, null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i] as TreeNode);
 
                         #endregion
                     }
@@ -423,22 +423,22 @@ namespace PSTConverterWizard
                 }
                 string _info = string.Empty;
 
-                if (this.ceaa864cd53da322ff6056a3da1d38058 == true)
+                if (this.Is_Stop_Conversion == true)
                     _info = Constants.SuccessWebConversion;
                 else
                     _info = Constants.SuccessConversion;
 
-                _info = _info + "\"" + c354ad83019c815aa6478435b049858a1.Text.Trim();
+                _info = _info + "\"" + txtBrowseDestinationDirectory.Text.Trim();
                 try
                 {
 
                     #region Create Status file
 
-                    string strSaveStatusPath = Constants.DestinationPathInformation + c354ad83019c815aa6478435b049858a1.Text.Trim();
+                    string strSaveStatusPath = Constants.DestinationPathInformation + txtBrowseDestinationDirectory.Text.Trim();
 
                     WriteStatusFile(strSaveStatusPath);
 
-                    if (this.ceaa864cd53da322ff6056a3da1d38058 == true)
+                    if (this.Is_Stop_Conversion == true)
                     {
                         string[] info = { Constants.SuccessWebConversion + "\n" + Constants.HTMLIs32BitOnly };
                         WriteStatusFile(string.Concat(info));
@@ -457,23 +457,23 @@ namespace PSTConverterWizard
                 }
 
                 // The folder is captured before the controls are reset.
-                string szFolder = c354ad83019c815aa6478435b049858a1.Text;
+                string szFolder = txtBrowseDestinationDirectory.Text;
                 ResetConversionControls();
 
                 string szInformation = _info;
 
-                DialogResult dr = TopMostMessageBox.Show(szInformation, c98122c5d140c8831fc812d1da32fac9a);
+                DialogResult dr = TopMostMessageBox.Show(szInformation, strProductName);
 
-                if (this.c0834c2fbeff0214fca5b0b74e05a6180)
+                if (this.blnTrialVersion)
                 {
                     szInformation = Constants.DemoConvertInformation;
 
-                    DialogResult INFO = TopMostMessageBox.Show(szInformation, c98122c5d140c8831fc812d1da32fac9a);
+                    DialogResult INFO = TopMostMessageBox.Show(szInformation, strProductName);
 
                 }
 
 
-                string szFile = this.c0b8aef10a014c106b45ff4f62512329f + @"Adobe\Reader 11.0\Reader\AcroRd32.exe";
+                string szFile = this.strProgramFilesPath + @"Adobe\Reader 11.0\Reader\AcroRd32.exe";
                 if (File.Exists(szFile))
                 {
                     Process wmp = System.Diagnostics.Process.Start(@"explorer.exe", szFile);
@@ -503,7 +503,7 @@ namespace PSTConverterWizard
                 // Same flow as HTML, but with ConversionSource.EML.
                 for (int i = 0; i < srcMboxFiles.Count; i++)
                 {
-                    if (ceaa864cd53da322ff6056a3da1d38058)
+                    if (Is_Stop_Conversion)
                         break;
 
                     try
@@ -516,19 +516,19 @@ namespace PSTConverterWizard
                             strZipEntryName = srcMboxFiles[i].ToString().Substring(nIndex + 1);
 
                         }
-                        string root_folder = c354ad83019c815aa6478435b049858a1.Text;
-                        c1020c26cef969824877f6e85817574ff = string.Empty;
+                        string root_folder = txtBrowseDestinationDirectory.Text;
+                        Temp_MY_DOC_ACCOUNT_NAME = string.Empty;
 
                         // Prefix or flag match: no folders are created, and the relative source
                         // path goes to ReadFolderStructure.
-                        if ((c89f6d1bceae4541aeb6ac374801dc189 || (strZipEntryName.IndexOf(Constants.PartialMailMigrationSrcFileName, 0, StringComparison.OrdinalIgnoreCase) == 0)))
+                        if ((isMUltipleAccount || (strZipEntryName.IndexOf(Constants.PartialMailMigrationSrcFileName, 0, StringComparison.OrdinalIgnoreCase) == 0)))
                         {
                             try
                             {
                                 int intSourceLen = strSourceDirectory.Length;
                                 string strSource_path = srcMboxFiles[i].ToString();
 
-                                c1020c26cef969824877f6e85817574ff = strSource_path.Substring(intSourceLen + 1);
+                                Temp_MY_DOC_ACCOUNT_NAME = strSource_path.Substring(intSourceLen + 1);
                             }
                             catch (System.Exception)
                             {
@@ -537,9 +537,9 @@ namespace PSTConverterWizard
                         }
                         else
                         {
-                            if (c35826aa398bacc355d3bc7b28088292b.Checked == false)
+                            if (chkCreateFolder.Checked == false)
                             {
-                                root_folder = c354ad83019c815aa6478435b049858a1.Text;
+                                root_folder = txtBrowseDestinationDirectory.Text;
                             }
                             else
                             {
@@ -562,7 +562,7 @@ namespace PSTConverterWizard
                                 }
                                 if (iface_name == string.Empty)
                                 {
-                                    root_folder = c354ad83019c815aa6478435b049858a1.Text + "\\" + strZipEntryName;
+                                    root_folder = txtBrowseDestinationDirectory.Text + "\\" + strZipEntryName;
                                     DirectoryInfo di = Directory.CreateDirectory(root_folder);
                                 }
 
@@ -616,7 +616,7 @@ namespace PSTConverterWizard
                             }
                         }
                         // srcFoldersList and srchItemDB must line up with srcMboxFiles by index.
-                        ReadFolderStructure((int)ConversionSource.EML, null, root_folder, srcFoldersList[i].ToString(), string.Empty, null, null, null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i] as TreeNode);
+                        ReadFolderStructure((int)ConversionSource.EML, null, root_folder, srcFoldersList[i].ToString(), string.Empty, null, null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i] as TreeNode);
                         #endregion
                     }
                     catch (System.Exception ex)
@@ -628,21 +628,21 @@ namespace PSTConverterWizard
 
                 string _info = string.Empty;
 
-                if (this.ceaa864cd53da322ff6056a3da1d38058 == true)
+                if (this.Is_Stop_Conversion == true)
                     _info = Constants.SuccessWebConversion;
                 else
                     _info = Constants.SuccessConversion;
 
-                _info = _info + "\"" + c354ad83019c815aa6478435b049858a1.Text.Trim();
+                _info = _info + "\"" + txtBrowseDestinationDirectory.Text.Trim();
                 try
                 {
                     #region Create Status file
 
-                    string strSaveStatusPath = Constants.DestinationPathInformation + c354ad83019c815aa6478435b049858a1.Text.Trim();
+                    string strSaveStatusPath = Constants.DestinationPathInformation + txtBrowseDestinationDirectory.Text.Trim();
 
                     WriteStatusFile(strSaveStatusPath);
 
-                    if (this.ceaa864cd53da322ff6056a3da1d38058 == true)
+                    if (this.Is_Stop_Conversion == true)
                     {
                         string[] info = { Constants.SuccessWebConversion + "\n" + Constants.HTMLIs32BitOnly };
                         WriteStatusFile(string.Concat(info));
@@ -661,21 +661,21 @@ namespace PSTConverterWizard
 
                 // The folder is captured before the controls are reset, then opened after the
                 // dialogs.
-                string szFolder = c354ad83019c815aa6478435b049858a1.Text;
+                string szFolder = txtBrowseDestinationDirectory.Text;
                 ResetConversionControls();
 
                 string szInformation = _info;
-                DialogResult dr = TopMostMessageBox.Show(szInformation, c98122c5d140c8831fc812d1da32fac9a);
+                DialogResult dr = TopMostMessageBox.Show(szInformation, strProductName);
 
-                if (this.c0834c2fbeff0214fca5b0b74e05a6180)
+                if (this.blnTrialVersion)
                 {
                     szInformation = Constants.DemoConvertInformation;
 
-                    DialogResult INFO = TopMostMessageBox.Show(szInformation, c98122c5d140c8831fc812d1da32fac9a);
+                    DialogResult INFO = TopMostMessageBox.Show(szInformation, strProductName);
 
                 }
 
-                string szFile = this.c0b8aef10a014c106b45ff4f62512329f + @"Adobe\Reader 11.0\Reader\AcroRd32.exe";
+                string szFile = this.strProgramFilesPath + @"Adobe\Reader 11.0\Reader\AcroRd32.exe";
                 if (File.Exists(szFile))
                 {
                     Process wmp = System.Diagnostics.Process.Start(@"explorer.exe", szFile);
@@ -701,16 +701,16 @@ namespace PSTConverterWizard
             {
 
                 // The PdfVision instance is set up once before the loop and stored in
-                // c6246add36f701a7078b621b0b2bdeb42. Errors here are ignored, so the loop still
+                // pdfVision. Errors here are ignored, so the loop still
                 // runs even if setup failed.
                 try
                 {
-                    c6246add36f701a7078b621b0b2bdeb42 = new SautinSoft.PdfVision();
+                    pdfVision = new SautinSoft.PdfVision();
 
-                    c6246add36f701a7078b621b0b2bdeb42.Serial = Constants.SerialNo;
+                    pdfVision.Serial = Constants.SerialNo;
 
                     // The page size is set to follow the content rather than a fixed paper size.
-                    c6246add36f701a7078b621b0b2bdeb42.PageStyle.PageSize.Auto();
+                    pdfVision.PageStyle.PageSize.Auto();
                 }
                 catch
                 {
@@ -721,7 +721,7 @@ namespace PSTConverterWizard
                 for (int i = 0; i < srcMboxFiles.Count; i++)
                 {
 
-                    if (ceaa864cd53da322ff6056a3da1d38058)
+                    if (Is_Stop_Conversion)
                         break;
 
                     try
@@ -735,19 +735,19 @@ namespace PSTConverterWizard
                             strZipEntryName = srcMboxFiles[i].ToString().Substring(nIndex + 1);
 
                         }
-                        string root_folder = c354ad83019c815aa6478435b049858a1.Text;
-                        c1020c26cef969824877f6e85817574ff = string.Empty;
+                        string root_folder = txtBrowseDestinationDirectory.Text;
+                        Temp_MY_DOC_ACCOUNT_NAME = string.Empty;
 
                         // Prefix or flag match: the destination root is kept, and only the
                         // relative path is passed on.
-                        if ((c89f6d1bceae4541aeb6ac374801dc189 || (strZipEntryName.IndexOf(Constants.PartialMailMigrationSrcFileName, 0, StringComparison.OrdinalIgnoreCase) == 0)))
+                        if ((isMUltipleAccount || (strZipEntryName.IndexOf(Constants.PartialMailMigrationSrcFileName, 0, StringComparison.OrdinalIgnoreCase) == 0)))
                         {
                             try
                             {
                                 int intSourceLen = strSourceDirectory.Length;
                                 string strSource_path = srcMboxFiles[i].ToString();
 
-                                c1020c26cef969824877f6e85817574ff = strSource_path.Substring(intSourceLen + 1);
+                                Temp_MY_DOC_ACCOUNT_NAME = strSource_path.Substring(intSourceLen + 1);
                             }
                             catch (System.Exception)
                             {
@@ -756,9 +756,9 @@ namespace PSTConverterWizard
                         }
                         else
                         {
-                            if (c35826aa398bacc355d3bc7b28088292b.Checked == false)
+                            if (chkCreateFolder.Checked == false)
                             {
-                                root_folder = c354ad83019c815aa6478435b049858a1.Text;
+                                root_folder = txtBrowseDestinationDirectory.Text;
                             }
                             else
                             {
@@ -781,7 +781,7 @@ namespace PSTConverterWizard
                                 }
                                 if (iface_name == string.Empty)
                                 {
-                                    root_folder = c354ad83019c815aa6478435b049858a1.Text + "\\" + strZipEntryName;
+                                    root_folder = txtBrowseDestinationDirectory.Text + "\\" + strZipEntryName;
                                     DirectoryInfo di = Directory.CreateDirectory(root_folder);
                                 }
 
@@ -835,7 +835,7 @@ namespace PSTConverterWizard
                             }
                         }
                         // This must be called with lists that have the same order as srcMboxFiles.
-                        ReadFolderStructure((int)ConversionSource.PDF, null, root_folder, srcFoldersList[i].ToString(), string.Empty, null, null, null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i] as TreeNode);
+                        ReadFolderStructure((int)ConversionSource.PDF, null, root_folder, srcFoldersList[i].ToString(), string.Empty, null, null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i] as TreeNode);
                         #endregion
                     }
                     catch (System.Exception ex)
@@ -847,21 +847,21 @@ namespace PSTConverterWizard
 
                 string _info = string.Empty;
 
-                if (this.ceaa864cd53da322ff6056a3da1d38058 == true)
+                if (this.Is_Stop_Conversion == true)
                     _info = Constants.SuccessWebConversion;
                 else
                     _info = Constants.SuccessConversion;
 
-                _info = _info + "\"" + c354ad83019c815aa6478435b049858a1.Text.Trim();
+                _info = _info + "\"" + txtBrowseDestinationDirectory.Text.Trim();
                 try
                 {
 
                     #region Create Status file
-                    string strSaveStatusPath = Constants.DestinationPathInformation + c354ad83019c815aa6478435b049858a1.Text.Trim();
+                    string strSaveStatusPath = Constants.DestinationPathInformation + txtBrowseDestinationDirectory.Text.Trim();
 
                     WriteStatusFile(strSaveStatusPath);
 
-                    if (this.ceaa864cd53da322ff6056a3da1d38058 == true)
+                    if (this.Is_Stop_Conversion == true)
                     {
                         string[] info = { Constants.SuccessWebConversion + "\n" + Constants.HTMLIs32BitOnly };
                         WriteStatusFile(string.Concat(info));
@@ -880,22 +880,22 @@ namespace PSTConverterWizard
                 }
 
                 // The folder is captured before the controls are reset.
-                string szFolder = c354ad83019c815aa6478435b049858a1.Text;
+                string szFolder = txtBrowseDestinationDirectory.Text;
                 ResetConversionControls();
 
                 string szInformation = _info;
 
-                DialogResult dr = TopMostMessageBox.Show(szInformation, c98122c5d140c8831fc812d1da32fac9a);
+                DialogResult dr = TopMostMessageBox.Show(szInformation, strProductName);
 
-                if (this.c0834c2fbeff0214fca5b0b74e05a6180)
+                if (this.blnTrialVersion)
                 {
                     szInformation = Constants.DemoConvertInformation;
 
-                    DialogResult INFO = TopMostMessageBox.Show(szInformation, c98122c5d140c8831fc812d1da32fac9a);
+                    DialogResult INFO = TopMostMessageBox.Show(szInformation, strProductName);
 
                 }
 
-                string szFile = this.c0b8aef10a014c106b45ff4f62512329f + @"Adobe\Reader 11.0\Reader\AcroRd32.exe";
+                string szFile = this.strProgramFilesPath + @"Adobe\Reader 11.0\Reader\AcroRd32.exe";
                 if (File.Exists(szFile))
                 {
                     Process wmp = System.Diagnostics.Process.Start(@"explorer.exe", szFile);

@@ -26,7 +26,7 @@ namespace PSTConverterWizard
         // already has a node, it ends as the last index.
         int iCurrMailboxIndx = -1;
 
-        foreach (StoreDBContainersTable dBContainersTable in c87486485b9c596f2fb6c0bb2041fea96)
+        foreach (StoreDBContainersTable dBContainersTable in listStoreDBContainers)
         {
           iCurrMailboxIndx++;
 
@@ -36,7 +36,7 @@ namespace PSTConverterWizard
         bool blnCorrectMachine = false;
         int iMailBoxIndx = -1;
 
-        foreach (StoreDBContainersTable ContainersTable in c87486485b9c596f2fb6c0bb2041fea96)
+        foreach (StoreDBContainersTable ContainersTable in listStoreDBContainers)
         {
           iMailBoxIndx++;
 
@@ -139,16 +139,16 @@ namespace PSTConverterWizard
             if (szUserName != "")
             {
               // A registry display name takes priority over the label and always uses icon 23.
-              ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), MailBoxNode, szUserName, 23, 23);
+              treeView1.Invoke(new Add(Add1), MailBoxNode, szUserName, 23, 23);
             }
             else
             {
-              ca26d43946af25f356cacd3ff99708b18.Invoke(new Add(Add1), MailBoxNode, szLabel, iIcon, iIcon);
+              treeView1.Invoke(new Add(Add1), MailBoxNode, szLabel, iIcon, iIcon);
             }
 
-            c2658ab1b711d9bfa9fed350a9ec6b363.Tag = szLabel;
+            tnLastAddedNode.Tag = szLabel;
 
-            oFolderNode = c2658ab1b711d9bfa9fed350a9ec6b363;
+            oFolderNode = tnLastAddedNode;
 
             // Recording the node marks this container as assigned, so no later call adds it again.
             ContainersTable.hItemDB = oFolderNode;

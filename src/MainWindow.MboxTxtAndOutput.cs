@@ -21,7 +21,7 @@ namespace PSTConverterWizard
                     {
                         // The stop flag is checked before each file, so a cancelled run still
                         // reaches the summary, report and folder-opening steps below.
-                        if (ceaa864cd53da322ff6056a3da1d38058)
+                        if (Is_Stop_Conversion)
                             break;
                         string strSourceFileName = string.Empty;
                         // If the path has no backslash, the file name stays empty and the
@@ -29,10 +29,10 @@ namespace PSTConverterWizard
                         int newOne = srcMboxFiles[i].ToString().LastIndexOf(@"\");
                         if (newOne != -1)
                             strSourceFileName = srcMboxFiles[i].ToString().Substring(newOne + 1);
-                        string destinationFilePath = c354ad83019c815aa6478435b049858a1.Text;
-                        c1020c26cef969824877f6e85817574ff = string.Empty;
+                        string destinationFilePath = txtBrowseDestinationDirectory.Text;
+                        Temp_MY_DOC_ACCOUNT_NAME = string.Empty;
                         // Without folders-structure for MBOX files
-                        if (c89f6d1bceae4541aeb6ac374801dc189 || strSourceFileName.IndexOf(Strings.GetString(21389), 0, StringComparison.OrdinalIgnoreCase) == 0)
+                        if (isMUltipleAccount || strSourceFileName.IndexOf(Strings.GetString(21389), 0, StringComparison.OrdinalIgnoreCase) == 0)
                         {
                             try
                             {
@@ -42,7 +42,7 @@ namespace PSTConverterWizard
                                 // example, a source of "C:\Mail" (7 characters) and a file
                                 // "C:\Mail\A\b.mbx" give "A\b.mbx". If the file is not under the
                                 // source folder, Substring throws and the file is skipped.
-                                c1020c26cef969824877f6e85817574ff = strOutputFolder.Substring((strLength + 1), (strOutputFolder.Length - (strLength + 1)));
+                                Temp_MY_DOC_ACCOUNT_NAME = strOutputFolder.Substring((strLength + 1), (strOutputFolder.Length - (strLength + 1)));
                             }
                             catch (Exception) { continue; }
                         }
@@ -50,8 +50,8 @@ namespace PSTConverterWizard
                         {
                             // When this box is checked, every file goes into the output root and
                             // no subfolders are made.
-                            if (c35826aa398bacc355d3bc7b28088292b.Checked)
-                                destinationFilePath = c354ad83019c815aa6478435b049858a1.Text;
+                            if (chkCreateFolder.Checked)
+                                destinationFilePath = txtBrowseDestinationDirectory.Text;
                             else
                             {
                                 int strLength = strSourceDirectory.Length;
@@ -81,7 +81,7 @@ namespace PSTConverterWizard
                                 {
                                     // For a single file, the output gets one folder named after
                                     // the source file.
-                                    string strOutput = c354ad83019c815aa6478435b049858a1.Text + Strings.GetString(3783) + strSourceFileName;
+                                    string strOutput = txtBrowseDestinationDirectory.Text + Strings.GetString(3783) + strSourceFileName;
                                     destinationFilePath = strOutput;
                                     System.IO.DirectoryInfo objDI = System.IO.Directory.CreateDirectory(destinationFilePath);
                                 }
@@ -142,7 +142,7 @@ namespace PSTConverterWizard
                         // the same length. Any exception for one file is logged and shown, and the
                         // loop goes on to the next file.
                         ReadFolderStructure(9, null, destinationFilePath, srcFoldersList[i].ToString(), string.Empty, null
-                                                , null, null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i]);
+                                                , null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
                     
                     }
                     catch (Exception ex)
@@ -153,7 +153,7 @@ namespace PSTConverterWizard
                 }
                 try
                 {
-                    string strPath = c354ad83019c815aa6478435b049858a1.Text;
+                    string strPath = txtBrowseDestinationDirectory.Text;
                     AnimationRunning(-1);
 
                     // After conversion, the whole output folder is packed into a compressed tar
@@ -168,7 +168,7 @@ namespace PSTConverterWizard
                         success = t.AddDirRoot(strPath);
                         if (success == true)
                         {
-                            success = t.WriteTarGz(cac3d8cb1dc3bdd4b925adae168e0b992);
+                            success = t.WriteTarGz(strTarGzFilePath);
                             if (success == true)
                             {
                                 AnimationRunning(-2);
@@ -184,13 +184,13 @@ namespace PSTConverterWizard
                 }
                
                     string strSummary;
-                    if (ceaa864cd53da322ff6056a3da1d38058)
+                    if (Is_Stop_Conversion)
                         strSummary = Strings.GetString(21593);
                     else
                         strSummary = Strings.GetString(21632);
-                    strSummary = strSummary + Strings.GetString(21701) + c354ad83019c815aa6478435b049858a1.Text.Trim();
+                    strSummary = strSummary + Strings.GetString(21701) + txtBrowseDestinationDirectory.Text.Trim();
 
-                    string path = c354ad83019c815aa6478435b049858a1.Text;
+                    string path = txtBrowseDestinationDirectory.Text;
                     // This uses the parent of the output folder, because the output folder itself
                     // may have been deleted after archiving.
                     int index = path.LastIndexOf(@"\");
@@ -204,7 +204,7 @@ namespace PSTConverterWizard
                         // Errors from launching are ignored, so the summary is still shown.
                         ProcessLaunch(folder_);
                         
-                        if (ceaa864cd53da322ff6056a3da1d38058)
+                        if (Is_Stop_Conversion)
                             ProcessLaunch(Strings.GetString(21807));
                         else
                             ProcessLaunch(Strings.GetString(21862));
@@ -214,15 +214,15 @@ namespace PSTConverterWizard
                     }
                     // The notification is closed before the blocking message box is shown.
                     CloseNotify();
-                    DialogResult result1 = TopMostMessageBox.Show(strSummary, c98122c5d140c8831fc812d1da32fac9a);
-                    if (c0834c2fbeff0214fca5b0b74e05a6180)
+                    DialogResult result1 = TopMostMessageBox.Show(strSummary, strProductName);
+                    if (blnTrialVersion)
                     {
                         strSummary = Strings.GetString(21947);
-                        DialogResult result2 = TopMostMessageBox.Show(strSummary, c98122c5d140c8831fc812d1da32fac9a);
+                        DialogResult result2 = TopMostMessageBox.Show(strSummary, strProductName);
                     }
 
                     // open the merged PDFReports if exsits
-                    string strPDF = c0b8aef10a014c106b45ff4f62512329f + Strings.GetString(1887);
+                    string strPDF = strProgramFilesPath + Strings.GetString(1887);
                     // The report file is expected next to the path held in that field. It is
                     // opened only if the file exists.
                     if (System.IO.File.Exists(strPDF))
@@ -252,7 +252,7 @@ namespace PSTConverterWizard
                 {
                     try
                     {
-                        if (ceaa864cd53da322ff6056a3da1d38058)
+                        if (Is_Stop_Conversion)
                             break;
                         string strSourceFileName = string.Empty;
                         int newOne = srcMboxFiles[i].ToString().LastIndexOf(@"\");
@@ -261,24 +261,24 @@ namespace PSTConverterWizard
                             strSourceFileName = srcMboxFiles[i].ToString().Substring(newOne + 1);
                             // The source file name is kept in a field here, so later steps can see
                             // the file currently being converted.
-                            cd1b9ed05ef6ce23f12fdb70f2b80ec7a = strSourceFileName;
+                            strSourceFileName = strSourceFileName;
                         }
-                        string destinationFilePath = c354ad83019c815aa6478435b049858a1.Text;
-                        c1020c26cef969824877f6e85817574ff = string.Empty;
-                        if (c89f6d1bceae4541aeb6ac374801dc189 || strSourceFileName.IndexOf(Strings.GetString(21389), 0, StringComparison.OrdinalIgnoreCase) == 0)
+                        string destinationFilePath = txtBrowseDestinationDirectory.Text;
+                        Temp_MY_DOC_ACCOUNT_NAME = string.Empty;
+                        if (isMUltipleAccount || strSourceFileName.IndexOf(Strings.GetString(21389), 0, StringComparison.OrdinalIgnoreCase) == 0)
                         {
                             try
                             {
                                 string strInputFile = srcMboxFiles[i].ToString();
                                 // This is the relative path below the source folder. A file
                                 // outside the source folder throws and is skipped.
-                                c1020c26cef969824877f6e85817574ff = strInputFile.Substring(strSourceDirectory.Length + 1);
+                                Temp_MY_DOC_ACCOUNT_NAME = strInputFile.Substring(strSourceDirectory.Length + 1);
                             }
                             catch (Exception) { continue; }
                         }
-                        else if (c35826aa398bacc355d3bc7b28088292b.Checked)
+                        else if (chkCreateFolder.Checked)
                         {
-                            destinationFilePath = c354ad83019c815aa6478435b049858a1.Text;
+                            destinationFilePath = txtBrowseDestinationDirectory.Text;
                         }
                         else
                         {
@@ -296,7 +296,7 @@ namespace PSTConverterWizard
 
                             if (strOutputFolder == string.Empty)
                             {
-                                destinationFilePath = c354ad83019c815aa6478435b049858a1.Text + Strings.GetString(3783) + strSourceFileName;
+                                destinationFilePath = txtBrowseDestinationDirectory.Text + Strings.GetString(3783) + strSourceFileName;
                                 System.IO.Directory.CreateDirectory(destinationFilePath);
                             }
                             else if (strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar) != -1)
@@ -321,7 +321,7 @@ namespace PSTConverterWizard
                             }
                         }
                         ReadFolderStructure(3, null, destinationFilePath, srcFoldersList[i].ToString(), string.Empty, null
-                                                , null, null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i]);
+                                                , null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
                     }
                     catch (Exception ex)
                     {
@@ -331,17 +331,17 @@ namespace PSTConverterWizard
                 }
 
                 string strSummary;
-                if (ceaa864cd53da322ff6056a3da1d38058)
+                if (Is_Stop_Conversion)
                     strSummary = Strings.GetString(21593);
                 else
                     strSummary = Strings.GetString(21632);
-                strSummary = strSummary + Strings.GetString(21701) + c354ad83019c815aa6478435b049858a1.Text.Trim();
+                strSummary = strSummary + Strings.GetString(21701) + txtBrowseDestinationDirectory.Text.Trim();
                 try
                 {
                     // The output folder itself is opened here, not its parent, because nothing was
                     // deleted.
-                    ProcessLaunch(Strings.GetString(21768) + c354ad83019c815aa6478435b049858a1.Text.Trim());
-                    if (ceaa864cd53da322ff6056a3da1d38058)
+                    ProcessLaunch(Strings.GetString(21768) + txtBrowseDestinationDirectory.Text.Trim());
+                    if (Is_Stop_Conversion)
                         ProcessLaunch(Strings.GetString(21807));
                     else
                         ProcessLaunch(Strings.GetString(21862));
@@ -349,17 +349,17 @@ namespace PSTConverterWizard
                 catch
                 {
                 }
-                string strOutputPath = c354ad83019c815aa6478435b049858a1.Text;
+                string strOutputPath = txtBrowseDestinationDirectory.Text;
                 CloseNotify();
-                DialogResult result1 = TopMostMessageBox.Show(strSummary, c98122c5d140c8831fc812d1da32fac9a);
-                if (c0834c2fbeff0214fca5b0b74e05a6180)
+                DialogResult result1 = TopMostMessageBox.Show(strSummary, strProductName);
+                if (blnTrialVersion)
                 {
                     strSummary = Strings.GetString(21947);
-                    DialogResult result2 = TopMostMessageBox.Show(strSummary, c98122c5d140c8831fc812d1da32fac9a);
+                    DialogResult result2 = TopMostMessageBox.Show(strSummary, strProductName);
                 }
 
                 // open the merged PDFReports if exsits
-                string strPDF = c0b8aef10a014c106b45ff4f62512329f + Strings.GetString(1887);
+                string strPDF = strProgramFilesPath + Strings.GetString(1887);
                 if (System.IO.File.Exists(strPDF))
                     System.Diagnostics.Process.Start(Strings.GetString(22201), strPDF);
                 // Open folder where previous files were extracted
@@ -387,23 +387,23 @@ namespace PSTConverterWizard
                 {
                     try
                     {
-                        if (ceaa864cd53da322ff6056a3da1d38058)
+                        if (Is_Stop_Conversion)
                             break;
                         string strSourceFileName = string.Empty;
                         int newOne = srcMboxFiles[i].ToString().LastIndexOf(@"\");
                         if (newOne != -1)
                             strSourceFileName = srcMboxFiles[i].ToString().Substring(newOne + 1);
                         string destinationFilePath = string.Empty;
-                        c1020c26cef969824877f6e85817574ff = string.Empty;
-                        if (c89f6d1bceae4541aeb6ac374801dc189 || strSourceFileName.IndexOf(Strings.GetString(21389), 0, StringComparison.OrdinalIgnoreCase) == 0)
+                        Temp_MY_DOC_ACCOUNT_NAME = string.Empty;
+                        if (isMUltipleAccount || strSourceFileName.IndexOf(Strings.GetString(21389), 0, StringComparison.OrdinalIgnoreCase) == 0)
                         {
                             try
                             {
                                 string strInputFile = srcMboxFiles[i].ToString();
-                                c1020c26cef969824877f6e85817574ff = strInputFile.Substring(strSourceDirectory.Length + 1);
+                                Temp_MY_DOC_ACCOUNT_NAME = strInputFile.Substring(strSourceDirectory.Length + 1);
                                 // Matching files go straight to the output root, with no MBOX
                                 // writer opened here.
-                                destinationFilePath = c354ad83019c815aa6478435b049858a1.Text;
+                                destinationFilePath = txtBrowseDestinationDirectory.Text;
                             }
                             catch (Exception) { continue; }
                         }
@@ -430,17 +430,17 @@ namespace PSTConverterWizard
                                     // The MBOX file sits beside this suffixed folder, named after
                                     // the source file. A writer is opened only when the folder is
                                     // new, so an existing folder keeps the current writer.
-                                    destinationFilePath = c354ad83019c815aa6478435b049858a1.Text + @"\" + strSourceFileName + Strings.GetString(3829);
+                                    destinationFilePath = txtBrowseDestinationDirectory.Text + @"\" + strSourceFileName + Strings.GetString(3829);
                                     if (!System.IO.Directory.Exists(destinationFilePath))
                                     {
                                         System.IO.Directory.CreateDirectory(destinationFilePath);
-                                        OpenMboxWriter(c354ad83019c815aa6478435b049858a1.Text + @"\" + strSourceFileName);
+                                        OpenMboxWriter(txtBrowseDestinationDirectory.Text + @"\" + strSourceFileName);
                                     }
                                 }
                             }
                             else
                             {
-                                destinationFilePath = c354ad83019c815aa6478435b049858a1.Text;
+                                destinationFilePath = txtBrowseDestinationDirectory.Text;
                                 if (strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar) != -1)
                                 {
                                     int intStartOfFolder;
@@ -469,7 +469,7 @@ namespace PSTConverterWizard
                             }
                         }
                         ReadFolderStructure(12, null, destinationFilePath, srcFoldersList[i].ToString(), string.Empty, null
-                                                , null, null, null, c1020c26cef969824877f6e85817574ff, srchItemDB[i]);
+                                                , null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
                     }
                     catch (Exception ex)
                     {
@@ -479,20 +479,20 @@ namespace PSTConverterWizard
                 }
 
                 string strSummary;
-                if (ceaa864cd53da322ff6056a3da1d38058)
+                if (Is_Stop_Conversion)
                     strSummary = Strings.GetString(21593);
                 else
                     strSummary = Strings.GetString(21632);
-                string strResultPath = c354ad83019c815aa6478435b049858a1.Text.Trim();
+                string strResultPath = txtBrowseDestinationDirectory.Text.Trim();
                 // The summary wording depends on this mode value.
-                if (c36a7f21613f5eb83616802780a535c34 == 18)
+                if (intOperationMode == 18)
                     strSummary = strSummary + Strings.GetString(42953) + strResultPath;
                 else
                     strSummary = strSummary + Strings.GetString(43078) + strResultPath;
                 try
                 {
-                    ProcessLaunch(Strings.GetString(21768) + c354ad83019c815aa6478435b049858a1.Text.Trim());
-                    if (ceaa864cd53da322ff6056a3da1d38058)
+                    ProcessLaunch(Strings.GetString(21768) + txtBrowseDestinationDirectory.Text.Trim());
+                    if (Is_Stop_Conversion)
                         ProcessLaunch(Strings.GetString(21807));
                     else
                         ProcessLaunch(Strings.GetString(21862));
@@ -500,17 +500,17 @@ namespace PSTConverterWizard
                 catch
                 {
                 }
-                string strOutputPath = c354ad83019c815aa6478435b049858a1.Text;
+                string strOutputPath = txtBrowseDestinationDirectory.Text;
                 CloseNotify();
-                TopMostMessageBox.Show(strSummary, c98122c5d140c8831fc812d1da32fac9a);
-                if (c0834c2fbeff0214fca5b0b74e05a6180)
+                TopMostMessageBox.Show(strSummary, strProductName);
+                if (blnTrialVersion)
                 {
                     strSummary = Strings.GetString(21947);
-                    TopMostMessageBox.Show(strSummary, c98122c5d140c8831fc812d1da32fac9a);
+                    TopMostMessageBox.Show(strSummary, strProductName);
                 }
 
                 // open the merged PDFReports if exsits
-                string strPDF = c0b8aef10a014c106b45ff4f62512329f + Strings.GetString(1887);
+                string strPDF = strProgramFilesPath + Strings.GetString(1887);
                 if (System.IO.File.Exists(strPDF))
                     System.Diagnostics.Process.Start(Strings.GetString(22201), strPDF);
                 // Open folder where previous files were extracted
@@ -528,17 +528,17 @@ namespace PSTConverterWizard
         {
             // The path field is updated even when the file already exists. In that case the
             // previous writer stays open.
-            c93611e87e88bbf88735837f7e628dbfb = strMboxFile;
-            if (!System.IO.File.Exists(c93611e87e88bbf88735837f7e628dbfb))
+            strMboxFilePath = strMboxFile;
+            if (!System.IO.File.Exists(strMboxFilePath))
             {
-                if (c201353e942eaaffe207c8ca68849e5c8 != null)
+                if (mboxWriter != null)
                 {
                     // The previous writer is disposed first, so that only one MBOX writer is open
                     // at a time.
-                    c201353e942eaaffe207c8ca68849e5c8.Dispose();
-                    c201353e942eaaffe207c8ca68849e5c8 = null;
+                    mboxWriter.Dispose();
+                    mboxWriter = null;
                 }
-                c201353e942eaaffe207c8ca68849e5c8 = new MboxrdStorageWriter(c93611e87e88bbf88735837f7e628dbfb, false);
+                mboxWriter = new MboxrdStorageWriter(strMboxFilePath, false);
             }
         }
        
@@ -563,20 +563,20 @@ namespace PSTConverterWizard
             {
                 // While the worker exists, closing is refused. It is suspended while the warning
                 // is shown and then resumed.
-                if (c69a0b89655f548c709184dade422c32e != null)
+                if (threadConversion != null)
                 {
-                    c69a0b89655f548c709184dade422c32e.Suspend();
+                    threadConversion.Suspend();
                     string s = Strings.GetString(43191);
                     MessageBoxButtons buttons = MessageBoxButtons.OK;
                     DialogResult result;
-                    result = MessageBox.Show(s, c98122c5d140c8831fc812d1da32fac9a, buttons, MessageBoxIcon.Exclamation);
-                    c69a0b89655f548c709184dade422c32e.Resume();
+                    result = MessageBox.Show(s, strProductName, buttons, MessageBoxIcon.Exclamation);
+                    threadConversion.Resume();
                     e.Cancel = true;
                     return;
                 }
 
                 string str = Strings.GetString(43367);
-                DialogResult answer = MessageBox.Show(str, c98122c5d140c8831fc812d1da32fac9a,
+                DialogResult answer = MessageBox.Show(str, strProductName,
                                          MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (answer == DialogResult.Yes)
                 {
@@ -618,16 +618,16 @@ namespace PSTConverterWizard
         {   
             // This logic only applies when the option box is visible. Unchecked, the output goes
             // to a timestamped folder on the desktop and the related control is enabled.
-            if (c62f6a176ee8c5f2bef32707ca58f399a.Visible)
+            if (chkExtractToCurrentDir.Visible)
             {
-                if(!c62f6a176ee8c5f2bef32707ca58f399a.Checked)
+                if(!chkExtractToCurrentDir.Checked)
                 {
                     string mdat = DateTime.Now.ToString(Strings.GetString(1916));
                     string strDate = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
                     strDate = strDate + Strings.GetString(14018) + mdat;
-                    c354ad83019c815aa6478435b049858a1.Text = strDate;
-                    c8a466e83a4193c433e05dcffd4b65ec9 = Strings.GetString(3745);
-                    c9766c43fcc02ccde842fdeac261131cf.Enabled = true;
+                    txtBrowseDestinationDirectory.Text = strDate;
+                    strOutputFolderNote = Strings.GetString(3745);
+                    lblDefaultOutputFolder.Enabled = true;
                 }
                 else
                 {
@@ -637,12 +637,12 @@ namespace PSTConverterWizard
                     int index = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                     if (index != -1)
                     {
-                        c354ad83019c815aa6478435b049858a1.Text = strSourceDirectory.Substring(0, index);
+                        txtBrowseDestinationDirectory.Text = strSourceDirectory.Substring(0, index);
                     }
                     else
-                        c354ad83019c815aa6478435b049858a1.Text = strSourceDirectory;
-                    c8a466e83a4193c433e05dcffd4b65ec9 = Strings.GetString(3745);
-                    c9766c43fcc02ccde842fdeac261131cf.Enabled = false;
+                        txtBrowseDestinationDirectory.Text = strSourceDirectory;
+                    strOutputFolderNote = Strings.GetString(3745);
+                    lblDefaultOutputFolder.Enabled = false;
                 }
             } 
         }

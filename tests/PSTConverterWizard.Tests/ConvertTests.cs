@@ -30,7 +30,7 @@ namespace PSTConverterWizard.Tests
             ui.Get<TextBox>("txtBrowseDestinationDirectory").Text = output;
             ComboBox modes = ui.Get<ComboBox>("cmbOperationMode");
             modes.SelectedIndex = modes.Items.IndexOf(format);
-            ui.Click("cb6fe854cc5e6deef00c1aee5db7eea15");
+            ui.Click("btnConvert");
             ui.WaitForConversion();
             return output;
         }
@@ -53,7 +53,7 @@ namespace PSTConverterWizard.Tests
                     Assert.Equal(Subjects.Select(s => s + "." + format.ToLowerInvariant()), Files(output));
                 }
                 Assert.Equal(4, ui.Get<int>("intTotalNumberofMessage"));
-                Assert.True(ui.Get<Button>("cb6fe854cc5e6deef00c1aee5db7eea15").Enabled);
+                Assert.True(ui.Get<Button>("btnConvert").Enabled);
             }
 
             Assert.Contains("<title>Second note</title>", File.ReadAllText(Path.Combine(root, "HTML", "Second note.html")));

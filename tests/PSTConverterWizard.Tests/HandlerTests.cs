@@ -12,8 +12,8 @@ namespace PSTConverterWizard.Tests
         {
             using (Ui ui = new Ui())
             {
-                foreach (var pair in new[] { new[] { "c0fe074ef5000ed7bea811618642ef2c1", "cd7eb39a5e56da4c14482a1f87ba7d8ee" },
-                                             new[] { "cd1876ee2d6047c47b8c8ebd9f18df334", "c720db29fa64fe6b58729f20b8868bcbc" } })
+                foreach (var pair in new[] { new[] { "chkSplitPST", "cmbPSTFileSize" },
+                                             new[] { "chkConvertOnlyNewer", "cmbConvertOnlyNewer" } })
                 {
                     CheckBox box = ui.Get<CheckBox>(pair[0]);
                     ComboBox combo = ui.Get<ComboBox>(pair[1]);
@@ -31,8 +31,8 @@ namespace PSTConverterWizard.Tests
         {
             using (Ui ui = new Ui())
             {
-                Button build = ui.Get<Button>("cb8a4c0ce52f7f199773d984592a2517e");
-                CheckBox allFolders = ui.Get<CheckBox>("c522855c68862321054851e6376b42c15");
+                Button build = ui.Get<Button>("btnBuild");
+                CheckBox allFolders = ui.Get<CheckBox>("chkAllSourceFolders");
                 allFolders.Checked = true;
                 Assert.Equal("Build PST Files", build.Text);
                 allFolders.Checked = false;
@@ -58,11 +58,11 @@ namespace PSTConverterWizard.Tests
                 ui.Get<ToolStripMenuItem>("toolStripMenuItem2").PerformClick();
 
                 Assert.Equal(0, ui.Get<TabControl>("tabControlMain").SelectedIndex);
-                Assert.True(ui.Get<GroupBox>("c396299a0a2a23d0d3efeaf6f3ae9e032").Visible);
-                Assert.True(ui.Get<Button>("cb8a4c0ce52f7f199773d984592a2517e").Visible);
+                Assert.True(ui.Get<GroupBox>("grpFolderList").Visible);
+                Assert.True(ui.Get<Button>("btnBuild").Visible);
                 Assert.False(ui.Get<TextBox>("txtBrowseDestinationDirectory").Visible);
-                Assert.False(ui.Get<Button>("cb6fe854cc5e6deef00c1aee5db7eea15").Visible);
-                Assert.Equal("Build PST Files", ui.Get<Button>("cb8a4c0ce52f7f199773d984592a2517e").Text);
+                Assert.False(ui.Get<Button>("btnConvert").Visible);
+                Assert.Equal("Build PST Files", ui.Get<Button>("btnBuild").Text);
             }
         }
 

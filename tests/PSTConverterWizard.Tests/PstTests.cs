@@ -18,7 +18,7 @@ namespace PSTConverterWizard.Tests
             ui.Get<TextBox>("txtBrowseDestinationDirectory").Text = output;
             ComboBox modes = ui.Get<ComboBox>("cmbOperationMode");
             modes.SelectedIndex = modes.Items.IndexOf("PST");
-            ui.Click("cb8a4c0ce52f7f199773d984592a2517e");
+            ui.Click("btnBuild");
             ui.WaitForConversion();
         }
 

@@ -101,7 +101,7 @@ namespace PSTConverterWizard.Tests
             using (Ui ui = new Ui())
             {
                 // What Browse leaves after the file was picked in its dialog.
-                ui.Set("c73487255c8e2a63dd5cdde9a9d467fa9", true);
+                ui.Set("blnSourceSelected", true);
                 ui.Get<OpenFileDialog>("openFileDialog1").FileName = Path.Combine(source, "priv1.stm");
                 ui.Get<TextBox>("txtPSTPath").Text = source;
                 ui.Click("btnLoad");
@@ -161,7 +161,7 @@ namespace PSTConverterWizard.Tests
                 Load(ui, source);
 
                 Assert.Empty(ui.Get<TreeView>("treeView1").Nodes[0].Nodes[0].Nodes);
-                Assert.False(ui.Get<bool>("ca0d6a41689d99e3a85a90281d9940a18"));
+                Assert.False(ui.Get<bool>("blnStopScan"));
             }
         }
     }
