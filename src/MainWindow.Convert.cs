@@ -12,7 +12,8 @@ namespace PSTConverterWizard
     public partial class MainWindow
     {
         /// <summary>Mode number of each entry of cmbOperationMode, by index.</summary>
-        static readonly int[] OperationModes = { 16, 17, 18, 19, 3, 7, 8, 20, 9, 12, 25 };
+        static readonly int[] OperationModes = { (int)ConversionSource.HTML, (int)ConversionSource.MSG,
+            (int)ConversionSource.EML, (int)ConversionSource.PDF, 3, 7, 8, 20, 9, 12, 25 };
 
         private void cmbOperationMode_SelectedIndexChanged(object sender, EventArgs e)
         {
@@ -51,10 +52,10 @@ namespace PSTConverterWizard
             MethodInvoker conversion;
             switch (intOperationMode)
             {
-                case 16: conversion = HTML; break;
-                case 17: conversion = MSG; break;
-                case 18: conversion = EML; break;
-                case 19: conversion = PDF; break;
+                case (int)ConversionSource.HTML: conversion = HTML; break;
+                case (int)ConversionSource.MSG: conversion = MSG; break;
+                case (int)ConversionSource.EML: conversion = EML; break;
+                case (int)ConversionSource.PDF: conversion = PDF; break;
                 case 3: conversion = ConvertFilesWithMatchesFolder; break;
                 case 7: conversion = ExportMailboxesMode7; break;
                 case 8: conversion = ExportMailboxesMode8; break;

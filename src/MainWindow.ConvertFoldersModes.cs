@@ -182,7 +182,7 @@ namespace PSTConverterWizard
                         // Mode 16 selects the output format. srcFoldersList[i] is the source
                         // folder for this item and srchItemDB[i] is its matching entry. Any
                         // exception ends only this item.
-                        ReadFolderStructure(16, null, strDestDir, srcFoldersList[i].ToString(), "", null, null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
+                        ReadFolderStructure((int)ConversionSource.HTML, null, strDestDir, srcFoldersList[i].ToString(), "", null, null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
                     }
                     catch (Exception ex)
                     {
@@ -390,7 +390,7 @@ namespace PSTConverterWizard
 
                         // Mode 17 selects the output format. The three lists are read at the same
                         // index i.
-                        ReadFolderStructure(17, null, strDestDir, srcFoldersList[i].ToString(), "", null, null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
+                        ReadFolderStructure((int)ConversionSource.MSG, null, strDestDir, srcFoldersList[i].ToString(), "", null, null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
                     }
                     catch (Exception ex)
                     {
@@ -570,7 +570,7 @@ namespace PSTConverterWizard
                         }
 
                         // Mode 18 selects the output format for this item.
-                        ReadFolderStructure(18, null, strDestDir, srcFoldersList[i].ToString(), "", null, null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
+                        ReadFolderStructure((int)ConversionSource.EML, null, strDestDir, srcFoldersList[i].ToString(), "", null, null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
                     }
                     catch (Exception ex)
                     {
@@ -750,7 +750,7 @@ namespace PSTConverterWizard
                         }
 
                         // Mode 19 selects the output format for this item.
-                        ReadFolderStructure(19, null, strDestDir, srcFoldersList[i].ToString(), "", null, null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
+                        ReadFolderStructure((int)ConversionSource.PDF, null, strDestDir, srcFoldersList[i].ToString(), "", null, null, null, null, Temp_MY_DOC_ACCOUNT_NAME, srchItemDB[i]);
                     }
                     catch (Exception ex)
                     {

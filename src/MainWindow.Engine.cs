@@ -148,10 +148,10 @@ namespace PSTConverterWizard
             string strExtension;
             switch (iMode)
             {
-                case 16: strExtension = ".html"; break;
-                case 17: strExtension = ".msg"; break;
-                case 18: strExtension = ".eml"; break;
-                case 19: strExtension = ".pdf"; break;
+                case (int)ConversionSource.HTML: strExtension = ".html"; break;
+                case (int)ConversionSource.MSG: strExtension = ".msg"; break;
+                case (int)ConversionSource.EML: strExtension = ".eml"; break;
+                case (int)ConversionSource.PDF: strExtension = ".pdf"; break;
                 case 3: strExtension = ".txt"; break;
                 case 7: strExtension = ".doc"; break;
                 case 8: strExtension = ".docx"; break;
@@ -162,9 +162,9 @@ namespace PSTConverterWizard
             for (int i = 2; File.Exists(strPath); i++)
                 strPath = strFolder + "\\" + strName + " (" + i + ")" + strExtension;
 
-            if (iMode == 18)
+            if (iMode == (int)ConversionSource.EML)
                 message.WriteTo(strPath);
-            else if (iMode == 17)
+            else if (iMode == (int)ConversionSource.MSG)
             {
                 using (MemoryStream eml = new MemoryStream())
                 using (FileStream msg = File.Create(strPath))
@@ -180,7 +180,7 @@ namespace PSTConverterWizard
             {
                 string strHtml = "<html><head><meta charset=\"utf-8\"><title>" + WebUtility.HtmlEncode(message.Subject ?? string.Empty) + "</title></head><body>"
                     + "<p>" + MessageHeaders(message, true) + "</p><hr>" + (message.HtmlBody ?? "<pre>" + WebUtility.HtmlEncode(message.TextBody ?? string.Empty) + "</pre>") + "</body></html>";
-                if (iMode == 16)
+                if (iMode == (int)ConversionSource.HTML)
                 {
                     File.WriteAllText(strPath, strHtml, Encoding.UTF8);
                     return;
@@ -189,7 +189,7 @@ namespace PSTConverterWizard
                 try
                 {
                     File.WriteAllText(strHtmlFile, strHtml, Encoding.UTF8);
-                    if (iMode == 19)
+                    if (iMode == (int)ConversionSource.PDF)
                         pdfVision.ConvertHtmlFileToPdfFile(strHtmlFile, strPath);
                     else
                         useOffice.ConvertFile(strHtmlFile, strPath);

@@ -485,7 +485,7 @@ namespace PSTConverterWizard
                     strSummary = Strings.GetString(21632);
                 string strResultPath = txtBrowseDestinationDirectory.Text.Trim();
                 // The summary wording depends on this mode value.
-                if (intOperationMode == 18)
+                if (intOperationMode == (int)ConversionSource.EML)
                     strSummary = strSummary + Strings.GetString(42953) + strResultPath;
                 else
                     strSummary = strSummary + Strings.GetString(43078) + strResultPath;

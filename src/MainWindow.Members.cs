@@ -26,7 +26,7 @@ namespace PSTConverterWizard
         TreeNode tnLastAddedNode;
         TreeNode RootTreeNode;
         // Operation mode number (cmbOperationMode_SelectedIndexChanged) and its combo box index.
-        int intOperationMode = 16;
+        int intOperationMode = (int)ConversionSource.HTML;
         int intFileType;
         // What ConnectDB collects from a store database's Emails table.
         List<string> ListContentFiles = new List<string>();
