@@ -29,10 +29,4 @@ namespace PSTConverterWizard
             public string Get(int offset) => StringResources.GetString(offset);
         }
     }
-
-    static class A
-    {
-        /// <summary>Wraps a string that already stands in plain text and returns it.</summary>
-        public static string c(string text) => text;
-    }
 }

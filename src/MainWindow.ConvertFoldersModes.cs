@@ -125,7 +125,7 @@ namespace PSTConverterWizard
                                     // no backslash, the loop never runs and output goes to the
                                     // destination root. Inside the loop the same variable is
                                     // reused for the relative path.
-                                    filePosition = strSourceDirectory.ToString().LastIndexOf('\\');
+                                    filePosition = strSourceDirectory.LastIndexOf('\\');
                                     if (filePosition != -1)
                                     {
                                         // Walks the relative path one segment at a time, making
@@ -347,7 +347,7 @@ namespace PSTConverterWizard
                                 }
                                 else
                                 {
-                                    filePosition = strSourceDirectory.ToString().LastIndexOf('\\');
+                                    filePosition = strSourceDirectory.LastIndexOf('\\');
                                     if (filePosition != -1)
                                     {
                                         while (filePosition != -1)
@@ -530,7 +530,7 @@ namespace PSTConverterWizard
                                 }
                                 else
                                 {
-                                    filePosition = strSourceDirectory.ToString().LastIndexOf('\\');
+                                    filePosition = strSourceDirectory.LastIndexOf('\\');
                                     if (filePosition != -1)
                                     {
                                         while (filePosition != -1)
@@ -712,7 +712,7 @@ namespace PSTConverterWizard
                                 {
                                     // A source directory with no backslash leaves strDestDir at
                                     // the destination root.
-                                    filePosition = strSourceDirectory.ToString().LastIndexOf('\\');
+                                    filePosition = strSourceDirectory.LastIndexOf('\\');
                                     if (filePosition != -1)
                                     {
                                         while (filePosition != -1)

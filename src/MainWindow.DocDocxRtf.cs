@@ -134,7 +134,7 @@ namespace PSTConverterWizard
                                     // This index on strSourceDirectory only decides whether the
                                     // loop is entered at all. Inside the loop it is overwritten by
                                     // searches in src.
-                                    iFileNameIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
+                                    iFileNameIndex = strSourceDirectory.LastIndexOf(Path.DirectorySeparatorChar);
                                     if (-1 != iFileNameIndex)
                                     {
                                         while (-1 != iFileNameIndex)
@@ -371,7 +371,7 @@ namespace PSTConverterWizard
                                 }
                                 else
                                 {
-                                    iFileNameIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
+                                    iFileNameIndex = strSourceDirectory.LastIndexOf(Path.DirectorySeparatorChar);
                                     if (-1 != iFileNameIndex)
                                     {
                                         while (-1 != iFileNameIndex)
@@ -583,7 +583,7 @@ namespace PSTConverterWizard
                                 }
                                 else
                                 {
-                                    iFileNameIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
+                                    iFileNameIndex = strSourceDirectory.LastIndexOf(Path.DirectorySeparatorChar);
                                     if (-1 != iFileNameIndex)
                                     {
                                         while (-1 != iFileNameIndex)

@@ -22,7 +22,7 @@ namespace PSTConverterWizard
 			try
 			{
 				bool bExists = Directory.Exists(Path.GetTempPath() + @"PAB");
-				if (bExists == !true)
+				if (!bExists)
 				{
 					DirectoryInfo di = Directory.CreateDirectory(Path.GetTempPath() + @"PAB");
 				}

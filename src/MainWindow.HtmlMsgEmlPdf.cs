@@ -122,7 +122,7 @@ namespace PSTConverterWizard
                                     // Only the presence of a path separator in the source directory is
                                     // tested here. The index is then reused for scanning the
                                     // relative path.
-                                    int nFolderIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
+                                    int nFolderIndex = strSourceDirectory.LastIndexOf(Path.DirectorySeparatorChar);
                                     if (nFolderIndex != -1)
                                     {
 
@@ -362,7 +362,7 @@ namespace PSTConverterWizard
 
                                 else
                                 {
-                                    int nFolderIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
+                                    int nFolderIndex = strSourceDirectory.LastIndexOf(Path.DirectorySeparatorChar);
                                     if (nFolderIndex != -1)
                                     {
 
@@ -568,7 +568,7 @@ namespace PSTConverterWizard
 
                                 else
                                 {
-                                    int nFolderIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
+                                    int nFolderIndex = strSourceDirectory.LastIndexOf(Path.DirectorySeparatorChar);
                                     if (nFolderIndex != -1)
                                     {
 
@@ -787,7 +787,7 @@ namespace PSTConverterWizard
 
                                 else
                                 {
-                                    int nFolderIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
+                                    int nFolderIndex = strSourceDirectory.LastIndexOf(Path.DirectorySeparatorChar);
                                     if (nFolderIndex != -1)
                                     {
 

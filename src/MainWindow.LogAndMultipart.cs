@@ -69,7 +69,7 @@ namespace PSTConverterWizard
                 try
                 {
                     if (bDir)
-                        if (attr.ToString().IndexOf(A.c("Directory")) != -1 || attr == FileAttributes.Directory)
+                        if (attr.ToString().IndexOf("Directory") != -1 || attr == FileAttributes.Directory)
                         {
                             bIsDirectory = true;
                         }
@@ -102,7 +102,7 @@ namespace PSTConverterWizard
                                     // for example "C:\\x\\a.txt" gives ".txt". A path with no dot
                                     // gives iNdx = -1, which throws and is caught below.
                                     sExt = sExt.Remove(0, iNdx);
-                                    if (sExt == A.c(".txt") && File.Exists(sPath))
+                                    if (sExt == ".txt" && File.Exists(sPath))
                                     {
                                         FileStream fsRtf = new FileStream(sPath, FileMode.Open, FileAccess.Read);
                                         if (fsRtf != null)
@@ -115,8 +115,8 @@ namespace PSTConverterWizard
                                                     // m_bRtfCheck works as a cancel flag. Checking it on
                                                     // every part stops the merge between parts.
                                                     if (m_bRtfCheck) break;
-                                                    string sBodyType = A.c("bodytype:") + (ii + 1);
-                                                    string sNewLine = A.c("\r\n");
+                                                    string sBodyType = "bodytype:" + (ii + 1);
+                                                    string sNewLine = "\r\n";
                                                     //we can't just use offsets, because length is in bytes and offsets is in chars
                                                     long lCurrentLength = m_arrRtfLengths[ii];
                                                     long lCurrentOffset = m_arrRtfOffsets[ii];
@@ -183,7 +183,7 @@ namespace PSTConverterWizard
                             try
                             {
                                 if (m_bRtfCheck) break;
-                                string sBodyType = A.c("bodytype:") + (i + 1);
+                                string sBodyType = "bodytype:" + (i + 1);
                                 string[] sParam = { sBodyType };
                                 // The body type is stored before the part is read, so it is
                                 // recorded even if reading the part fails later.
@@ -194,7 +194,7 @@ namespace PSTConverterWizard
                                     int iNdx = sPath.LastIndexOf('.');
                                     string sExt = sPath;
                                     sExt = sExt.Remove(0, iNdx);
-                                    if (sExt == A.c(".txt") && File.Exists(sPath))
+                                    if (sExt == ".txt" && File.Exists(sPath))
                                     {
                                         // The writer is closed first so that File.Copy can
                                         // overwrite sFileName. Everything written so far is
@@ -226,7 +226,7 @@ namespace PSTConverterWizard
                                             string s1 = new string(inFile);
                                             char[] sParseChar = new char[1000];
                                             sParseChar[0] = '\0';
-                                            if (lLen > 10 && s1.IndexOf(A.c("content-transfer-encoding:"), 0) != -1)
+                                            if (lLen > 10 && s1.IndexOf("content-transfer-encoding:", 0) != -1)
                                             {
                                                 int iDash1 = 0;
                                                 int iDash2 = 0;
@@ -271,19 +271,19 @@ namespace PSTConverterWizard
                                                 if (sParseChar[0] != '\0')
                                                 {
                                                     s1 = new string(inFile);
-                                                    int j = s1.IndexOf(A.c("content-transfer-encoding:"), 0, StringComparison.OrdinalIgnoreCase);
+                                                    int j = s1.IndexOf("content-transfer-encoding:", 0, StringComparison.OrdinalIgnoreCase);
                                                     if (j > 0)
                                                     {
                                                         // The search is case-insensitive, but the Replace
                                                         // below matches case exactly. The header's name is
                                                         // kept and its value, up to the CR, is cut, so the
                                                         // Replace puts the file name in its place.
-                                                        j = j + A.c("content-transfer-encoding:").Length;
+                                                        j = j + "content-transfer-encoding:".Length;
                                                         int jj = s1.IndexOf('\r', j);
                                                         if (jj != -1)
                                                         {
                                                             //fix for filenames which have a '
-                                                            string s2 = A.c("\r\nfilename=");
+                                                            string s2 = "\r\nfilename=";
                                                             bool bApostrFound = false;
                                                             // The name is wrapped in double quotes unless it
                                                             // already starts with one.
@@ -295,7 +295,7 @@ namespace PSTConverterWizard
                                                             s2 = s2 + new string(sParseChar);
                                                             if (bApostrFound) s2 += '"';
                                                             s1 = s1.Remove(j, (jj - j));
-                                                            s1 = s1.Replace(A.c("content-transfer-encoding:"), s2);
+                                                            s1 = s1.Replace("content-transfer-encoding:", s2);
                                                             // Drops the last 1000 characters, which is the
                                                             // length of the padding added when the buffer was
                                                             // allocated.
@@ -313,8 +313,8 @@ namespace PSTConverterWizard
                                             // offset stored just above is the position before the
                                             // "\r\nbodytype:1" prefix.
                                             m_arrRtfLengths.Add(lLen + 43 + 2 + 2);
-                                            string sBodyTypeX = A.c("\r\nbodytype:1");
-                                            string sNewLine = A.c("\r\n");
+                                            string sBodyTypeX = "\r\nbodytype:1";
+                                            string sNewLine = "\r\n";
                                             byte[] tBuff1 = Encoding.UTF8.GetBytes(sBodyTypeX);
                                             byte[] tBuff2 = Encoding.UTF8.GetBytes(sNewLine);
                                             byte[] tBuff3 = Encoding.UTF8.GetBytes(inFile);
@@ -348,11 +348,11 @@ namespace PSTConverterWizard
                         string sTempPath = "";
                         // Only direct subfolders named message-rfc2822.eml are read. Each one is a
                         // part, with its text in body.txt.
-                        string[] dirStrings = Directory.GetDirectories(sDirName, A.c("message-rfc2822.eml"), SearchOption.TopDirectoryOnly);
+                        string[] dirStrings = Directory.GetDirectories(sDirName, "message-rfc2822.eml", SearchOption.TopDirectoryOnly);
                         for (int j = 0; j < dirStrings.Length; j++)
                         {
                             if (m_bRtfCheck) break;
-                            string sPath = dirStrings[j] + A.c("\\body.txt");
+                            string sPath = dirStrings[j] + "\\body.txt";
                             sTempPath = dirStrings[j];
                             // sTempPath becomes the folder's leaf name. It is used to find that
                             // part's files under attachments.
@@ -369,7 +369,7 @@ namespace PSTConverterWizard
                                     // i counts only folders that have a body.txt, so body type
                                     // numbers have no gaps for missing parts.
                                     i++;
-                                    string sBodyType = A.c("bodytype:") + i;
+                                    string sBodyType = "bodytype:" + i;
                                     string[] sParam = { sBodyType };
                                     StoreBodyType(string.Concat(sParam), true);
                                     string sPath2 = sPath;
@@ -379,7 +379,7 @@ namespace PSTConverterWizard
                                         iNdx = sPath2.LastIndexOf('.');
                                         string sExt = sPath2;
                                         sExt = sExt.Remove(0, iNdx);
-                                        if (sExt == A.c(".txt") && File.Exists(sPath2))
+                                        if (sExt == ".txt" && File.Exists(sPath2))
                                         {
                                             swOut.Close();
                                             fsOut.Close();
@@ -408,7 +408,7 @@ namespace PSTConverterWizard
                                                 string s1 = new string(inFile);
                                                 char[] sParseChar = new char[1000];
                                                 sParseChar[0] = '\0';
-                                                if (lLen > 10 && s1.IndexOf(A.c("content-transfer-encoding:"), 0) != -1)
+                                                if (lLen > 10 && s1.IndexOf("content-transfer-encoding:", 0) != -1)
                                                 {
                                                     int iDash1 = 0;
                                                     int iDash2 = 0;
@@ -441,14 +441,14 @@ namespace PSTConverterWizard
                                                     if (sParseChar[0] != '\0')
                                                     {
                                                         s1 = new string(inFile);
-                                                        int iPos3 = s1.IndexOf(A.c("content-transfer-encoding:"), 0, StringComparison.OrdinalIgnoreCase);
+                                                        int iPos3 = s1.IndexOf("content-transfer-encoding:", 0, StringComparison.OrdinalIgnoreCase);
                                                         if (iPos3 > 0)
                                                         {
-                                                            iPos3 = iPos3 + A.c("content-transfer-encoding:").Length;
+                                                            iPos3 = iPos3 + "content-transfer-encoding:".Length;
                                                             int iPos4 = s1.IndexOf('\r', iPos3);
                                                             if (iPos4 != -1)
                                                             {
-                                                                string s2 = A.c("\r\nfilename=");
+                                                                string s2 = "\r\nfilename=";
                                                                 bool bApostrFound = false;
                                                                 if (sParseChar[0] != '"')
                                                                 {
@@ -458,7 +458,7 @@ namespace PSTConverterWizard
                                                                 s2 = s2 + new string(sParseChar);
                                                                 if (bApostrFound) s2 += '"';
                                                                 s1 = s1.Remove(iPos3, (iPos4 - iPos3));
-                                                                s1 = s1.Replace(A.c("content-transfer-encoding:"), s2);
+                                                                s1 = s1.Replace("content-transfer-encoding:", s2);
                                                                 s1 = s1.Remove(s1.Length - 1000, 1000);
                                                                 inFile = s1.ToCharArray();
                                                                 lLen = s1.Length;
@@ -471,7 +471,7 @@ namespace PSTConverterWizard
                                                 try
                                                 {
                                                     //if not an empty file and attachments found, look for the attached files
-                                                    if (lLen > 10 && s1.IndexOf(A.c("clonepages"), 0) != -1)
+                                                    if (lLen > 10 && s1.IndexOf("clonepages", 0) != -1)
                                                     {
                                                         // iPosStart never moves forward. Every match is cut
                                                         // out of s1, so each new search finds the next
@@ -479,20 +479,20 @@ namespace PSTConverterWizard
                                                         int iPosStart = 0;
                                                         while (true)
                                                         {
-                                                            int iNdx2 = s1.IndexOf(A.c("v:imagedata src=\"cid:"), iPosStart);
+                                                            int iNdx2 = s1.IndexOf("v:imagedata src=\"cid:", iPosStart);
                                                             if (iNdx2 == -1) break;
                                                             // Removes 34 characters starting at the match, then
                                                             // the name up to the next CRLF. That name is the
                                                             // file looked up under media.
                                                             s1 = s1.Remove(iNdx2, 34);
-                                                            int iNdx3 = s1.IndexOf(A.c("\r\n"), iNdx2);
+                                                            int iNdx3 = s1.IndexOf("\r\n", iNdx2);
                                                             // A reference with no following CRLF ends the scan.
                                                             if (iNdx3 == -1) break;
                                                             string sFile = s1.Substring(iNdx2, iNdx3 - iNdx2);
                                                             s1 = s1.Remove(iNdx2, sFile.Length);
-                                                            string[] sTempParam = { sDirName, A.c("\\attachments\\"), sTempPath, A.c("\\media\\"), sFile };
+                                                            string[] sTempParam = { sDirName, "\\attachments\\", sTempPath, "\\media\\", sFile };
                                                             string sPath4 = string.Concat(sTempParam);
-                                                            string[] sTempParam2 = { sDirName, A.c("\\attachments\\"), sTempPath, A.c("\\handler\\"), sFile };
+                                                            string[] sTempParam2 = { sDirName, "\\attachments\\", sTempPath, "\\handler\\", sFile };
                                                             string sPath5 = string.Concat(sTempParam2);
                                                             // Only files found under the part's media folder are
                                                             // copied. The handler path is built but not used in
@@ -501,7 +501,7 @@ namespace PSTConverterWizard
                                                             {
                                                                 iNdx3 = sFileName.LastIndexOf('\\');
                                                                 string sPath6 = sFileName.Substring(0, iNdx3 + 1);
-                                                                sPath6 = sPath6 + A.c("media\\"); //destination directory
+                                                                sPath6 = sPath6 + "media\\"; //destination directory
                                                                 string sMediaDir = Path.GetFullPath(sPath6);
                                                                 string sTarget = Path.GetFullPath(sPath6 + sFile);
                                                                 // The resolved target must stay inside the media
@@ -527,8 +527,8 @@ namespace PSTConverterWizard
                                                 // offset before the prefix, and the text length plus
                                                 // 47.
                                                 m_arrRtfLengths.Add(lLen + 43 + 2 + 2);
-                                                string sBodyTypeX = A.c("\r\nbodytype:1");
-                                                string sNewLine = A.c("\r\n");
+                                                string sBodyTypeX = "\r\nbodytype:1";
+                                                string sNewLine = "\r\n";
                                                 byte[] tBuff1 = Encoding.UTF8.GetBytes(sBodyTypeX);
                                                 byte[] tBuff2 = Encoding.UTF8.GetBytes(sNewLine);
                                                 byte[] tBuff3 = Encoding.UTF8.GetBytes(inFile);

@@ -90,7 +90,7 @@ namespace PSTConverterWizard
                                     // The tree is only rebuilt when the source folder path has a path
                                     // separator. Otherwise the destination stays at the output
                                     // root.
-                                    int intStartOfFolder = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
+                                    int intStartOfFolder = strSourceDirectory.LastIndexOf(Path.DirectorySeparatorChar);
                                     if (intStartOfFolder != -1)
                                     {
                                         // This walks the relative path one segment at a time. It
@@ -299,7 +299,7 @@ namespace PSTConverterWizard
                                 destinationFilePath = txtBrowseDestinationDirectory.Text + Strings.GetString(3783) + strSourceFileName;
                                 System.IO.Directory.CreateDirectory(destinationFilePath);
                             }
-                            else if (strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar) != -1)
+                            else if (strSourceDirectory.LastIndexOf(Path.DirectorySeparatorChar) != -1)
                             {
                                 int intStartOfFolder;
                                 do
@@ -441,7 +441,7 @@ namespace PSTConverterWizard
                             else
                             {
                                 destinationFilePath = txtBrowseDestinationDirectory.Text;
-                                if (strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar) != -1)
+                                if (strSourceDirectory.LastIndexOf(Path.DirectorySeparatorChar) != -1)
                                 {
                                     int intStartOfFolder;
                                     do
@@ -634,7 +634,7 @@ namespace PSTConverterWizard
                     // When the box is checked, the output goes to the parent of the source folder.
                     // If the source folder has no path separator, the output is the source folder
                     // itself.
-                    int index = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
+                    int index = strSourceDirectory.LastIndexOf(Path.DirectorySeparatorChar);
                     if (index != -1)
                     {
                         txtBrowseDestinationDirectory.Text = strSourceDirectory.Substring(0, index);
