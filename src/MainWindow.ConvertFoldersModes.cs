@@ -236,13 +236,13 @@ namespace PSTConverterWizard
 
                 // Blocks until the user closes it, so explorer opens only after the message is
                 // dismissed.
-                MainWindow.TopMostMessageBox.Show(output, messageCaption);
+                MainWindow.TopMostMessageBox.Show(output, strProductName);
                 // This prompt only adds a second message. The report opens below whenever its file
                 // exists, even when this flag is off.
                 if (isPostConversionReport == true)
                 {
                     output = "\n\nClick OK to continue and view post-conversion report file. (Please ensure that you have any .csv viewer software installed before opening).";
-                    DialogResult dr = MainWindow.TopMostMessageBox.Show(output, messageCaption);
+                    DialogResult dr = MainWindow.TopMostMessageBox.Show(output, strProductName);
                 }
 
                 // The report path is FilePostConversionReport with evolutionFileExtension
@@ -432,11 +432,11 @@ namespace PSTConverterWizard
 
                 // The completion message is shown first. The result is not used, so any button
                 // simply continues.
-                MainWindow.TopMostMessageBox.Show(output, messageCaption);
+                MainWindow.TopMostMessageBox.Show(output, strProductName);
                 if (isPostConversionReport == true)
                 {
                     output = "\n\nClick OK to continue and view post-conversion report file. (Please ensure that you have any .csv viewer software installed before opening).";
-                    MainWindow.TopMostMessageBox.Show(output, messageCaption);
+                    MainWindow.TopMostMessageBox.Show(output, strProductName);
                 }
 
                 string strFile = FilePostConversionReport + evolutionFileExtension;
@@ -612,11 +612,11 @@ namespace PSTConverterWizard
 
                 // result and dr are never read, so the button the user presses makes no
                 // difference.
-                DialogResult result = MainWindow.TopMostMessageBox.Show(output, messageCaption);
+                DialogResult result = MainWindow.TopMostMessageBox.Show(output, strProductName);
                 if (isPostConversionReport == true)
                 {
                     output = "\n\nClick OK to continue and view post-conversion report file. (Please ensure that you have any .csv viewer software installed before opening).";
-                    DialogResult dr = MainWindow.TopMostMessageBox.Show(output, messageCaption);
+                    DialogResult dr = MainWindow.TopMostMessageBox.Show(output, strProductName);
                 }
 
                 string strFile = FilePostConversionReport + evolutionFileExtension;
@@ -791,11 +791,11 @@ namespace PSTConverterWizard
 
                 ClearStatusLabel();
 
-                DialogResult result = MainWindow.TopMostMessageBox.Show(output, messageCaption);
+                DialogResult result = MainWindow.TopMostMessageBox.Show(output, strProductName);
                 if (isPostConversionReport == true)
                 {
                     output = "\n\nClick OK to continue and view post-conversion report file. (Please ensure that you have any .csv viewer software installed before opening).";
-                    DialogResult dr = MainWindow.TopMostMessageBox.Show(output, messageCaption);
+                    DialogResult dr = MainWindow.TopMostMessageBox.Show(output, strProductName);
                 }
 
                 string strFile = FilePostConversionReport + evolutionFileExtension;

@@ -42,14 +42,14 @@ namespace PSTConverterWizard
 				ListFolderInfo.Clear();
 				if (blnSourceSelected == false)
 				{
-					// Invoke runs Add1 on the UI thread. The next line reads
+					// Invoke runs AddCheckedNode on the UI thread. The next line reads
 					// tnLastAddedNode as the node just added, so the two lines
 					// must stay in this order.
-					this.treeView1.Invoke(new Add(Add1), null, System.Environment.MachineName, 21, 21);
+					this.treeView1.Invoke(new Add(AddCheckedNode), null, System.Environment.MachineName, 21, 21);
 					this.tnLastAddedNode.Tag = System.Environment.MachineName;
 					TreeNode tnTopNode;
 					tnTopNode = this.tnLastAddedNode;
-					this.treeView1.Invoke(new Add(Add1), tnTopNode, this.strSourceDirectory, 0, 0);
+					this.treeView1.Invoke(new Add(AddCheckedNode), tnTopNode, this.strSourceDirectory, 0, 0);
 					this.tnLastAddedNode.Tag = this.strSourceDirectory;
 					tnTopNode = this.tnLastAddedNode;
 					if (isMUltipleAccount == true)
@@ -82,11 +82,11 @@ namespace PSTConverterWizard
 						{
 							strSourceFolder = arrFileNames[0].ToString().Substring(0, iLastSlashIndex + 1);
 							this.strSourceDirectory = arrFileNames[0].ToString().Substring(0, iLastSlashIndex);
-							this.treeView1.Invoke(new Add(Add1), null, System.Environment.MachineName, 21, 21);
+							this.treeView1.Invoke(new Add(AddCheckedNode), null, System.Environment.MachineName, 21, 21);
 							this.tnLastAddedNode.Tag = System.Environment.MachineName;
 							TreeNode tnTopNode;
 							tnTopNode = this.tnLastAddedNode;
-							this.treeView1.Invoke(new Add(Add1), tnTopNode, this.strSourceDirectory, 0, 0);
+							this.treeView1.Invoke(new Add(AddCheckedNode), tnTopNode, this.strSourceDirectory, 0, 0);
 							this.tnLastAddedNode.Tag = this.strSourceDirectory;
 							tnTopNode = this.tnLastAddedNode;
 							TreeNode tnChildNode;
@@ -138,7 +138,7 @@ namespace PSTConverterWizard
 									{
 										isMUltipleAccount = true;
 										strStoreDB = fileName;
-										this.treeView1.Invoke(new Add(Add1), tnTopNode, strChildName, 3, 3);
+										this.treeView1.Invoke(new Add(AddCheckedNode), tnTopNode, strChildName, 3, 3);
 										this.tnLastAddedNode.Tag = strChildName;
 										tnChildNode = this.tnLastAddedNode;
 									}
@@ -147,7 +147,7 @@ namespace PSTConverterWizard
 								{
 									// Every other file, .pst and .ost files too, gets a plain node
 									// with image indexes 19 and 20.
-									this.treeView1.Invoke(new Add(Add1), tnTopNode, strChildName, 19, 20);
+									this.treeView1.Invoke(new Add(AddCheckedNode), tnTopNode, strChildName, 19, 20);
 									this.tnLastAddedNode.Tag = strChildName;
 									tnChildNode = this.tnLastAddedNode;
 								}

@@ -57,7 +57,7 @@ namespace PSTConverterWizard
 		/// whatever treeNodes is, and it becomes selected and focused. Later nodes go under
 		/// treeNodes.
 		/// </summary>
-		public void Add1(System.Windows.Forms.TreeNode treeNodes,string strSource, int iImage, int yImage)
+		public void AddCheckedNode(System.Windows.Forms.TreeNode treeNodes,string strSource, int iImage, int yImage)
 		{
 			// The status label is updated before the node is added, so it shows the current name
 			// even if adding fails.
@@ -173,10 +173,10 @@ namespace PSTConverterWizard
 							{
 								if(strPath.ToLower() ==StringResources.GetString(4356).ToString())
 								{
-									// Invoke runs Add1 on the UI thread and returns only when it
+									// Invoke runs AddCheckedNode on the UI thread and returns only when it
 									// is done, so the shared field already holds this node when
 									// its Tag is set on the next line.
-									this.treeView1.Invoke(new Add(Add1), new object[]{tn, strPath , 3 , 3 });
+									this.treeView1.Invoke(new Add(AddCheckedNode), new object[]{tn, strPath , 3 , 3 });
 									tnLastAddedNode.Tag = strPath;
 								}
 								else
@@ -218,14 +218,14 @@ namespace PSTConverterWizard
 									}
 									if(strBYU!=string.Empty)
 									{				
-                                        this.treeView1.Invoke(new Add(Add1), new object[]{tn, strBYU , 24 , 24 });
+                                        this.treeView1.Invoke(new Add(AddCheckedNode), new object[]{tn, strBYU , 24 , 24 });
                                         tnLastAddedNode.Tag = strPath;
                                     }
                                     else
                                     {
                                         if (strPath != StringResources.GetString(43769))
                                         {
-                                            this.treeView1.Invoke(new Add(Add1), new object[] { tn, strPath, 6, 6 });
+                                            this.treeView1.Invoke(new Add(AddCheckedNode), new object[] { tn, strPath, 6, 6 });
                                             tnLastAddedNode.Tag = strPath;
                                         }
                                     }
@@ -253,7 +253,7 @@ namespace PSTConverterWizard
 			}
 		}
 
-		private void recurNotesNis14Tree(string sDir, TreeNode tn)
+		private void FindSubsRecurse(string sDir, TreeNode tn)
 		{
 			try
 			{
@@ -295,13 +295,13 @@ namespace PSTConverterWizard
 						if(s.ToLower().EndsWith(StringResources.GetString(43676)) == true)
 						{
 							
-							this.treeView1.Invoke(new Add(Add1), new object[]{tn, strPath , 3 , 3 });
+							this.treeView1.Invoke(new Add(AddCheckedNode), new object[]{tn, strPath , 3 , 3 });
 							tnLastAddedNode.Tag = strPath;
 						}
 						else
 						{
 
-							this.treeView1.Invoke(new Add(Add1), new object[]{tn, strPath , 19 , 20 });
+							this.treeView1.Invoke(new Add(AddCheckedNode), new object[]{tn, strPath , 19 , 20 });
 							tnLastAddedNode.Tag = strPath;
 						}
                     }
@@ -334,7 +334,7 @@ namespace PSTConverterWizard
                         if (strTempDir.IndexOf(StringResources.GetString(3783), 0) == -1 && strTempDir.Length > 0)
                         {
                             bFlag1 = false;
-                            this.treeView1.Invoke(new Add(Add1), new object[] { tn, strPath, 6, 6 });
+                            this.treeView1.Invoke(new Add(AddCheckedNode), new object[] { tn, strPath, 6, 6 });
                             tnLastAddedNode.Tag = strPath;
                         }
                     }
@@ -366,7 +366,7 @@ namespace PSTConverterWizard
                             {
                                 if (strPath.ToLower() == StringResources.GetString(4356))
                                 {
-                                    this.treeView1.Invoke(new Add(Add1), new object[] { tn, strPath, 3, 3 });
+                                    this.treeView1.Invoke(new Add(AddCheckedNode), new object[] { tn, strPath, 3, 3 });
                                     tnLastAddedNode.Tag = strPath;
                                 }
                                 else
@@ -375,19 +375,19 @@ namespace PSTConverterWizard
                                     // generic 19/20.
                                     if (strPath.IndexOf(StringResources.GetString(43810), 0, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
-                                        this.treeView1.Invoke(new Add(Add1), new object[] { tn, strPath, 6, 6 });
+                                        this.treeView1.Invoke(new Add(AddCheckedNode), new object[] { tn, strPath, 6, 6 });
                                         tnLastAddedNode.Tag = strPath;
                                     }
                                     else
                                     {
-                                        this.treeView1.Invoke(new Add(Add1), new object[] { tn, strPath, 19, 20 });
+                                        this.treeView1.Invoke(new Add(AddCheckedNode), new object[] { tn, strPath, 19, 20 });
                                         tnLastAddedNode.Tag = strPath;
                                     }
                                 }
                                 // Unlike recurNotesTree, every folder that gets here has a node,
                                 // and its children always go under that node.
                                 TreeNode tN = tnLastAddedNode;
-                                recurNotesNis14Tree(s, tN);
+                                FindSubsRecurse(s, tN);
                             }
                         }
                     }
@@ -470,7 +470,7 @@ namespace PSTConverterWizard
                     // "inbox" become two separate nodes.
                     if (!parentNode.Nodes.ContainsKey(srpath))
                     {
-                        this.treeView1.Invoke(new Add(Add1), new object[] { parentNode, srpath, iIcon, iIcon });
+                        this.treeView1.Invoke(new Add(AddCheckedNode), new object[] { parentNode, srpath, iIcon, iIcon });
                         tnLastAddedNode.Tag = srpath;
                         tempNode = tnLastAddedNode;
                     }

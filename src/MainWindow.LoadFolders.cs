@@ -139,11 +139,11 @@ namespace PSTConverterWizard
             if (szUserName != "")
             {
               // A registry display name takes priority over the label and always uses icon 23.
-              treeView1.Invoke(new Add(Add1), MailBoxNode, szUserName, 23, 23);
+              treeView1.Invoke(new Add(AddCheckedNode), MailBoxNode, szUserName, 23, 23);
             }
             else
             {
-              treeView1.Invoke(new Add(Add1), MailBoxNode, szLabel, iIcon, iIcon);
+              treeView1.Invoke(new Add(AddCheckedNode), MailBoxNode, szLabel, iIcon, iIcon);
             }
 
             tnLastAddedNode.Tag = szLabel;

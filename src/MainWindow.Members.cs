@@ -22,7 +22,7 @@ namespace PSTConverterWizard
 
         // Scan-stop flag of the folder walks (CmdConvertExit_OnClick).
         bool blnStopScan;
-        // The node that Add1 added last.
+        // The node that AddCheckedNode added last.
         TreeNode tnLastAddedNode;
         TreeNode RootTreeNode;
         // Operation mode number (cmbOperationMode_SelectedIndexChanged) and its combo box index.
@@ -56,11 +56,7 @@ namespace PSTConverterWizard
         bool m_bRtfCheck;
         string m_sBodyType = string.Empty;
 
-        string messageCaption => strProductName;
-        Thread ThreadMainActivities { get => threadConversion; set => threadConversion = value; }
-        List<FolderInfoClass> Folderlist => ListFolderInfo;
         string PleaseSelecttheSourceDirectory => Constants.PartialMailMigrationSrcFileName;
-        static RemoteCertificateValidationCallback RemoteCertValidationCallback { get => certificateValidationCallback; set => certificateValidationCallback = value; }
 
         bool ConsistentFolderName(ref string strFolderName) => IsValidImapFolderNameCreation(ref strFolderName);
         bool SanitizeFolderName(ref string strFolderName) => IsValidImapFolderNameCreation(ref strFolderName);
@@ -71,7 +67,6 @@ namespace PSTConverterWizard
         void CloseNotify() => ResetConversionControls();
         void FillTreeFromDomainServices(TreeNode MailBoxNode, string szRootFolder, int iRootLevel) => LoadFolders(MailBoxNode, szRootFolder, iRootLevel);
         void UpdateNotesDBInfo(TreeNode MailBoxNode, string szRootFolder, int iRootLevel) => LoadFolders(MailBoxNode, szRootFolder, iRootLevel);
-        void FindSubsRecurse(string sDir, TreeNode tn) => recurNotesNis14Tree(sDir, tn);
         void FindSubsRecurseStoreDB(string sDir, TreeNode tn) => recurNotesTree(sDir, tn);
         void StartConverting_EDB_Files() => StartConverting_PST_Files();
 

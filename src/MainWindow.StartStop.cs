@@ -24,14 +24,14 @@ namespace PSTConverterWizard
     {
         private void btnStop_Click(object sender, EventArgs e)
         {
-            if (ThreadMainActivities != null)
+            if (threadConversion != null)
             {
                 // The worker is suspended while the warning box is open, so it makes no progress
                 // during the prompt. Any path added between Suspend and Resume must still reach
                 // the Resume below, or the thread stays frozen.
-                if (ThreadMainActivities != null)
-                    if (ThreadMainActivities.IsAlive == true)
-                        ThreadMainActivities.Suspend();
+                if (threadConversion != null)
+                    if (threadConversion.IsAlive == true)
+                        threadConversion.Suspend();
                 string messageBoxText = "Are you sure, you would like to abort the current process?";
                 string caption = strProductName;
                 MessageBoxButtons button = MessageBoxButtons.YesNo;
@@ -47,9 +47,9 @@ namespace PSTConverterWizard
                 // This resumes the worker once the box is closed. After Yes the stop flag set above
                 // ends its run; after No it goes on. The IsAlive check skips the call if the thread
                 // has already finished.
-                if (ThreadMainActivities != null)
-                    if (ThreadMainActivities.IsAlive == true)
-                        ThreadMainActivities.Resume();
+                if (threadConversion != null)
+                    if (threadConversion.IsAlive == true)
+                        threadConversion.Resume();
             }
             else
             {
@@ -230,9 +230,9 @@ namespace PSTConverterWizard
             RemoteCertificateValidationCallback currentCallback = ServicePointManager.ServerCertificateValidationCallback;
             // The callback is created once and kept in a static field, so repeated Start clicks
             // reuse the same instance. Each call still appends it to the current chain again.
-            if (RemoteCertValidationCallback == null)
+            if (certificateValidationCallback == null)
             {
-                RemoteCertValidationCallback = new RemoteCertificateValidationCallback(
+                certificateValidationCallback = new RemoteCertificateValidationCallback(
                     (sender, certificate, chain, sslPolicyErrors) =>
                         sslPolicyErrors == SslPolicyErrors.None &&
                         ValidateRemoteCertificate(sender, certificate, chain, sslPolicyErrors));
@@ -241,7 +241,7 @@ namespace PSTConverterWizard
             // delegate that returns bool is invoked, only the last delegate's result is returned.
             // So the added callback, which needs both no SSL policy errors and a passing
             // ValidateRemoteCertificate, decides the outcome.
-            ServicePointManager.ServerCertificateValidationCallback = (RemoteCertificateValidationCallback)Delegate.Combine(currentCallback, RemoteCertValidationCallback);
+            ServicePointManager.ServerCertificateValidationCallback = (RemoteCertificateValidationCallback)Delegate.Combine(currentCallback, certificateValidationCallback);
         }
 
         private void btnStart_Click(object sender, EventArgs e)
@@ -278,7 +278,7 @@ namespace PSTConverterWizard
                     }
                     txtPSTPath.Text = strDefaultPath;
                     rbtnExport.Enabled = true;
-                    Folderlist.Clear();
+                    ListFolderInfo.Clear();
                     txtCustomPath.Text = txtPSTPath.Text;
                     new_import = false;
                     strSourceDirectory = txtPSTPath.Text;

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace PSTConverterWizard
 {
-    /// <summary>Adds a node under a parent node of the folder tree (MainWindow.Add1).</summary>
+    /// <summary>Adds a node under a parent node of the folder tree (MainWindow.AddCheckedNode).</summary>
     public delegate void Add(TreeNode treeNodes, string strSource, int iImage, int yImage);
 
     public delegate void ExpandNodesCallback();
