@@ -261,7 +261,7 @@ namespace PSTConverterWizard
                             strSourceFileName = srcMboxFiles[i].ToString().Substring(newOne + 1);
                             // The source file name is kept in a field here, so later steps can see
                             // the file currently being converted.
-                            strSourceFileName = strSourceFileName;
+                            this.strSourceFileName = strSourceFileName;
                         }
                         string destinationFilePath = txtBrowseDestinationDirectory.Text;
                         Temp_MY_DOC_ACCOUNT_NAME = string.Empty;
